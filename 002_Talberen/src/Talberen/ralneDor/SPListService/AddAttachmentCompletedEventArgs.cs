@@ -1,0 +1,7 @@
+namespace Talberen.ralneDor.SPListService {
+    
+    /// <param name="sender">The source of the event.</param>
+    /// <param name="e">A <see cref="AddAttachmentCompletedEventArgs"/> that contains the event data.</param>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public delegate void AddAttachmentCompletedEventHandler(object sender, AddAttachmentCompletedEventArgs e);
+}

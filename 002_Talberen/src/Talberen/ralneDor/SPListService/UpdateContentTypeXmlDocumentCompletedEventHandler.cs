@@ -1,0 +1,7 @@
+namespace Talberen.ralneDor.SPListService {
+    
+    /// <param name="sender">The source of the event.</param>
+    /// <param name="e">A <see cref="UpdateContentTypeXmlDocumentCompletedEventArgs"/> that contains the event data.</param>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public delegate void UpdateContentTypeXmlDocumentCompletedEventHandler(object sender, UpdateContentTypeXmlDocumentCompletedEventArgs e);
+}

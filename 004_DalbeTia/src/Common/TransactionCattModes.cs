@@ -1,0 +1,12 @@
+namespace DalbeTia.Common
+{
+    /// <summary>
+    /// Numbered to match the CATT transaction modes that follow BDC.
+    /// </summary>
+    public enum TransactionCattModes
+    {
+        NoCatt = 0,
+        CattWithSingleScreen = 1,
+        CattWithoutSingleScreen = 2
+    }
+}

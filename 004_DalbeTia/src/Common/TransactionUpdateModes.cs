@@ -1,0 +1,12 @@
+namespace DalbeTia.Common
+{
+    /// <summary>
+    /// Keep these numbers stable, since code may depend on them.
+    /// </summary>
+    public enum TransactionUpdateModes
+    {
+        AsynchronousUpdate = 0,
+        SynchronousUpdate = 1,
+        LocalUpdate = 2
+    }
+}

@@ -1,0 +1,7 @@
+namespace BrineRio.QueueManagement
+{
+    public interface IPublisher
+    {
+        void PublishRequest(string correlationId, object data);
+    }
+}

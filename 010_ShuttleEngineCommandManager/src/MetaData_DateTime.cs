@@ -1,0 +1,62 @@
+using System;
+using System.Reflection;
+
+namespace ShuttleEngine.CommandManager
+{
+    using log4net;
+
+    /// <summary>
+    /// Holds the "+MDDT" metadata line; the value is kept as raw text and never parsed as a date.
+    /// </summary>
+    [Serializable]
+    public sealed class MetaData_DateTime:ShuttleCommand
+    {
+        private string _text;
+
+        public MetaData_DateTime()
+        {            
+            objLog.Debug("Default constructor called");
+        }
+
+        public MetaData_DateTime(string pstrText)
+        {
+            objLog.Debug("Overloaded constructor called");        
+            Text = pstrText;
+        }
+
+        public String Text
+        {
+            get { return _text; }
+            // Assignments here do not set DataChanged.
+            set { _text = value; }
+        }
+
+        public override void Parse(string pstrCmd, int plngLineNo, int pintIndentLevel)
+        {
+            objLog.Debug("Parsing the command - +MDDT");
+            // Everything after the five-character prefix is kept untrimmed.
+            _text = pstrCmd.Substring(5);
+            LineNo = plngLineNo;
+            IndentLevel = pintIndentLevel;
+        }
+
+        public override bool Equals(object pobjTemp)
+        {
+            return pobjTemp.GetType() == this.GetType();
+        }
+
+        public override int GetHashCode()
+        {
+            return 0;
+        }
+
+        public override string ToString()
+        {
+            objLog.Debug("Getting Command String - +MDDT");
+            return "+MDDT" + _text;
+        }
+
+        private static readonly ILog objLog = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+    }
+
+}
