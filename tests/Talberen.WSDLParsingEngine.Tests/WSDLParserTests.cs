@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Talberen.WSDLParsingEngine;
+using Xunit;
+
+namespace Talberen.WSDLParsingEngine.Tests
+{
+    public class WSDLParserTests
+    {
+        static WSDLParser LoadParser()
+        {
+            XmlDocument objWSDL = new XmlDocument();
+            objWSDL.Load(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Orders.wsdl"));
+            // Third-party mode reads the four schema URIs from the test project's appSettings.
+            return new WSDLParser(objWSDL, true);
+        }
+
+        [Fact]
+        public void ParsesOperationIntoElementsWithHeaderEnumAndRepeatedSection()
+        {
+            WSDLParser objParser = LoadParser();
+            Assert.Equal(new List<string> { "PlaceOrder", "GetOrder" }, objParser.GetWSDLOperations());
+
+            List<InfopathElementDetails> lstElements = objParser.ParseWSDL("placeorder");
+            Assert.Equal(new[] { "Order", "Customer", "Status", "Line", "Material", "Quantity", "AuthHeader", "UserName", "OrderNumber" },
+                         lstElements.Select(e => e.ElementName).ToArray());
+            Dictionary<string, InfopathElementDetails> objByName = lstElements.ToDictionary(e => e.ElementName);
+
+            InfopathElementDetails objOrder = objByName["Order"];
+            Assert.Equal(string.Empty, objOrder.ParentID);
+            Assert.Equal(InfopathElementScope.Input, objOrder.ElementScope);
+            Assert.Equal(objOrder.ElementUniqueID, objByName["Customer"].ParentID);
+
+            InfopathElementDetails objStatus = objByName["Status"];
+            Assert.True(objStatus.IsEnum);
+            Assert.Equal("string", objStatus.TheEnumDetails.EnumRestrictionType);
+            Assert.Equal(new List<string> { "Open", "Closed" }, objStatus.TheEnumDetails.EnumPossibleEntries);
+
+            InfopathElementDetails objLine = objByName["Line"];
+            Assert.True(objLine.IsRepeating);
+            Assert.Equal("0", objLine.MinOccurs);
+            Assert.Equal("unbounded", objLine.MaxOccurs);
+            Assert.Equal(objLine.ElementUniqueID, objByName["Quantity"].ParentID);
+            Assert.False(objByName["Quantity"].IsRepeating);
+
+            InfopathElementDetails objHeader = objByName["AuthHeader"];
+            Assert.Equal(InfopathElementScope.InputSOAPHeader, objHeader.ElementScope);
+            Assert.Equal("AuthHeader", objHeader.SOAPHeaderType);
+            Assert.Equal(objHeader.ElementUniqueID, objByName["UserName"].ParentID);
+            Assert.Equal(InfopathElementScope.InputSOAPHeader, objByName["UserName"].ElementScope);
+
+            Assert.Equal(InfopathElementScope.Output, objByName["OrderNumber"].ElementScope);
+            Assert.All(lstElements, e => Assert.Equal("PlaceOrder", e.ParentOperation));
+        }
+
+        [Fact]
+        public void UnknownOperationFindsNoMessagesAndGivesNoElements()
+        {
+            Assert.Empty(LoadParser().ParseWSDL("CancelOrder"));
+        }
+    }
+}
