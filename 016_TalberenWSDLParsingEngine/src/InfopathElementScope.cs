@@ -11,6 +11,11 @@ namespace Talberen.WSDLParsingEngine
         Fault,
         InputSOAPHeader,
         OutputSOAPHeader,
-        NonServiceField
+        NonServiceField,
+        // Used by the form builder (WFDesigner): the root group of a form, an element that is both
+        // sent and returned, and one that only the output schema holds.
+        Root,
+        InputAndOutput,
+        OutputSchemaOnly
     }
 }

@@ -427,7 +427,7 @@ namespace WFDesigner
           Process aProcess = new Process();
           // MAKECAB runs in the options directory so its output lands there. Its exit code is not
           // read; the check for the output file below decides what happens next.
-          aProcess.StartInfo = new ProcessStartInfo( "MAKECAB.EXE", "/F \"" + ddfName + "\"" );
+          aProcess.StartInfo = new ProcessStartInfo( WFUtility.GetCabTool( "MAKECAB.EXE" ), "/F \"" + ddfName + "\"" );
           aProcess.StartInfo.CreateNoWindow = true;
           aProcess.StartInfo.UseShellExecute = false;
           aProcess.StartInfo.WorkingDirectory = localOptionsDirectory;

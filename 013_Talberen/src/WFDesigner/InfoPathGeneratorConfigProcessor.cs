@@ -269,7 +269,7 @@ namespace WFDesigner
       // Layout: a root group holding an Input group and an Output group, named after GroupName
       // with "_Input" and "_Output".
       IInfoPathElement theTree = new InfoPathElementGroupImpl( null, "Root", this.data.GroupName, null, InfopathElementScope.Root );
-      IInfoPathElement theInput = new InfoPathElementGroupImpl( theTree, "Input", this.data.GroupName + "_Input", null, InfopathElementScope.Base );
+      IInfoPathElement theInput = new InfoPathElementGroupImpl( theTree, "Input", this.data.GroupName + "_Input", null, InfopathElementScope.Input );
       IInfoPathElement theOutput = new InfoPathElementGroupImpl( theTree, "Output", this.data.GroupName + "_Output", null, InfopathElementScope.Output );
 
 
@@ -330,9 +330,9 @@ namespace WFDesigner
         {
           // can do a group <<hustle group into position as parent>>
           IInfoPathElement aParent = null;
-          // Base and InputAndOutput scopes go under the input group; every other scope goes under
+          // Input and InputAndOutput scopes go under the input group; every other scope goes under
           // the output group. In repeating mode both are the same group.
-          if ( objCurrentElement.ElementScope == InfopathElementScope.Base || objCurrentElement.ElementScope == InfopathElementScope.InputAndOutput )
+          if ( objCurrentElement.ElementScope == InfopathElementScope.Input || objCurrentElement.ElementScope == InfopathElementScope.InputAndOutput )
           {
             aParent = new InfoPathElementGroupImpl( theInput,
               objCurrentElement.ElementName,
@@ -363,7 +363,7 @@ namespace WFDesigner
             string theFormType = GetFormType( aType );
 
             // Web-service names take the form "Parent.Child". For a third-party WSDL the parent
-            // prefix is dropped unless the child repeats in Base scope.
+            // prefix is dropped unless the child repeats in Input scope.
             string aWSFieldName = objCurrentElement.ElementName + "." + aName;
 
             if ( theFormType != null )
@@ -371,7 +371,7 @@ namespace WFDesigner
               // add it onto the item as a "field"
               if ( this.data.IsThirdPartyWSDL )
               {
-                if ( objElement.IsRepeating == false || objElement.ElementScope != InfopathElementScope.Base )
+                if ( objElement.IsRepeating == false || objElement.ElementScope != InfopathElementScope.Input )
                 {
                   aWSFieldName = aName;
                 }
@@ -451,13 +451,13 @@ namespace WFDesigner
           {
             var theElementType = objCurrentElement.ElementType;
             // Third-party type choice: InputAndOutput and OutputSchemaOnly use the element name. A
-            // Base array (one repeating child) uses that child's type. Otherwise the element's own
+            // Input array (one repeating child) uses that child's type. Otherwise the element's own
             // type is used.
             if ( objCurrentElement.ElementScope == InfopathElementScope.InputAndOutput
               || objCurrentElement.ElementScope == InfopathElementScope.OutputSchemaOnly )
               theElementType = objCurrentElement.ElementName;
 
-            if ( objCurrentElement.ElementScope == InfopathElementScope.Base
+            if ( objCurrentElement.ElementScope == InfopathElementScope.Input
               && IsArray( objCurrentElement ) )
             {
               theElementType = GetChildElements( objCurrentElement.ElementUniqueID )[0].ElementType;
@@ -475,7 +475,7 @@ namespace WFDesigner
 
           // find parent
           IInfoPathElement aParent = null;
-          if ( objCurrentElement.ElementScope == InfopathElementScope.Base || objCurrentElement.ElementScope == InfopathElementScope.InputAndOutput )
+          if ( objCurrentElement.ElementScope == InfopathElementScope.Input || objCurrentElement.ElementScope == InfopathElementScope.InputAndOutput )
           {
             aParent = theInput;
           }

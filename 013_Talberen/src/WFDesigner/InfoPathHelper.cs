@@ -44,7 +44,7 @@ namespace WFDesigner
             string ddfFile = Talberen.Composer.WFUtility.MakeDDFFile(theOptionsDirectory, expandDir, Path.GetFileName(templateFile));
 
             Process makecab = new Process();
-            makecab.StartInfo = new ProcessStartInfo("MAKECAB.EXE", "/F \"" + ddfFile + "\"");
+            makecab.StartInfo = new ProcessStartInfo(Talberen.Composer.WFUtility.GetCabTool("MAKECAB.EXE"), "/F \"" + ddfFile + "\"");
             makecab.StartInfo.CreateNoWindow = true;
             makecab.StartInfo.UseShellExecute = false;
             makecab.StartInfo.WorkingDirectory = theOptionsDirectory;
@@ -73,7 +73,7 @@ namespace WFDesigner
                     // GetTempPath ends with a separator, so this gives e.g. C:\Temp\InfoTemp\.
                     // Every instance without its own directory shares that folder.
                     string t = Path.GetTempPath();
-                    expandDir = t + "InfoTemp" + "\\";
+                    expandDir = t + "InfoTemp" + Path.DirectorySeparatorChar;
                 }
 
                 if (!Directory.Exists(expandDir))
@@ -88,7 +88,7 @@ namespace WFDesigner
                     File.Delete(expandDir + "template.xml");
                 string args = "/y /e /l  \"" + expandDir + "\"  \"" + templateFile+"\"";
                 Process extracting;
-                extracting = Process.Start("extrac32", args);
+                extracting = Process.Start(Talberen.Composer.WFUtility.GetCabTool("extrac32"), args);
                 // Waits at most 60 * 1000 ms = 60 s. After that the method returns while extrac32
                 // may still be writing.
                 extracting.WaitForExit(60 * 1000);

@@ -1,0 +1,11 @@
+namespace WFDesigner
+{
+    /// <summary>
+    /// The two kinds of element in the tree.
+    /// </summary>
+    public enum InfoPathElementType
+    {
+        Field,
+        Group
+    }
+}
