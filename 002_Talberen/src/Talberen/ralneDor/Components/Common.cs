@@ -532,4 +532,32 @@ namespace Talberen.ralneDor.Components
     }
 
 
+    /// <summary>
+    /// Product ids sent to the central site. The editions' own ids 1001 to 1004 are set as
+    /// numbers in Connection; these two follow them.
+    /// </summary>
+    public enum EnumProductId
+    {
+        PBx = 1005,
+        Workflow = 1006,
+    }
+
+    /// <summary>
+    /// Major version of the central site's server, compared with &gt;= to pick a web method.
+    /// </summary>
+    public enum EnumVersion
+    {
+        V6 = 6,
+    }
+
+    /// <summary>
+    /// How the connection authenticates. Default (0) uses the logged-on Windows account; Network
+    /// uses the user name and password given. The names are written into the connection string.
+    /// </summary>
+    public enum EnuCredentialsType
+    {
+        Default = 0,
+        Network = 1,
+    }
+
 }

@@ -56,7 +56,7 @@ namespace Talberen.ralneDor.Dialogs
             this.lblPublishInProgress.Name = "lblPublishInProgress";
             this.lblPublishInProgress.UseWaitCursor = true;
             this.picProgressBar.BackColor = System.Drawing.Color.Transparent;
-            this.picProgressBar.Image = Resources.progbar;
+            this.picProgressBar.Image = Properties.Resources.progbar;
             resources.ApplyResources(this.picProgressBar, "picProgressBar");
             this.picProgressBar.Name = "picProgressBar";
             this.picProgressBar.TabStop = false;

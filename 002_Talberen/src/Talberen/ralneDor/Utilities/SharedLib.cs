@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using ICSharpCode.SharpZipLib.Zip;
 using log4net;
-using BrineRio.ClientTools.WcfProxies;
 
 namespace Talberen.ralneDor.Utilities
 {
