@@ -109,9 +109,9 @@ namespace BrineRio.ServerTools.DataImporter
             string tstrExistingColumns = string.Empty;
             bool blnDBExists = false, blnCreateDB = false;
 
-            if (createDbType == DataBaseType.SQLite)
+            if (createDbType == DataBaseType.SQLITE)
             {
-                tstrSQLFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\ServerDDL.sqlite.sql";
+                tstrSQLFile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "ServerDDL.sqlite.sql");
                 tstrExistingColumns = File.ReadAllText(tstrSQLFile);
                 this.mobjNewDao.CreateData(tstrExistingColumns);
 
@@ -119,7 +119,7 @@ namespace BrineRio.ServerTools.DataImporter
             }
             else
             {
-                tstrSQLFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\ServerDDL.sql";
+                tstrSQLFile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "ServerDDL.sql");
                 blnDBExists = this.mobjNewDao.CheckDatabaseName();
                 tstrExistingColumns = File.ReadAllText(tstrSQLFile);
 

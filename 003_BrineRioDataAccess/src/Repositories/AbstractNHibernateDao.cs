@@ -23,7 +23,7 @@ namespace BrineRio.DataAccess.Repositories
         {
             T entity;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 if (shouldLock)
                 {
@@ -61,7 +61,7 @@ namespace BrineRio.DataAccess.Repositories
             ICriteria crit;
             List<T> returnList = null;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 crit = session.CreateCriteria(persitentType);
                 foreach (ICriterion criteria in criterion)
@@ -89,7 +89,7 @@ namespace BrineRio.DataAccess.Repositories
             Example example;
             List<T> returnList = null;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 crit = session.CreateCriteria(persitentType);
                 // Example ignores null properties, but value-type properties still take part, so
@@ -139,7 +139,7 @@ namespace BrineRio.DataAccess.Repositories
         /// <returns>The saved object.</returns>
         public T Save(T entity)
         {
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 session.Save(entity);
                 // Flush is needed here because disposing the session doesn't write pending
@@ -156,7 +156,7 @@ namespace BrineRio.DataAccess.Repositories
         /// <returns>Updated or Saved Object.</returns>
         public T SaveOrUpdate(T entity)
         {
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // Whether this inserts or updates depends on the mapping's unsaved-value for the
                 // id.
@@ -175,7 +175,7 @@ namespace BrineRio.DataAccess.Repositories
             // A null entity is ignored silently.
             if (entity != null)
             {
-                using (ISession session = NHibernateHelper.OpenSession())
+                using (ISession session = NHibernateFactory.OpenSession())
                 {
                     session.Delete(entity);
                     session.Flush();
@@ -190,7 +190,7 @@ namespace BrineRio.DataAccess.Repositories
         {
             // A new session has no pending changes, so this flush writes nothing made in other
             // sessions.
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 session.Flush();
             }
@@ -205,7 +205,7 @@ namespace BrineRio.DataAccess.Repositories
             // Local variables
             int deletedRowsCount = 0;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 deletedRowsCount = session.CreateSQLQuery(query).ExecuteUpdate();
                 session.Flush();
@@ -222,7 +222,7 @@ namespace BrineRio.DataAccess.Repositories
         {
             List<T> returnList = null;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 returnList =
                     (List<T>)session.CreateCriteria(typeof(T))

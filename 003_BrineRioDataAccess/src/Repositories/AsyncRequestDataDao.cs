@@ -16,7 +16,7 @@ namespace BrineRio.DataAccess.Repositories
         {
             AsyncRequestData entity = null;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // Throws NonUniqueResultException if the session id appears on more than one row.
                 entity =

@@ -16,7 +16,7 @@ namespace BrineRio.DataAccess.Repositories
         {
             AsyncRequestHistory entity = null;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // Returns null when nothing matches and throws when the session id is duplicated.
                 entity =

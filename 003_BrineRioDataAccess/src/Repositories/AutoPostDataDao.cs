@@ -16,7 +16,7 @@ namespace BrineRio.DataAccess.Repositories
         {
             AutoPostData entity = null;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // UniqueResult throws if more than one row shares the session id and returns null
                 // if none does.
@@ -33,7 +33,7 @@ namespace BrineRio.DataAccess.Repositories
         {
             AutoPostData entity = null;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // SetMaxResults(1) lets UniqueResult cope with several matches; with no ordering,
                 // any one of them may come back.
@@ -51,7 +51,7 @@ namespace BrineRio.DataAccess.Repositories
         {
             AutoPostData entity = null;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // Like is used without wildcards, so this is an exact match unless the caller adds
                 // % itself; rows whose status is "Pending" are skipped.
@@ -79,7 +79,7 @@ namespace BrineRio.DataAccess.Repositories
             bool status = false;
             try
             {
-                using (ISession session = NHibernateHelper.OpenSession())
+                using (ISession session = NHibernateFactory.OpenSession())
                 {
                     // No flush is needed because the DDL runs immediately.
                     session.CreateSQLQuery("CREATE TABLE LockTable (Id INTEGER)").ExecuteUpdate();
@@ -100,7 +100,7 @@ namespace BrineRio.DataAccess.Repositories
         {
             try
             {
-                using (ISession session = NHibernateHelper.OpenSession())
+                using (ISession session = NHibernateFactory.OpenSession())
                 {
                     session.CreateSQLQuery("DROP TABLE LockTable").ExecuteUpdate();                    
                 }
@@ -123,7 +123,7 @@ namespace BrineRio.DataAccess.Repositories
             bool status = false;
             try
             {
-                using (ISession session = NHibernateHelper.OpenSession())
+                using (ISession session = NHibernateFactory.OpenSession())
                 {
                     session.CreateSQLQuery("SELECT * FROM LockTable").ExecuteUpdate();
                     status = true;

@@ -17,7 +17,7 @@ namespace BrineRio.DataAccess.Repositories
         /// </summary>
         public static void Update(AutoPostHistory entity)
         {
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 session.SaveOrUpdate(entity);
                 session.Flush();
@@ -28,7 +28,7 @@ namespace BrineRio.DataAccess.Repositories
         {
             AutoPostHistory entity = null;
 
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // Exactly one row may match the session id and status pair, or UniqueResult
                 // throws.

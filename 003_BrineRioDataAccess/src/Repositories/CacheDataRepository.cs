@@ -21,7 +21,6 @@ namespace BrineRio.DataAccess.Repositories
         {
             // Builds a separate configuration that maps only ServerDbCache.
             Configuration cfg = new Configuration()
-                                    .Proxy(x => x.ProxyFactoryFactory<NHibernate.ByteCode.Castle.ProxyFactoryFactory>())
                                     .DataBaseIntegration(db =>
             {
                 db.ConnectionString = connectionString;
@@ -30,7 +29,7 @@ namespace BrineRio.DataAccess.Repositories
                 {
                     case "SQLITE":
                         db.Dialect<NHibernate.Dialect.SQLiteDialect>();
-                        db.Driver<NHibernate.Driver.SQLite20Driver>();
+                        db.Driver<MonoSqliteDriver>();
                         break;
                     case "MSSQL2005":
                         db.Dialect<NHibernate.Dialect.MsSql2005Dialect>();

@@ -20,7 +20,7 @@ namespace BrineRio.DataAccess.Repositories
         public ConsumerInfo GetByConsumerName(string consumerName)
         {   
             ConsumerInfo entity = null;
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // UniqueResult throws if the name is duplicated.
                 entity = session.CreateCriteria(typeof(ConsumerInfo))
@@ -38,7 +38,7 @@ namespace BrineRio.DataAccess.Repositories
         public bool DeleteConsumer(string consumerName)
         {
             Check.Require(!(string.IsNullOrEmpty(consumerName)), "Consumer name can't be null or empty");
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // Capability rows are deleted first, before their consumer; Like with no wildcards
                 // acts as an exact match unless the name contains % or _.
@@ -53,7 +53,7 @@ namespace BrineRio.DataAccess.Repositories
 
         public IList<string> GetAllWorkers()
         {
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // The list is materialized before the session closes, so returning from inside the
                 // using block is fine.
@@ -63,7 +63,7 @@ namespace BrineRio.DataAccess.Repositories
 
         public IList<string> GetAllCapabilites()
         {
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 // DISTINCT gives each capability once, however many workers have it.
                 return session.CreateQuery("SELECT DISTINCT CapabilityType FROM WorkerCapabilities").List<string>();
@@ -73,7 +73,7 @@ namespace BrineRio.DataAccess.Repositories
         public bool HasCapability(string capability)
         {
             bool capabilitySupported = false;
-            using (ISession session = NHibernateHelper.OpenSession())
+            using (ISession session = NHibernateFactory.OpenSession())
             {
                 IList<string> capabilityTypes = session.CreateQuery("SELECT CapabilityType FROM WorkerCapabilities WHERE CapabilityType = :capability")
                                         .SetString("capability", capability).List<string>();
