@@ -688,7 +688,8 @@ namespace DalbeTia.GuiScripting
             // function-call mode. Every other case goes through the connector-started path.
             if (pobjConnector.EPLogonUsing == EPLogonUsing.SAPGUI && !this.GUiScriptingwithAbap4Call)
             {
-                Type objTypGuiROTEntry = System.Type.GetTypeFromProgID("SapROTWr.SapROTWrapper");
+                // Mono has no COM registry: a ProgID is found as the class of that name in its assembly.
+                Type objTypGuiROTEntry = System.Type.GetType("SapROTWr.SapROTWrapper, SapROTWr");
                 if (objTypGuiROTEntry != null)
                 {
                     object objGuiROTEntry = Activator.CreateInstance(objTypGuiROTEntry);
@@ -705,7 +706,7 @@ namespace DalbeTia.GuiScripting
                         }
                         else
                         { //if object is null then create GUI Application object.
-                            Type SapGuiType = Type.GetTypeFromProgID(GuiConstants.ProgIdSapGui);
+                            Type SapGuiType = Type.GetType(GuiConstants.ProgIdSapGui);
                             if (SapGuiType != null)
                             {
                                 Object obj = Activator.CreateInstance(SapGuiType);
@@ -872,13 +873,14 @@ namespace DalbeTia.GuiScripting
                 object objApp = null;
                 // The client opened by the connector is reached through the "SAPGUI" moniker, with
                 // one retry after 2 seconds.
-                objApp = Marshal.BindToMoniker("SAPGUI");
+                // Mono has no monikers: the "SAPGUI" entry is read from the running object table.
+                objApp = InvokeMethod<object>(Activator.CreateInstance(Type.GetType("SapROTWr.SapROTWrapper, SapROTWr")), "GetROTEntry", new object[] { "SAPGUI" });
 
                 if (objApp == null)
                 {
                     //try to connect after sometimes
                     System.Threading.Thread.Sleep(2000);
-                    objApp = Marshal.BindToMoniker("SAPGUI");
+                    objApp = InvokeMethod<object>(Activator.CreateInstance(Type.GetType("SapROTWr.SapROTWrapper, SapROTWr")), "GetROTEntry", new object[] { "SAPGUI" });
                 }
 
                 mobjLog.Debug("Bind to moniker done.");
@@ -947,7 +949,7 @@ namespace DalbeTia.GuiScripting
             {
                 //Now attach to running SapGui instance
 
-                objGuiROTEntry = Type.GetTypeFromProgID("SapROTWr.SapROTWrapper");
+                objGuiROTEntry = Type.GetType("SapROTWr.SapROTWrapper, SapROTWr");
                 if (objGuiROTEntry != null)
                 {
                     objROTGuiApp = Activator.CreateInstance(objGuiROTEntry);
@@ -1523,7 +1525,7 @@ namespace DalbeTia.GuiScripting
                 {
                     do
                     {
-                    } while (Marshal.ReleaseComObject(mobjGuiStatusBar) > 0);
+                    } while (ReleaseComObject(mobjGuiStatusBar) > 0);
                 }
             }
             catch (System.Exception exc)
@@ -1547,21 +1549,21 @@ namespace DalbeTia.GuiScripting
             {
                 do
                 {
-                } while (Marshal.ReleaseComObject(mobjSession) > 0);
+                } while (ReleaseComObject(mobjSession) > 0);
             }
 
             if (mobjCon != null)
             {
                 do
                 {
-                } while (Marshal.ReleaseComObject(mobjCon) > 0);
+                } while (ReleaseComObject(mobjCon) > 0);
             }
 
             if (mobjApp != null)
             {
                 do
                 {
-                } while (Marshal.ReleaseComObject(mobjApp) > 0);
+                } while (ReleaseComObject(mobjApp) > 0);
 
             }
             // The collection and the wait for finalizers let released COM objects be freed before
@@ -1593,6 +1595,14 @@ namespace DalbeTia.GuiScripting
             { }
             mobjLog.Debug("InvokeMethod(): success");
             return objRetValue;
+        }
+        /// <summary>
+        ///     Releases a COM object; the managed objects that stand in for SAP GUI under Mono hold no
+        ///     COM reference, and 0 is returned for them.
+        /// </summary>
+        private static int ReleaseComObject(object pobjComObject)
+        {
+            return Marshal.IsComObject(pobjComObject) ? Marshal.ReleaseComObject(pobjComObject) : 0;
         }
         /// <summary>
         ///     Gets a property value using reflection
@@ -1895,7 +1905,7 @@ namespace DalbeTia.GuiScripting
             // with 7 rows, InsertRows("7") adds row 7, and 7 is returned.
             intRetValue = objGridControl.RowCount;
             objGridControl.InsertRows(intRetValue.ToString());
-            Marshal.ReleaseComObject(objGridControl);
+            ReleaseComObject(objGridControl);
             mobjLog.Debug("Get next available row of table or grid, row number, returns " + intRetValue.ToString());
             return intRetValue;
         }
@@ -2061,11 +2071,11 @@ namespace DalbeTia.GuiScripting
                         {
                             // Blank cells release their COM objects. The table object is fetched
                             // again by id on the next scrolled pass.
-                            Marshal.ReleaseComObject(objGuiComponent);
+                            ReleaseComObject(objGuiComponent);
                             objGuiComponent = null;
                             if (objTableControl != null)
                             {
-                                Marshal.ReleaseComObject(objTableControl);
+                                ReleaseComObject(objTableControl);
                                 objTableControl = null;
                             }
                         }
@@ -2216,11 +2226,11 @@ namespace DalbeTia.GuiScripting
                     }
                     // Both objects are released on every pass, so objTableControl is null until
                     // the next page turn fetches it again.
-                    Marshal.ReleaseComObject(objCurrentChild);
+                    ReleaseComObject(objCurrentChild);
                     objCurrentChild = null;
                     if (objTableControl != null)
                     {
-                        Marshal.ReleaseComObject(objTableControl);
+                        ReleaseComObject(objTableControl);
                         objTableControl = null;
                     }                    
                     intCounter = intCounter + 1;
@@ -2257,7 +2267,7 @@ namespace DalbeTia.GuiScripting
                     break;
                 }
             }
-            Marshal.ReleaseComObject(objGridControl);
+            ReleaseComObject(objGridControl);
             // A grid with no rows, or a scan that found nothing, returns -1.
             if (intCounter >= intNoOfRows)
             {//Blank row means no rows exists. count = 0 case.
@@ -2278,7 +2288,7 @@ namespace DalbeTia.GuiScripting
                 if (objGridView != null)
                 {
                     objGridView.InsertRows(pintRetValue.ToString());
-                    Marshal.ReleaseComObject(objGridView);
+                    ReleaseComObject(objGridView);
                 }
             }
         }
