@@ -543,7 +543,8 @@ namespace Talberen.ralneDor.Components
     }
 
     /// <summary>
-    /// Major version of the central site's server, compared with &gt;= to pick a web method.
+    /// The central site's server release, numbered as in EnumServerVersion (V6 is 10.4), compared
+    /// with &gt;= to pick a web method.
     /// </summary>
     public enum EnumVersion
     {

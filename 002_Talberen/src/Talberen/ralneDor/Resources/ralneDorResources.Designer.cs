@@ -45,6 +45,24 @@ namespace Talberen.ralneDor.Resources {
             }
         }
         
+        internal static string IDM_EvaluationExpired {
+            get {
+                return ResourceManager.GetString("IDM_EvaluationExpired", resourceCulture);
+            }
+        }
+        
+        internal static string IDM_LicenseExpired {
+            get {
+                return ResourceManager.GetString("IDM_LicenseExpired", resourceCulture);
+            }
+        }
+        
+        internal static string IDM_LicenseRefused {
+            get {
+                return ResourceManager.GetString("IDM_LicenseRefused", resourceCulture);
+            }
+        }
+        
         internal static string IDM_NoSiteName {
             get {
                 return ResourceManager.GetString("IDM_NoSiteName", resourceCulture);

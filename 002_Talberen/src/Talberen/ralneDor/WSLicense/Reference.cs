@@ -46,6 +46,31 @@ namespace Talberen.ralneDor.WSLicense {
             object[] results = this.Invoke("SiteExists", new object[0]);
             return ((object[])(results[0]));
         }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetServerVersion", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public string GetServerVersion() {
+            object[] results = this.Invoke("GetServerVersion", new object[0]);
+            return ((string)(results[0]));
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/CheckOutLicense", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public object[] CheckOutLicense(string userName, short productId, string serverVersion) {
+            object[] results = this.Invoke("CheckOutLicense", new object[] {
+                        userName,
+                        productId,
+                        serverVersion});
+            return ((object[])(results[0]));
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/CheckInLicense", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public void CheckInLicense(string userName, short productId) {
+            this.Invoke("CheckInLicense", new object[] {
+                        userName,
+                        productId});
+        }
     }
     
     /// <remarks/>
