@@ -132,7 +132,22 @@ namespace BrineRio.Common
 
         RunWithSAPCredsAsync,
 
-        CheckStatus
+        CheckStatus,
+
+        // Other names the server's handlers use for the same methods.
+        GetRequestStatus = CheckStatus,
+
+        SynchronousRequest = Run,
+
+        SynchronousRequestWithCreds = RunWithSAPCreds,
+
+        AsynchronousRequest = RunAsync,
+
+        AsynchronousRequestWithCreds = RunWithSAPCredsAsync,
+
+        Call = Run,
+
+        CallAsync = RunAsync
     }
 
     #endregion Multi run

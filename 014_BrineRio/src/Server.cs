@@ -11,7 +11,7 @@ using System.Xml.Serialization;
 using System.ServiceModel.Activation;
 using BrineRio.DataAccess.DataInterface;
 using BrineRio.DataAccess.Repositories;
-using BrineRio.QueueManager;
+using BrineRio.QueueManagement;
 using BrineRio.ServerResources;
 using BrineRio.Properties;
 using BrineRio;

@@ -14,9 +14,7 @@ using WCFExtras.Soap;
 using BrineRio.BusinessLogic;
 using BrineRio.DataAccess.DataInterface;
 using BrineRio.DataAccess.Repositories;
-using BrineRio.Querymanager;
-using BrineRio.QueueManager;
-using BrineRio.QueueManager.QueueItems;
+using BrineRio.QueueManagement;
 using System.Text.RegularExpressions;
 using PublishTxR = BrineRio.BusinessLogic.PublishTxR;
 

@@ -85,7 +85,7 @@ namespace BrineRio.BusinessLogic
                     if (DateTime.Now > objAutoPostData.LastUpdatedDateTime.AddMinutes(timeout))
                     {
                         bPending = false;
-                        objAutoPostData.StatusCode = StatusCodes.Failure.ToString();
+                        objAutoPostData.StatusCode = StatusCodes.Error.ToString();
                         objAutoPostData.ErrorMessage = string.Format(objAutoPostData.ProductType == (int)ProductEnum.TRANSACTION ?
                             ServerResources.ServerResources.IDS_FatalErrorInAutoPost : ServerResources.ServerResources.IDS_FatalErrorInQueryAutoPost, objAutoPostData.CurrentStatus);
 

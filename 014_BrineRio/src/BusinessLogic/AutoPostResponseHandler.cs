@@ -72,7 +72,7 @@ namespace BrineRio.BusinessLogic
                         AutoPostReturn objAutoPostReturn = new AutoPostReturn();
                         objAutoPostReturn.DataSource = objReturn.DataSource;
                         objAutoPostReturn.RoiDetails = objReturn.RoiDetails;
-                        objAutoPostReturn.AutoPostSuccess = (objReturn.StatusCode.Equals(StatusCodes.Success) ? true : false);
+                        objAutoPostReturn.AutoPostSuccess = (objReturn.StatusCode.Equals(StatusCodes.OK) ? true : false);
                         objAutoPostReturn.ErrorMessage = objReturn.ErrorMessage;
                         objAutoPostReturn.Guid = executionId;
 

@@ -37,8 +37,8 @@ namespace BrineRio.BusinessLogic
                 ServerInterface.Logger.DebugFormat("{0}: Current status is '{1}'.", guid, parameters.StatusCode.ToString());
 
                 // A pending run returns only its status. Data, error and ROI are filled in once it
-                // leaves StatusPending.
-                if (parameters.StatusCode != StatusCodes.StatusPending)
+                // leaves Pending.
+                if (parameters.StatusCode != StatusCodes.Pending)
                 {
                     parameters.DataSource = data.DataSource;
                     parameters.ErrorMessage = data.ErrorMessage;

@@ -255,7 +255,7 @@ namespace BrineRio.BusinessLogic
                 // blocks until the configured timeout.
                 if (pblnAsyncRequest)
                 {
-                    IAsyncRequestPublisher reqPublisher = QueueManager.Instance.GetPublisher(new QueueInfo() { QueueName = "ws.qywss.rqq", IsRPCDurableQueue = true });
+                    IPublisher reqPublisher = QueueManager.Instance.GetPublisher(new QueueInfo() { QueueName = "ws.qywss.rqq", IsRPCDurableQueue = true });
                     reqPublisher.PublishRequest(this.soapRequestToBL.RequestId, this.ExecutionParameters);
                     ServerInterface.Logger.Debug(this.soapRequestToBL.RequestId + ": AsyncRequest is published to the queue.");
                 }

@@ -46,7 +46,7 @@ namespace BrineRio.BusinessLogic
                         
             CentralConnector connector = new CentralConnector();
             SapLogonProperties sapLogonProps = null;
-            runParams.SapCredentials = connector.GetSapCredentialsForTransaction(serviceData, request, taServiceExecParams, out sapLogonProps, ServerInterface.ServerConfiguration.IntegratedLogon.Value);
+            runParams.SapCredentials = connector.GetSapCredentialsForTransaction(serviceData, request, taServiceExecParams, ref sapLogonProps, ServerInterface.ServerConfiguration.IntegratedLogon.Value);
             runParams.SapLogonProperties = sapLogonProps;
 
             runParams.SAPFieldName = searchParams.SAPFieldName;

@@ -15,15 +15,15 @@ namespace BrineRio.BusinessLogic
         {
             bool requiresGuiAutomation = false;
             // check GUIRecording flag in the script info to check if this script depends on gui
-            Transaction.MetaDataReader.ShuttleMetaData scriptData = null;
+            Talberen.Transaction.MetaDataReader.ShuttleMetaData scriptData = null;
             // The scan stops at the first script that launches the GUI or uses enhanced recording.
             // That script sends the whole request to the GUI queue. With no scripts, the non-GUI
             // queue is used.
             for (int i = 0; i < runParameters.TransactionScripts.Length; i++)
             {
-                scriptData = new Transaction.MetaDataReader.ShuttleMetaData(runParameters.TransactionScripts[i].ScriptStream);
+                scriptData = new Talberen.Transaction.MetaDataReader.ShuttleMetaData(runParameters.TransactionScripts[i].ScriptStream);
                 // looking for GuiAutomation:True flag in script.
-                if (scriptData.LaunchGui || scriptData.TxRecordingMode == Transaction.MetaDataReader.RecordingMode.EnhancedRecorder)
+                if (scriptData.LaunchGui || scriptData.TxRecordingMode == ShuttleEngine.ShuttleFile.RecordingMode.Gui)
                 {
                     ServerInterface.Logger.DebugFormat("{0}: GUI dependency found in script {1}.", executionId, runParameters.TransactionScripts[i].ScriptName);
                     requiresGuiAutomation = true; break;
@@ -37,7 +37,7 @@ namespace BrineRio.BusinessLogic
         /// <summary>
         /// Returns null when no status data exists. The stored status string is parsed by enum
         /// name, so a value that is not a StatusCodes name throws. Result details are filled only
-        /// once the status is no longer Processing.
+        /// once the status is no longer Pending.
         /// </summary>
         public ServerRunnerReturn CheckRequestStatus(string guid)
         {
@@ -48,7 +48,7 @@ namespace BrineRio.BusinessLogic
                 responseObj = new ServerRunnerReturn();
                 responseObj.StatusCode = (StatusCodes)Enum.Parse(typeof(StatusCodes), responseData.StatusCode);
                 ServerInterface.Logger.DebugFormat("{0}: Current status is '{1}'.", guid, responseObj.StatusCode.ToString());
-                if (responseObj.StatusCode != StatusCodes.Processing)
+                if (responseObj.StatusCode != StatusCodes.Pending)
                 {
                     responseObj.DataSource = responseData.DataSource;
                     responseObj.ErrorMessage = responseData.ErrorMessage;
