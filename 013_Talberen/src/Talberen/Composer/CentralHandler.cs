@@ -324,7 +324,7 @@ namespace Talberen.Composer {
         }
 
         /// <summary>
-        /// Helper method that writes the solution content to a temporary file; storing it on CENTRAL is not implemented
+        /// Helper method that writes the solution content to a temporary file and stores it in the Workflow document library on CENTRAL
         /// </summary>
 
         private bool storeSolution(CentralWrapper wrapper, string solutionName, string contents)
@@ -340,7 +340,18 @@ namespace Talberen.Composer {
                     throw new Exception("Invalid solution name: " + solutionName);
                 }
                 File.WriteAllText( tempSolutionFilePath, contents);
-                throw new Exception("Not yet implemented");
+                string solnURL = wrapper.GetWorkflowDocLib();
+                if (solnURL == null)
+                {
+                    throw new Exception("Cannot get relative URI of Workflow document library!");
+                }
+                using (var httpClientHandler = new HttpClientHandler() { Credentials = wrapper.Credentials })
+                using (var client = new HttpClient(httpClientHandler))
+                {
+                    HttpResponseMessage response = client.PutAsync(solnURL + "/" + solutionName, new ByteArrayContent(File.ReadAllBytes(tempSolutionFilePath))).Result;
+                    response.EnsureSuccessStatusCode();
+                }
+                return true;
             }
             catch
             {
