@@ -2,9 +2,7 @@ using System;
 using System.Reflection;
 using System.ServiceModel;
 using Talberen.Common.SapConnectorApi.AutoLogon;
-using TaskList;
 using log4net;
-using GuiScriptingInterface;
 
 namespace ShuttleEngine
 {
@@ -104,7 +102,7 @@ namespace ShuttleEngine
                 // is set, then the QOP number.
                 ConnectionString += "<>" + this.UseSSO1 + "<>" + ((this.UseSSO1) ? this.SNCPartnerName : string.Empty) + "<>" + string.Empty + "<>" + ((this.UseSSO1 && !string.IsNullOrEmpty(this.SNC_MyName)) ? this.SNC_MyName : string.Empty) + "<>" + this.SNC_QOP.ToString();
                 ConnectionString += "<>" + "EPAuthScheme" + "<>" + this.EPAuthScheme.ToString();
-                if (EPAuthScheme == (int)AuthScheme.Siteminder)
+                if (EPAuthScheme == (int)Talberen.Common.SapConnectorApi.EPAuthScheme.Siteminder)
                 {
                     ConnectionString += CreateSiteMinderString(this.SMUrl, this.SMUser, this.SMPwd);
                 }
@@ -129,11 +127,11 @@ namespace ShuttleEngine
         {
             // Any EPAuthScheme value other than EP or Siteminder maps to "Normal".
             string strScheme = "Normal";
-            if (EPAuthScheme == (int)AuthScheme.EP)
+            if (EPAuthScheme == (int)Talberen.Common.SapConnectorApi.EPAuthScheme.EnterprisePortal)
             {
                 strScheme = "EP";
             }
-            else if (EPAuthScheme == (Int32)AuthScheme.Siteminder)
+            else if (EPAuthScheme == (Int32)Talberen.Common.SapConnectorApi.EPAuthScheme.Siteminder)
             {
                 strScheme = "SITEMINDER";
             }

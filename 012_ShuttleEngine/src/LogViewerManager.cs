@@ -12,17 +12,15 @@ namespace ShuttleEngine
     using System.ServiceModel;
     using System.Web.Security;
     using System.Web.Services;
-    using ShuttleConnector;
     using System.Reflection;
     using ShuttleEngine.Resource;
     using log4net;
     using ShuttleEngine.DataSources;
 	using ShuttleEngine.UtilityFiles;
 	using ShuttleEngine.AppOptions;
-	using ShuttleEngine.RalneDorSessionState;
     using System.Windows.Forms.VisualStyles;
     
-using ShuttleEngine.UtilityFiles.RalnedorEvents;
+using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 	    /// <summary>
 	    /// LogViewerManager Class is used to export, read or write date from .xml file. 
 	    /// </summary>
@@ -392,12 +390,12 @@ using ShuttleEngine.UtilityFiles.RalnedorEvents;
 	        {
 	            objLog.Debug("Exporting Data table");
 
-	            MsExcel mdsExcel = null;
+	            ExcelDataSource mdsExcel = null;
 
 	            try
 	            {
 	                //	Create excel datasource
-	                mdsExcel = new MsExcel();
+	                mdsExcel = new ExcelDataSource();
 	                // The strings passed in are shown as totals in the export. They are not
 	                // computed from the table.
 	                mdsExcel.ExportLogDataTable(mdtblLogViewer, strTotalTimeSaved,

@@ -21,7 +21,12 @@ namespace ShuttleEngine
             TxRunnerAddIn2007 = 5,
             TxRunnerAddIn2010 = 6,
 			TxRunnerAddIn2013 = 7,
-            others = 8
+            others = 8,
+            // Editions ranked from here up are checked with <= Premium and >= ProServer;
+            // ProServer and Basic are the server editions.
+            Premium = 9,
+            ProServer = 10,
+            Basic = 11
         }
 
         #endregion Enumerations

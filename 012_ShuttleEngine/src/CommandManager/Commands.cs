@@ -84,21 +84,21 @@ namespace ShuttleEngine.CommandManager
             // ones.
             row = GetOneMappingRow(pintDataSourceType, pshtRunMode);//Get a mapper row with common cells only.
             //TEXT CELLS//
-            row.Cells[(int)MapperCols.SlOrder].Value = this; // Populate order of sap command i.e. This. 
-            row.Cells[(int)MapperCols.RowType].Value = RowType; // Populate commands identifier. 
-            row.Cells[(int)MapperCols.Enabled].Value = Enable; // Populate commands enable value 
-            row.Cells[(int)MapperCols.AppExectext].Value = "ES"; // Population # ES text it does not have OS specific text. 
-            row.Cells[(int)MapperCols.Comment].Value = FreeText; // +CN comment value.
-            ((TextAndImageCell)row.Cells[(int)MapperCols.AppExectext]).IndentLevel = IndentLevel;
-            row.Cells[(int)MapperCols.Destination].Value = string.Empty; // Populate DataDestination  as empty as it does not have DataDestination. 
+            row.Cells[(int)MapperColName.ShtCmd].Value = this; // Populate order of sap command i.e. This. 
+            row.Cells[(int)MapperColName.RowType].Value = RowType; // Populate commands identifier. 
+            row.Cells[(int)MapperColName.Enable].Value = Enable; // Populate commands enable value 
+            row.Cells[(int)MapperColName.Screen_Expert].Value = "ES"; // Population # ES text it does not have OS specific text. 
+            row.Cells[(int)MapperColName.Notes].Value = FreeText; // +CN comment value.
+            ((TextAndImageCell)row.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
+            row.Cells[(int)MapperColName.MappedToValue_txt].Value = string.Empty; // Populate DataDestination  as empty as it does not have DataDestination. 
             
             //Set the cells read only where we do not needed to collect any information for processing the commands.
             SetReadOnlyCellsInMapperRow(row);
             
             //Only Set Read only property for dgvScript cells.
-            row.Cells[(int)MapperCols.Enabled].ReadOnly = true;
-            row.Cells[(int)MapperCols.Destination].ReadOnly = true;
-            row.Cells[(int)MapperCols.Destination].Value = string.Empty;
+            row.Cells[(int)MapperColName.Enable].ReadOnly = true;
+            row.Cells[(int)MapperColName.MappedToValue_txt].ReadOnly = true;
+            row.Cells[(int)MapperColName.MappedToValue_txt].Value = string.Empty;
 
             objLog.Debug("Returns mapper row : Success");
             return row;
@@ -118,7 +118,7 @@ namespace ShuttleEngine.CommandManager
             {
                 IndentLevel--;
             }
-            ((TextAndImageCell)pobjRow.Cells[(int)MapperCols.AppExectext]).IndentLevel = IndentLevel;
+            ((TextAndImageCell)pobjRow.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
             objLog.Debug("Setting Indent level : Success");
         }
 
@@ -126,8 +126,8 @@ namespace ShuttleEngine.CommandManager
         {
             switch (pColName)
             {
-                case (int)MapperCols.Enabled: Enable = (bool)pFormattedValue; break;
-                case (int)MapperCols.Comment: FreeText = pFormattedValue.ToString().Trim(); break;
+                case (int)MapperColName.Enable: Enable = (bool)pFormattedValue; break;
+                case (int)MapperColName.Notes: FreeText = pFormattedValue.ToString().Trim(); break;
             }
         }
 
@@ -145,7 +145,7 @@ namespace ShuttleEngine.CommandManager
             {
                 pstrScreenExpertText = string.Empty;
             }
-            pobjRow.Cells[(int)MapperCols.AppExectext].Value = pstrScreenExpertText;
+            pobjRow.Cells[(int)MapperColName.Screen_Expert].Value = pstrScreenExpertText;
         }
 
         protected override void EnableCmd(bool pblnValue)
@@ -232,19 +232,19 @@ namespace ShuttleEngine.CommandManager
             DataGridViewRow row = new DataGridViewRow();
             row = GetOneMappingRow(pintDataSourceType, pshtRunMode);
             //TEXT CELLS
-            row.Cells[(int)MapperCols.SlOrder].Value = this; //Populate order of sap command i.e. this.
-            row.Cells[(int)MapperCols.RowType].Value = RowType; //Populate commands identifier.
-            row.Cells[(int)MapperCols.Enabled].Value = Enable; //Populate commands enable value.
-            row.Cells[(int)MapperCols.AppExectext].Value = "EI"; //Population # EI text it does not have OS specific text.
-            row.Cells[(int)MapperCols.Comment].Value = FreeText; //+CN comment value.
-            ((TextAndImageCell)row.Cells[(int)MapperCols.AppExectext]).IndentLevel = IndentLevel;
-            row.Cells[(int)MapperCols.RowType].Value = RowType; //Populate commands identifier.
-            row.Cells[(int)MapperCols.Destination].Value = string.Empty; //Populate DataDestination  as empty as it does not have DataDestination.
+            row.Cells[(int)MapperColName.ShtCmd].Value = this; //Populate order of sap command i.e. this.
+            row.Cells[(int)MapperColName.RowType].Value = RowType; //Populate commands identifier.
+            row.Cells[(int)MapperColName.Enable].Value = Enable; //Populate commands enable value.
+            row.Cells[(int)MapperColName.Screen_Expert].Value = "EI"; //Population # EI text it does not have OS specific text.
+            row.Cells[(int)MapperColName.Notes].Value = FreeText; //+CN comment value.
+            ((TextAndImageCell)row.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
+            row.Cells[(int)MapperColName.RowType].Value = RowType; //Populate commands identifier.
+            row.Cells[(int)MapperColName.MappedToValue_txt].Value = string.Empty; //Populate DataDestination  as empty as it does not have DataDestination.
 
             //Set the cells read only where we do not needed to collect any information for processing the commands.
             SetReadOnlyCellsInMapperRow(row);
             
-            row.Cells[(int)MapperCols.Enabled].ReadOnly = true;
+            row.Cells[(int)MapperColName.Enable].ReadOnly = true;
             objLog.Debug("Returns mapper row : Success");
             return row;
         }
@@ -260,7 +260,7 @@ namespace ShuttleEngine.CommandManager
             {
                 IndentLevel--;
             }
-            ((TextAndImageCell)pobjRow.Cells[(int)MapperCols.AppExectext]).IndentLevel = IndentLevel;
+            ((TextAndImageCell)pobjRow.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
             objLog.Debug("Setting Indent level : Success");
         }
 
@@ -268,8 +268,8 @@ namespace ShuttleEngine.CommandManager
         {
             switch (pColName)
             {
-                case (int)MapperCols.Enabled: Enable = (bool)pFormattedValue; break;
-                case (int)MapperCols.Comment: FreeText = pFormattedValue.ToString().Trim(); break;
+                case (int)MapperColName.Enable: Enable = (bool)pFormattedValue; break;
+                case (int)MapperColName.Notes: FreeText = pFormattedValue.ToString().Trim(); break;
             }
         }
 
@@ -287,7 +287,7 @@ namespace ShuttleEngine.CommandManager
             {
                 pstrScreenExpertText = string.Empty;
             }
-            pobjRow.Cells[(int)MapperCols.AppExectext].Value = pstrScreenExpertText;
+            pobjRow.Cells[(int)MapperColName.Screen_Expert].Value = pstrScreenExpertText;
         }
 
         protected override void EnableCmd(bool pblnValue)

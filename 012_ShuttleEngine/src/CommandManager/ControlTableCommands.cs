@@ -8,7 +8,6 @@ using ObjShuttleControl = DalbeTia.Proxies.SAPContext;
 using ShuttleResource = ShuttleEngine.Resource.ShuttleResource;
 using Logger = log4net.ILog;
 using LogManager = log4net.LogManager;
-using ShuttleEngine.CommandManager.MapperOperations;
 
 namespace ShuttleEngine.CommandManager
 {

@@ -5,7 +5,6 @@ using ShuttleEngine.ShuttleFile;
 using System.Windows.Forms;
 using ShuttleEngine.UtilityFiles;
 using ShuttleEngine.ExtendedControls;
-using ShuttleEngine.ExceptionManager;
 using log4net;
 using System.Xml.Linq;
 using System.Reflection;
@@ -491,32 +490,32 @@ namespace ShuttleEngine.CommandManager
 
             objRow = GetOneMappingRow(pintDataSourceType, pshtRunMode);
             // Save this object in hidden column
-            objRow.Cells[(int)enumMapperColumnNumbers.CMD_OBJ].Value = this;
-            objRow.Cells[(int)enumMapperColumnNumbers.ENABLE_ROW].Value = Enable;
-            objRow.Cells[(int)enumMapperColumnNumbers.ROW_TYPE].Value = RowType;
-            objRow.Cells[(int)enumMapperColumnNumbers.INTERNAL_NAME].Value = string.Empty;
+            objRow.Cells[(int)MapperColName.ShtCmd].Value = this;
+            objRow.Cells[(int)MapperColName.Enable].Value = Enable;
+            objRow.Cells[(int)MapperColName.RowType].Value = RowType;
+            objRow.Cells[(int)MapperColName.FldName].Value = string.Empty;
             
-            objRow.Cells[(int)enumMapperColumnNumbers.DISPLAY_TEXT].Value = "DO";
-            objRow.Cells[(int)enumMapperColumnNumbers.NOTE].Value = FreeText;
-            ((TextAndImageCell)objRow.Cells[(int)enumMapperColumnNumbers.DISPLAY_TEXT]).IndentLevel = IndentLevel;
+            objRow.Cells[(int)MapperColName.Screen_Expert].Value = "DO";
+            objRow.Cells[(int)MapperColName.Notes].Value = FreeText;
+            ((TextAndImageCell)objRow.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
             if (_cellBased == true)
             {
                 if (_idBased == true)
-                    objRow.Cells[(int)enumMapperColumnNumbers.COLUMN_ATTR].Value = string.Empty;
+                    objRow.Cells[(int)MapperColName.MappedToValue_txt].Value = string.Empty;
                 else
                 {
                     // An end row of "0" means the loop runs to the end of the column. It is
                     // written that way by RangeOfRows when no row count is given.
                     String strEndxl = EndRowXL == "0" ? "End of Col" : EndRowXL;
-                    objRow.Cells[(int)enumMapperColumnNumbers.COLUMN_ATTR].Value = "Row Range " + StartRowXL + ":" + strEndxl;
+                    objRow.Cells[(int)MapperColName.MappedToValue_txt].Value = "Row Range " + StartRowXL + ":" + strEndxl;
                 }
             }
             else
-                objRow.Cells[(int)enumMapperColumnNumbers.COLUMN_ATTR].Value = string.Empty;
+                objRow.Cells[(int)MapperColName.MappedToValue_txt].Value = string.Empty;
 
             //- set the readonly flag of celss
             SetReadOnlyCellsInMapperRow(objRow);
-            objRow.Cells[(int)enumMapperColumnNumbers.ENABLE_ROW].ReadOnly = true;
+            objRow.Cells[(int)MapperColName.Enable].ReadOnly = true;
             objLog.Debug("Setting Mapper row properties and returns it : Success");
             return objRow;
         }
@@ -539,7 +538,7 @@ namespace ShuttleEngine.CommandManager
             else
                 IndentLevel = IndentLevel - 1;
 
-            ((TextAndImageCell)pobjRow.Cells[(int)enumMapperColumnNumbers.DISPLAY_TEXT]).IndentLevel = IndentLevel;
+            ((TextAndImageCell)pobjRow.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
             objLog.Debug("Setting Indent Level : Success");
         }
 
@@ -551,10 +550,10 @@ namespace ShuttleEngine.CommandManager
         {
             switch (pColName)
             {
-                case (int)enumMapperColumnNumbers.ENABLE_ROW:
+                case (int)MapperColName.Enable:
                     Enable = (Boolean)pFormattedValue;
                     break;
-                case (int)enumMapperColumnNumbers.NOTE:
+                case (int)MapperColName.Notes:
                     FreeText = pFormattedValue.ToString().Trim();
                     break;
             }
@@ -574,7 +573,7 @@ namespace ShuttleEngine.CommandManager
             {
                 pstrScreenExpertText = string.Empty;
             }
-            pobjRow.Cells[(int)enumMapperColumnNumbers.DISPLAY_TEXT].Value = pstrScreenExpertText;
+            pobjRow.Cells[(int)MapperColName.Screen_Expert].Value = pstrScreenExpertText;
         }
 
 
@@ -1366,6 +1365,23 @@ namespace ShuttleEngine.CommandManager
         public override string ToString()
         {
             return null;
+        }
+
+        /// <summary>
+        /// The ranges as [n, 2] start and end rows. Ranges are separated by commas; an end of 0
+        /// means the end of the column.
+        /// </summary>
+        public long[,] GetRangeArray()
+        {
+            string[] strRanges = _range.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            long[,] lngRangeArray = new long[strRanges.Length, 2];
+            for (int intIndex = 0; intIndex < strRanges.Length; intIndex++)
+            {
+                string[] strRows = strRanges[intIndex].Split(':');
+                lngRangeArray[intIndex, 0] = Convert.ToInt64(strRows[0].Trim());
+                lngRangeArray[intIndex, 1] = strRows.Length > 1 ? Convert.ToInt64(strRows[1].Trim()) : 0;
+            }
+            return lngRangeArray;
         }
         #endregion
         #endregion

@@ -8,11 +8,10 @@ using System.Xml.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
-using ShuttleEngine.shuttle;
-using ShuttleEngine.FuncLib;
 using log4net;
 using System.Reflection;
 using ShuttleEngine.AppOptions;
+using ShuttleEngine.UtilityFiles;
 
 namespace ShuttleEngine.CommandManager
 {
@@ -213,9 +212,9 @@ namespace ShuttleEngine.CommandManager
 
             // Each branch sets TxScript.DataChanged only when the trimmed value really differs,
             // ignoring case, so a change of case alone is neither stored nor flagged.
-            switch ((EnuColName)pColName)
+            switch (pColName)
             {
-                case EnuColName.SrcType:
+                case MapperColName.MappingType:
                     // Enum.Parse expects the enum name, because the grid cell holds
                     // MappingType.ToString(); an unknown name throws ArgumentException.
                     EnuMappingType mappingType = (EnuMappingType)Enum.Parse(typeof(EnuMappingType), pFormattedValue.ToString());
@@ -225,14 +224,14 @@ namespace ShuttleEngine.CommandManager
                         TxScript.DataChanged = true;
                     }
                     break;
-                case EnuColName.DataSource:
+                case MapperColName.MappedToValue_txt:
                     if (string.Compare(docField.MappedColName, pFormattedValue.ToString().Trim(), StringComparison.InvariantCultureIgnoreCase) != 0)
                     {
                         docField.MappedColName = pFormattedValue.ToString().Trim();
                         TxScript.DataChanged = true;
                     }
                     break;
-                case EnuColName.FreeText:
+                case MapperColName.Notes:
                     if (string.Compare(docField.FreeText, pFormattedValue.ToString().Trim(), StringComparison.InvariantCultureIgnoreCase) != 0)
                     {
                         docField.FreeText = pFormattedValue.ToString().Trim();
@@ -241,12 +240,12 @@ namespace ShuttleEngine.CommandManager
                     break;
                 // These columns are read-only in the grid, so edits to them are ignored here as
                 // well.
-                case EnuColName.SapFieldName:
-                case EnuColName.FieldName:
-                case EnuColName.FieldType:
+                case MapperColName.FieldLength:
+                case MapperColName.FldName:
+                case MapperColName.FieldType:
                     // Do nothing as we cant let the user change these fields.
                     break;
-                case EnuColName.FieldDesc:
+                case MapperColName.FldDesc:
                     if(string.Compare(docField.Description, pFormattedValue.ToString().Trim(), StringComparison.InvariantCultureIgnoreCase) != 0)
                     {
                         docField.Description = pFormattedValue.ToString().Trim();
@@ -269,13 +268,13 @@ namespace ShuttleEngine.CommandManager
         {
                 // Only SrcType and DataSource are answered; every other column gives null. First()
                 // throws InvalidOperationException if no field has this name.
-                switch ((EnuColName)pColName)
+                switch (pColName)
                 {
-                    case EnuColName.SrcType:
+                    case MapperColName.MappingType:
                         return (from x in _docUploadObject.ObjectFields
                                 where x.Name.Equals(pstrFieldName, StringComparison.InvariantCultureIgnoreCase)
                                 select x).First().MappingType;
-                    case EnuColName.DataSource:
+                    case MapperColName.MappedToValue_txt:
                         return (from x in _docUploadObject.ObjectFields
                                 where x.Name.Equals(pstrFieldName, StringComparison.InvariantCultureIgnoreCase)
                                 select x).First().MappedColName ?? string.Empty;
@@ -330,16 +329,16 @@ namespace ShuttleEngine.CommandManager
             gridRow = GetOneMappingRow(0, 0);
             // The Command cell keeps a reference back to this command, so that grid edits can be
             // routed to WriteMapperRow.
-            gridRow.Cells[(int)EnuColName.Command].Value = this;
-            gridRow.Cells[(int)EnuColName.CmdType].Value = EnuRowType.DOCUMENT_UPLOAD;//cmdtype contains the enum for SAP commands.
-            gridRow.Cells[(int)EnuColName.Enable].Value = Enable;
-            gridRow.Cells[(int)EnuColName.SrcType].Value = docField.MappingType.ToString();
-            gridRow.Cells[(int)EnuColName.DataSource].Value = docField.MappedColName;
-            gridRow.Cells[(int)EnuColName.FieldName].Value = docField.Name;
-            gridRow.Cells[(int)EnuColName.FieldDesc].Value = docField.Description;
-            gridRow.Cells[(int)EnuColName.FreeText].Value = docField.FreeText;
+            gridRow.Cells[(int)MapperColName.ShtCmd].Value = this;
+            gridRow.Cells[(int)MapperColName.RowType].Value = EnuRowType.DOCUMENT_UPLOAD;//cmdtype contains the enum for SAP commands.
+            gridRow.Cells[(int)MapperColName.Enable].Value = Enable;
+            gridRow.Cells[(int)MapperColName.MappingType].Value = docField.MappingType.ToString();
+            gridRow.Cells[(int)MapperColName.MappedToValue_txt].Value = docField.MappedColName;
+            gridRow.Cells[(int)MapperColName.FldName].Value = docField.Name;
+            gridRow.Cells[(int)MapperColName.FldDesc].Value = docField.Description;
+            gridRow.Cells[(int)MapperColName.Notes].Value = docField.FreeText;
             SetReadOnlyCellsInDocUploadRow(gridRow);
-            gridRow.Cells[(int)EnuColName.Enable].ReadOnly = true;  // header and file notes enable checkbox is always disabled.
+            gridRow.Cells[(int)MapperColName.Enable].ReadOnly = true;  // header and file notes enable checkbox is always disabled.
             return gridRow;
         }
 
@@ -352,15 +351,15 @@ namespace ShuttleEngine.CommandManager
         {
             DataGridViewRow gridRow = new DataGridViewRow();
             // The header row uses its own cell layout instead of GetOneMappingRow, so cell order
-            // must stay in line with EnuColName.
+            // must stay in line with MapperColName.
             gridRow = ReadHeaderRow();
-            gridRow.Cells[(int)EnuColName.Command].Value = this;
-            gridRow.Cells[(int)EnuColName.CmdType].Value = EnuRowType.DOC_UPLOAD_HEADER;//cmdtype contains the enum for SAP commands.
-            gridRow.Cells[(int)EnuColName.Enable].Value = Enable;
+            gridRow.Cells[(int)MapperColName.ShtCmd].Value = this;
+            gridRow.Cells[(int)MapperColName.RowType].Value = EnuRowType.DOC_UPLOAD_HEADER;//cmdtype contains the enum for SAP commands.
+            gridRow.Cells[(int)MapperColName.Enable].Value = Enable;
             // The header shows no field name; its Description and FreeText are the editable parts.
-            gridRow.Cells[(int)EnuColName.FieldName].Value = string.Empty;
-            gridRow.Cells[(int)EnuColName.FieldDesc].Value = docField.Description;
-            gridRow.Cells[(int)EnuColName.FreeText].Value = docField.FreeText;
+            gridRow.Cells[(int)MapperColName.FldName].Value = string.Empty;
+            gridRow.Cells[(int)MapperColName.FldDesc].Value = docField.Description;
+            gridRow.Cells[(int)MapperColName.Notes].Value = docField.FreeText;
             SetReadOnlyCellsInDocUploadHeaderRow(gridRow);
             return gridRow;
         }
@@ -374,19 +373,19 @@ namespace ShuttleEngine.CommandManager
         {
             objLog.Debug("disabling cells of construct rows in mapping grid");
 
-            pobjRow.Cells[(int)EnuColName.CmdNo].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.SrcIndicator].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.DestIndicator].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.FieldName].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.FieldDesc].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.LineNo].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.Screen_Basic].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.Screen_Expert].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.FldName].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.FldDesc].ReadOnly = true;
             
             // Only SrcType, DataSource and FreeText can be edited on a field row. These are
             // exactly the columns that WriteMapperRow stores.
-            pobjRow.Cells[(int)EnuColName.SrcType].ReadOnly = false;
-            pobjRow.Cells[(int)EnuColName.DataSource].ReadOnly = false;
-            pobjRow.Cells[(int)EnuColName.SapFieldName].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.FreeText].ReadOnly = false;
-            pobjRow.Cells[(int)EnuColName.FieldType].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.MappingType].ReadOnly = false;
+            pobjRow.Cells[(int)MapperColName.MappedToValue_txt].ReadOnly = false;
+            pobjRow.Cells[(int)MapperColName.FieldLength].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.Notes].ReadOnly = false;
+            pobjRow.Cells[(int)MapperColName.FieldType].ReadOnly = true;
 
         }
 
@@ -398,20 +397,20 @@ namespace ShuttleEngine.CommandManager
         {
             objLog.Debug("disabling cells of construct rows in mapping grid");
 
-            pobjRow.Cells[(int)EnuColName.CmdNo].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.SrcIndicator].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.DestIndicator].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.FieldName].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.LineNo].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.Screen_Basic].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.Screen_Expert].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.FldName].ReadOnly = true;
             // In the header, unlike field rows, the description can be edited and the mapping
             // source cannot.
-            pobjRow.Cells[(int)EnuColName.FieldDesc].ReadOnly = false;
+            pobjRow.Cells[(int)MapperColName.FldDesc].ReadOnly = false;
 
-            pobjRow.Cells[(int)EnuColName.SrcType].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.DataSource].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.SapFieldName].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.FreeText].ReadOnly = false;
-            pobjRow.Cells[(int)EnuColName.FieldType].ReadOnly = true;
-            pobjRow.Cells[(int)EnuColName.Enable].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.MappingType].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.MappedToValue_txt].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.FieldLength].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.Notes].ReadOnly = false;
+            pobjRow.Cells[(int)MapperColName.FieldType].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.Enable].ReadOnly = true;
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.Collections;
 using System.Linq;
 
-using ShuttleEngine.FuncLib;
 using ShuttleEngine.CommandManager;
 using ShuttleEngine.ShuttleFile;
 using ShuttleEngine.AppOptions;

@@ -25,7 +25,30 @@ namespace ShuttleEngine.CommandManager
     /// </summary>
     MsExcel,
     MSAccess,
-    XmlForms
+    XmlForms,
+    GoogleSheet,
+    BW
+  }
+
+  /// <summary>
+  /// The values of the RunMode command.
+  /// </summary>
+  public enum RunModeConstants
+  {
+    NonBatch,
+    Batch,
+    GUIScripting,
+    Bapi,
+    WFM
+  }
+
+  /// <summary>
+  /// The run modes of a converted DataLoader file, as RunMode values.
+  /// </summary>
+  public enum EnuRunMode
+  {
+    Step = RunModeConstants.NonBatch,
+    Show = RunModeConstants.Batch
   }
 
   /// <summary>
@@ -38,7 +61,8 @@ namespace ShuttleEngine.CommandManager
     /// </summary>
     FIXEDVALUEUPLOAD,
     UPLOADFROMDS,
-    READFROMSAP
+    READFROMSAP,
+    SKIP
   }
 
   /// <summary>
@@ -80,7 +104,8 @@ namespace ShuttleEngine.CommandManager
   {
     Native,
     Single,
-    Multiple
+    Multiple,
+    None
   }
 
   /// <summary>
@@ -89,6 +114,9 @@ namespace ShuttleEngine.CommandManager
   public enum MappingPatternType
   {
     ColumnBased,
-    CellBased
+    CellBased,
+    RowBased,
+    RangeBased,
+    PostBlock
   }
 }

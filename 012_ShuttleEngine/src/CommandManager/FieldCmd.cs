@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Globalization;
-using ShuttleEngine.Common;
 using ShuttleEngine.Resource;
 using ShuttleEngine.UtilityFiles;
 using System.IO;
@@ -887,32 +886,32 @@ namespace ShuttleEngine.CommandManager
             objLog.Debug("Setting Mapper row properties and returns mapper row");
             DataGridViewRow objMapperRow = new DataGridViewRow();
             objMapperRow = GetOneMappingRow(pintDataSourceType, pshtRunMode);
-            objMapperRow.Cells[(int)EnuOrder.COMMAND].Value = this;
-            objMapperRow.Cells[(int)EnuOrder.ROWTYPE].Value = RowType;
-            objMapperRow.Cells[(int)EnuOrder.DISABLE].Value = Enable;
-            objMapperRow.Cells[(int)EnuOrder.MAPPINGTYPE].Value = _mappingType.ToString();
-            objMapperRow.Cells[(int)EnuOrder.MAPPEDVALUE].Value = _mappedToValue;
-            objMapperRow.Cells[(int)EnuOrder.FIELDNAME].Value = _fieldName;
-            objMapperRow.Cells[(int)EnuOrder.DESCRIPTION].Value = _description;
-            objMapperRow.Cells[(int)EnuOrder.FREETEXT].Value = FreeText;
-            objMapperRow.Cells[(int)EnuOrder.USERDEFINEDFIELD].Value = this.UserDefinedFieldType;
-            ((ExtendedControls.TextAndImageCell)objMapperRow.Cells[(int)EnuOrder.COLLAPSEBUTTON]).IndentLevel = IndentLevel;
+            objMapperRow.Cells[(int)MapperColName.ShtCmd].Value = this;
+            objMapperRow.Cells[(int)MapperColName.RowType].Value = RowType;
+            objMapperRow.Cells[(int)MapperColName.Enable].Value = Enable;
+            objMapperRow.Cells[(int)MapperColName.MappingType].Value = _mappingType.ToString();
+            objMapperRow.Cells[(int)MapperColName.MappedToValue_txt].Value = _mappedToValue;
+            objMapperRow.Cells[(int)MapperColName.FldName].Value = _fieldName;
+            objMapperRow.Cells[(int)MapperColName.FldDesc].Value = _description;
+            objMapperRow.Cells[(int)MapperColName.Notes].Value = FreeText;
+            objMapperRow.Cells[(int)MapperColName.FieldType].Value = this.UserDefinedFieldType;
+            ((ExtendedControls.TextAndImageCell)objMapperRow.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
             // The looping checkbox is editable only for data-source uploads inside a do-while
             // block.
             if (pshtCntDoWhile > 0)
             {
                 if (_mappingType == EnuMappingType.UPLOADFROMDS)
                 {
-                    objMapperRow.Cells[(int)EnuOrder.LOOPINGROW].ReadOnly = false;
+                    objMapperRow.Cells[(int)MapperColName.LoopXL].ReadOnly = false;
                 }
                 else
                 {
-                    objMapperRow.Cells[(int)EnuOrder.LOOPINGROW].ReadOnly = true;
+                    objMapperRow.Cells[(int)MapperColName.LoopXL].ReadOnly = true;
                 }
             }
             else
             {
-                objMapperRow.Cells[(int)EnuOrder.LOOPINGROW].ReadOnly = true;
+                objMapperRow.Cells[(int)MapperColName.LoopXL].ReadOnly = true;
             }
 
             SetReadOnlyCellsInMapperRow(objMapperRow);
@@ -932,7 +931,7 @@ namespace ShuttleEngine.CommandManager
             {
                 IndentLevel = IndentLevel - 1;
             }
-            ((ExtendedControls.TextAndImageCell)pobjRow.Cells[(int)EnuOrder.COLLAPSEBUTTON]).IndentLevel = IndentLevel;
+            ((ExtendedControls.TextAndImageCell)pobjRow.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
             objLog.Debug("Setting Indent level : Success");
         }
 
@@ -960,7 +959,7 @@ namespace ShuttleEngine.CommandManager
                     DoIndentLevel = DoIndentLevel - 1;
                 }
             }
-            ((ExtendedControls.TextAndImageCell)pobjRow.Cells[(int)EnuOrder.COLLAPSEBUTTON]).IndentLevel = IndentLevel;
+            ((ExtendedControls.TextAndImageCell)pobjRow.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
             objLog.Debug("Setting Indent level : Success");
         }
 
@@ -969,10 +968,10 @@ namespace ShuttleEngine.CommandManager
             objLog.Debug("Update the changes made as per formatted value");
             switch (pColName)
             {
-                case (int)EnuOrder.DESCRIPTION:
+                case (int)MapperColName.FldDesc:
                     this.Description = pFormattedValue.ToString().Trim();
                     break;
-                case (int)EnuOrder.FIELDNAME:
+                case (int)MapperColName.FldName:
                     // The GUI script is rewritten before FieldName changes, because the rewrite
                     // needs the old name. If it throws, the name stays unchanged.
                     if (_guiScriptCommand.Length > 0)
@@ -992,7 +991,7 @@ namespace ShuttleEngine.CommandManager
                     }
                     this.FieldName = pFormattedValue.ToString().Trim();
                     break;
-                case (int)EnuOrder.MAPPINGTYPE:
+                case (int)MapperColName.MappingType:
                     // Unknown mapping names are ignored and the current type is kept.
                     switch (pFormattedValue.ToString().ToUpperInvariant())
                     {
@@ -1007,17 +1006,17 @@ namespace ShuttleEngine.CommandManager
                             break;
                     }
                     break;
-                case (int)EnuOrder.MAPPEDVALUE:
+                case (int)MapperColName.MappedToValue_txt:
                     this.MappedToValue = pFormattedValue.ToString();
                     break;
-                case (int)EnuOrder.FREETEXT:
+                case (int)MapperColName.Notes:
                     this.FreeText = pFormattedValue.ToString().Trim();
                     break;
-                case (int)EnuOrder.LOOPINGROW:
+                case (int)MapperColName.LoopXL:
                     // The cast assumes the looping and disable cells hold a bool.
                     Looping_Row = (bool)pFormattedValue;
                     break;
-                case (int)EnuOrder.DISABLE:
+                case (int)MapperColName.Enable:
                     Enable = (bool)pFormattedValue;
                     break;
             }
@@ -1064,10 +1063,10 @@ namespace ShuttleEngine.CommandManager
         protected internal override void SetReadOnlyCellsInMapperRow(DataGridViewRow pobjRow)
         {
             objLog.Debug("Setting Mapper row cells read only");
-            pobjRow.Cells[(int)EnuOrder.FLAG].ReadOnly = true;
-            pobjRow.Cells[(int)EnuOrder.ROWNO].ReadOnly = true;
-            pobjRow.Cells[(int)EnuOrder.COLLAPSEBUTTON].ReadOnly = true;
-            pobjRow.Cells[(int)EnuOrder.USERDEFINEDFIELD].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.Screen_Basic].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.LineNo].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.Screen_Expert].ReadOnly = true;
+            pobjRow.Cells[(int)MapperColName.FieldType].ReadOnly = true;
             objLog.Debug("Setting Mapper row cells read only : Success");
         }
 

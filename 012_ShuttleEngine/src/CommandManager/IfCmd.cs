@@ -4,11 +4,12 @@ using System.Security.Permissions;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using log4net;
-using DalbeTia.Proxies.SAPContext;
+using static DalbeTia.Proxies.SAPContext;
 using ShuttleEngine.DataSources;
 using ShuttleEngine.Resource;
 using ShuttleEngine.ShuttleFile;
 using ShuttleEngine.ExtendedControls;
+using ShuttleEngine.UtilityFiles;
 #endregion
 
 namespace ShuttleEngine.CommandManager
@@ -453,21 +454,21 @@ namespace ShuttleEngine.CommandManager
             
             DataGridViewRow objRow = new DataGridViewRow();
             objRow = GetOneMappingRow(pintDataSourceType, pshtRunMode);
-            objRow.Cells[(int)SureMapColumns.CommandObj].Value = this;
-            objRow.Cells[(int)SureMapColumns.RowType].Value = RowType;
-            objRow.Cells[(int)SureMapColumns.Enable].Value = Enable;
+            objRow.Cells[(int)MapperColName.ShtCmd].Value = this;
+            objRow.Cells[(int)MapperColName.RowType].Value = RowType;
+            objRow.Cells[(int)MapperColName.Enable].Value = Enable;
             // The Condition column shows "IF" for condition rows. WriteMapperRow(row, string)
             // toggles this same text.
-            objRow.Cells[(int)SureMapColumns.Condition].Value = "IF";
-            objRow.Cells[(int)SureMapColumns.DataField].Value = string.Empty;
-            objRow.Cells[(int)SureMapColumns.FreeText].Value = FreeText;
-            ((TextAndImageCell)objRow.Cells[(int)SureMapColumns.Condition]).IndentLevel = IndentLevel;
-            objRow.Cells[(int)SureMapColumns.Value].Value = string.Empty;
+            objRow.Cells[(int)MapperColName.Screen_Expert].Value = "IF";
+            objRow.Cells[(int)MapperColName.FldName].Value = string.Empty;
+            objRow.Cells[(int)MapperColName.Notes].Value = FreeText;
+            ((TextAndImageCell)objRow.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
+            objRow.Cells[(int)MapperColName.MappedToValue_txt].Value = string.Empty;
             // Condition rows carry no value of their own, so the Value cell is locked.
-            objRow.Cells[(int)SureMapColumns.Value].ReadOnly = true;
+            objRow.Cells[(int)MapperColName.MappedToValue_txt].ReadOnly = true;
             SetReadOnlyCellsInMapperRow(objRow);
 
-            objRow.Cells[(int)SureMapColumns.Enable].ReadOnly = true;
+            objRow.Cells[(int)MapperColName.Enable].ReadOnly = true;
             objLog.Debug("Returns mapper row : Success");
             
             return objRow;
@@ -484,7 +485,7 @@ namespace ShuttleEngine.CommandManager
             else
                 IndentLevel--;
 
-            ((TextAndImageCell)(pobjRow.Cells[(int)SureMapColumns.Condition])).IndentLevel = IndentLevel;
+            ((TextAndImageCell)(pobjRow.Cells[(int)MapperColName.Screen_Expert])).IndentLevel = IndentLevel;
             objLog.Debug("Setting Indent level : Success");
         }
 
@@ -499,10 +500,10 @@ namespace ShuttleEngine.CommandManager
         {
             switch (pColName)
             {
-                case (int)SureMapColumns.Enable:
+                case (int)MapperColName.Enable:
                     Enable = (bool)pFormattedValue;
                     break;
-                case (int)SureMapColumns.FreeText:
+                case (int)MapperColName.Notes:
                     // Free text is stored trimmed. The Enable value must be a boolean, or the cast
                     // throws.
                     FreeText = pFormattedValue.ToString().Trim();
@@ -524,7 +525,7 @@ namespace ShuttleEngine.CommandManager
             else
                 pstrScreenExpertText = String.Empty;
 
-            pobjRow.Cells[(int)SureMapColumns.Condition].Value = pstrScreenExpertText;
+            pobjRow.Cells[(int)MapperColName.Screen_Expert].Value = pstrScreenExpertText;
         }
 
         #endregion

@@ -5,11 +5,12 @@ using System.Security.Permissions;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using log4net;
-using DalbeTia.Proxies.SAPContext;
+using static DalbeTia.Proxies.SAPContext;
 using ShuttleEngine.DataSources;
 using ShuttleEngine.Resource;
 using ShuttleEngine.ShuttleFile;
 using ShuttleEngine.ExtendedControls;
+using ShuttleEngine.UtilityFiles;
 
 #endregion
 
@@ -126,23 +127,23 @@ namespace ShuttleEngine.CommandManager
             // applies to that row.
             objRow = GetOneMappingRow(pintDataSourceType, pshtRunMode);
 
-            objRow.Cells[(int)SureMapColumns.CommandObj].Value = this;
-            objRow.Cells[(int)SureMapColumns.RowType].Value = RowType;
-            objRow.Cells[(int)SureMapColumns.Enable].Value = Enable;
-            objRow.Cells[(int)SureMapColumns.ScreenField].Value = string.Empty;
+            objRow.Cells[(int)MapperColName.ShtCmd].Value = this;
+            objRow.Cells[(int)MapperColName.RowType].Value = RowType;
+            objRow.Cells[(int)MapperColName.Enable].Value = Enable;
+            objRow.Cells[(int)MapperColName.Screen_Basic].Value = string.Empty;
             // The Condition column shows "LO" for loop rows. WriteMapperRow(row, string) toggles
             // this same text.
-            objRow.Cells[(int)SureMapColumns.Condition].Value = "LO";
-            objRow.Cells[(int)SureMapColumns.FreeText].Value = FreeText;
-            objRow.Cells[(int)SureMapColumns.Value].Value = string.Empty;
-            ((TextAndImageCell)objRow.Cells[(int)SureMapColumns.Condition]).IndentLevel = IndentLevel;
+            objRow.Cells[(int)MapperColName.Screen_Expert].Value = "LO";
+            objRow.Cells[(int)MapperColName.Notes].Value = FreeText;
+            objRow.Cells[(int)MapperColName.MappedToValue_txt].Value = string.Empty;
+            ((TextAndImageCell)objRow.Cells[(int)MapperColName.Screen_Expert]).IndentLevel = IndentLevel;
 
             // The base read-only rules run first. Enable and CommandObj are locked afterwards, so
             // they stay read-only whatever the base sets.
             SetReadOnlyCellsInMapperRow(objRow);
 
-            objRow.Cells[(int)SureMapColumns.Enable].ReadOnly = true;
-            objRow.Cells[(int)SureMapColumns.CommandObj].ReadOnly = true;
+            objRow.Cells[(int)MapperColName.Enable].ReadOnly = true;
+            objRow.Cells[(int)MapperColName.ShtCmd].ReadOnly = true;
 
             objLog.Debug("Returns mapper row : Success");     
             return objRow;
@@ -161,7 +162,7 @@ namespace ShuttleEngine.CommandManager
             else
                 IndentLevel--;
 
-            ((TextAndImageCell)(pobjRow.Cells[(int) SureMapColumns.Condition])).IndentLevel = IndentLevel;
+            ((TextAndImageCell)(pobjRow.Cells[(int) MapperColName.Screen_Expert])).IndentLevel = IndentLevel;
             objLog.Debug("Setting Indent level : Success");
         }
 
@@ -178,10 +179,10 @@ namespace ShuttleEngine.CommandManager
             // ignored. The Enable value must be a boolean, or the cast throws.
             switch (pColName)
             {
-                case (int)SureMapColumns.Enable:
+                case (int)MapperColName.Enable:
                     Enable = (bool)pFormattedValue;
                     break;
-                case (int)SureMapColumns.FreeText:
+                case (int)MapperColName.Notes:
                     // Free text is stored trimmed, so leading and trailing spaces typed in the
                     // grid are dropped.
                     FreeText = pFormattedValue.ToString().Trim();
@@ -203,7 +204,7 @@ namespace ShuttleEngine.CommandManager
             else
                 pstrScreenExpertText = String.Empty;
 
-            pobjRow.Cells[(int)SureMapColumns.Condition].Value = pstrScreenExpertText;
+            pobjRow.Cells[(int)MapperColName.Screen_Expert].Value = pstrScreenExpertText;
         }
 
         #endregion

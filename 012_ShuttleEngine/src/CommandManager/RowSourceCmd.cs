@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using ShuttleEngine.UtilityFiles;
-using ShuttleEngine.Connector;
 
 namespace ShuttleEngine.CommandManager
 {

@@ -144,7 +144,7 @@ namespace ShuttleEngine.CommandManager
         /// <summary>
         /// Gets or sets a value of the field _rowType
         /// </summary>
-        public ShuttleEngine.ShuttleFile.EnuRowType RowType
+        public EnuRowType RowType
         {
             get { return _rowType; }
             set

@@ -7,7 +7,7 @@ using System.IO;
 using System.Windows.Forms;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.CommandManager;
-using ShuttleEngine.ShuttleFile.TxScript;
+using static ShuttleEngine.ShuttleFile.TxScript;
 using SpreadsheetGear.Windows.Forms;
 using ShuttleEngine.UtilityFiles;
 
@@ -555,7 +555,7 @@ namespace ShuttleEngine.DataSources
         {
         }
 
-        public virtual string AddExtension(string strFilename, MsExcel.FileType fileType)
+        public virtual string AddExtension(string strFilename, ExcelDataSource.FileType fileType)
         {
             return string.Empty;
         }

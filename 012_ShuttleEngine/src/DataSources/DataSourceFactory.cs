@@ -4,10 +4,8 @@ using Google.GData.Client;
 using Google.GData.Spreadsheets;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.CommandManager;
-using ShuttleEngine.ShuttleFile.TxScript;
+using static ShuttleEngine.ShuttleFile.TxScript;
 using ShuttleEngine.UtilityFiles;
-using ShuttleEngine.UtilityFiles.Crypting.Globals;
-using ShuttleEngine.UtilityFiles.Viewers;
 
 namespace ShuttleEngine.DataSources
 {
@@ -34,7 +32,7 @@ namespace ShuttleEngine.DataSources
                         if (ApplicationOptions.Instance.IsWebServiceCall == false)
                         {
 
-                            objDS = new MsExcel(ref mTxRfilename);
+                            objDS = new ExcelDataSource(ref mTxRfilename);
 
 
                         }
@@ -51,17 +49,17 @@ namespace ShuttleEngine.DataSources
                 case 1:
                     // Access, XML forms and the online spreadsheet throw for ProServer and any
                     // edition ranked above it. This check runs before a handler is constructed.
-                    if (TxApp.ApplicationEdition >= ApplicationEdition.ProServer)
+                    if (TxApp.ApplicationEdition >= TxApp.Edition.ProServer)
                         throw new Exception(Resource.ShuttleResource.IDS_MapToAccess);
                     objDS = new MsAccess(ref mTxRfilename);
                     break;
                 case 2:
-                    if (TxApp.ApplicationEdition >= ApplicationEdition.ProServer)
+                    if (TxApp.ApplicationEdition >= TxApp.Edition.ProServer)
                         throw new Exception(Resource.ShuttleResource.IDS_MapToXmlForm);
                     objDS = new XmlForms(ref mTxRfilename);
                     break;
                 case 3:
-                    if (TxApp.ApplicationEdition >= ApplicationEdition.ProServer)
+                    if (TxApp.ApplicationEdition >= TxApp.Edition.ProServer)
                         throw new Exception(Resource.ShuttleResource.IDS_MapToGoogleSpreadsheetForm);
                     // A null service is rejected here rather than being handed to the constructor.
                     if (objGoogleService == null)
@@ -69,7 +67,7 @@ namespace ShuttleEngine.DataSources
                     objDS = new GoogleSpreadSheet(mTxRfilename, objGoogleService);
                     break;
                 default:
-                    objDS = new MsExcel(ref mTxRfilename);
+                    objDS = new ExcelDataSource(ref mTxRfilename);
                     break;
             }
             return objDS;

@@ -13,9 +13,8 @@ using DalbeTia.Common;
 using SpreadsheetGear.Windows.Forms;
 using ShuttleEngine.CommandManager;
 using ShuttleEngine.ShuttleFile;
-using ShuttleEngine.ShuttleFile.TxScript;
+using static ShuttleEngine.ShuttleFile.TxScript;
 using ShuttleEngine.UtilityFiles;
-using ShuttleEngine.UtilityFiles.ADOConnection;
 using ShuttleEngine.Resource;
 
 namespace ShuttleEngine.DataSources
@@ -270,7 +269,7 @@ namespace ShuttleEngine.DataSources
     /// <param name="strFilename">File name</param>
     /// <param name="fundFileType">File extension type</param>
     /// <returns>filename with extension</returns>
-    string AddExtension(string strFilename, MsExcel.FileType fileType);
+    string AddExtension(string strFilename, ExcelDataSource.FileType fileType);
 
     /// <summary>
     /// .

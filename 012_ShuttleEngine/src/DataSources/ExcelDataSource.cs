@@ -12,7 +12,7 @@ using System.Xml.Linq;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.CommandManager;
 using ShuttleEngine.Resource;
-using ShuttleEngine.ShuttleFile.TxScript;
+using static ShuttleEngine.ShuttleFile.TxScript;
 using ShuttleEngine.UtilityFiles;
 
 using log4net;
@@ -31,6 +31,13 @@ namespace ShuttleEngine.DataSources
             Preview,
             LaunchApplication,
             Publish_ralneDor
+        }
+
+        public enum FileType
+        {
+            Workbook,
+            Template,
+            TemplateOrWorkBook
         }
 
         protected const string FixedValue = "<#FIXED#>";
@@ -76,6 +83,20 @@ namespace ShuttleEngine.DataSources
             var handler1 = ExcelEditingMode;
             if (handler1 != null) handler1(null);
 
+        }
+
+        public ExcelDataSource(ref string pstrTxnFilename)
+            : this()
+        {
+            TxrFilename = pstrTxnFilename;
+        }
+
+        /// <summary>
+        ///     Rows are marked by colour (error mark type 0) rather than by prefix text only.
+        /// </summary>
+        public bool XLFormatingEnabled()
+        {
+            return mshtErrMarkType == 0;
         }
 
         #region abstract overrise or implment
@@ -1088,7 +1109,7 @@ namespace ShuttleEngine.DataSources
         {
         }
 
-        public override string AddExtension(string strFilename, MsExcel.FileType fileType)
+        public override string AddExtension(string strFilename, ExcelDataSource.FileType fileType)
         {
             return string.Empty;
         }
@@ -1713,7 +1734,7 @@ namespace ShuttleEngine.DataSources
             foreach (ShuttleCommand objBase in alstCommandList)
             {
                 enuRowtype = objBase.RowType;
-                if (objBase.Enable && enuRowtype >= EnuRowType.SAP_INFO_TITLE && enuRowtype <= EnuRowType.LIST_FIELDS)
+                if (objBase.Enable && enuRowtype >= EnuRowType.BDCCURSOR_ROW && enuRowtype <= EnuRowType.READFROMSAP_ROW)
                 {
                     var objField = (FieldCmd) objBase;
                     // Checkbox fields get no column. Every other enabled field takes the next
@@ -1884,8 +1905,8 @@ namespace ShuttleEngine.DataSources
                         .Where(objBaseCmd => objBaseCmd != null)
                         .Where(objBaseCmd => objBaseCmd.Enable))
                 {
-                    if (objBaseCmd.RowType > EnuRowType.SAP_INFO_TITLE &&
-                        objBaseCmd.RowType <= EnuRowType.LIST_FIELDS)
+                    if (objBaseCmd.RowType > EnuRowType.BDCCURSOR_ROW &&
+                        objBaseCmd.RowType <= EnuRowType.READFROMSAP_ROW)
                     {
                         objField = (FieldCmd) objBaseCmd;
                         if (objField.MappedToValue != null)

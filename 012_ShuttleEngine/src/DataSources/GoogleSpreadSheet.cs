@@ -11,7 +11,7 @@ using ShuttleEngine.Resource;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.UtilityFiles;
 using ShuttleEngine.CommandManager;
-using ShuttleEngine.ShuttleFile.TxScript;
+using static ShuttleEngine.ShuttleFile.TxScript;
 
 using Google.GData.Spreadsheets;
 using Google.GData.Client;
@@ -34,13 +34,6 @@ namespace ShuttleEngine.DataSources
         #endregion
 
         #region Public Vars and Enums
-
-        public enum FileType
-        {
-            Workbook,
-            Template,
-            TemplateOrWorkBook
-        }
 
         public enum SheetType
         {
@@ -1675,7 +1668,7 @@ namespace ShuttleEngine.DataSources
                     newEntry.Title = dataSourceName.Filename;
                     if (string.IsNullOrEmpty(GoogleDocsSaveFilePath))
                     {
-                        if (ObjSaveGoogleDocsType == SaveGoogleDocsType.received)
+                        if (ObjSaveGoogleDocsType == SaveGoogleDocsType.starred)
                         {
                             newEntry.DocumentEntry.IsStarred = true;
                         }

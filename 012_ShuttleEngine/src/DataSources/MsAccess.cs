@@ -14,7 +14,6 @@ using ShuttleEngine.CommandManager;
 using ShuttleEngine.AppOptions;
 using ADOX;
 using ShuttleEngine.ShuttleFile;
-using ShuttleEngine.Utilities;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;

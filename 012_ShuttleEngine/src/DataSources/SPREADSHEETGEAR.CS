@@ -14,7 +14,7 @@ using ShuttleEngine.CommandManager;
 using ShuttleEngine;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.ShuttleFile;
-using ShuttleEngine.ShuttleFile.TxScript;
+using static ShuttleEngine.ShuttleFile.TxScript;
 using ShuttleEngine.UtilityFiles;
 
 using SpreadsheetGear;
@@ -1039,15 +1039,15 @@ namespace ShuttleEngine.DataSources
             this.Save();
         }
 
-        public override string AddExtension(string strFilename, MsExcel.FileType fileType)
+        public override string AddExtension(string strFilename, ExcelDataSource.FileType fileType)
         {
 
             objLog.Debug("Adding appropriate extension to Excel file name");
-            MsExcel.FileType type = fileType;
+            ExcelDataSource.FileType type = fileType;
             switch (type)
             {
-                case MsExcel.FileType.Workbook:
-                case MsExcel.FileType.TemplateOrWorkBook:
+                case ExcelDataSource.FileType.Workbook:
+                case ExcelDataSource.FileType.TemplateOrWorkBook:
                     if ((int)AppOptions.ApplicationOptions.Instance.MsOfficeStructure.Version >= 12)
                     {
                         if (!strFilename.EndsWith(".xls", StringComparison.OrdinalIgnoreCase))

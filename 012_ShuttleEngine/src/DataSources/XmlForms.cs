@@ -9,10 +9,8 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using ShuttleEngine.AppOptions;
-using ShuttleEngine.BAL;
 using ShuttleEngine.CommandManager;
-using ShuttleEngine.Enums;
-using ShuttleEngine.ShuttleFile.TxScript;
+using static ShuttleEngine.ShuttleFile.TxScript;
 using log4net;
 
 namespace ShuttleEngine.DataSources

@@ -473,7 +473,7 @@ namespace ShuttleEngine.RenveLio
             {
                 TextReader textReader = null;
                 FieldCmd objFieldCmd = new FieldCmd();
-                MsExcel objMsExcel = null;
+                ExcelDataSource objMsExcel = null;
                 bool blnLoopingRow = false;
                 string[] objTinyFields = null;
                 string stream = null;
@@ -493,7 +493,7 @@ namespace ShuttleEngine.RenveLio
 
                 try
                 {
-                    objMsExcel = new MsExcel();
+                    objMsExcel = new ExcelDataSource();
                     objMsExcel.DataSourceName = mobjDLCommandList.DatasourceFileName;
                     objMsExcel.RowSource = mobjDLCommandList.RowSource;
 
@@ -757,7 +757,7 @@ namespace ShuttleEngine.RenveLio
             /// </summary>
             /// <param name="pintXLColumn"></param>
             /// <param name="objMsExcel"></param>
-            private void CheckAndAddDoWhileCmd(int pintXLColumn,MsExcel objMsExcel)
+            private void CheckAndAddDoWhileCmd(int pintXLColumn,ExcelDataSource objMsExcel)
             {
                 string strLineItemId = objMsExcel.Read(mobjDLCommandList.StartRow.Number + 1, pintXLColumn);
                 strLineItemId = strLineItemId.Trim();
@@ -794,7 +794,7 @@ namespace ShuttleEngine.RenveLio
             /// <param name="pintXLColumn"></param>
             /// <param name="objMsExcel"></param>
             /// <returns></returns>
-            private bool CheckAndAddLoopCmd(int pintXLColumn,MsExcel objMsExcel,FieldCmd objFieldCmd, bool pblnLoopingRow)
+            private bool CheckAndAddLoopCmd(int pintXLColumn,ExcelDataSource objMsExcel,FieldCmd objFieldCmd, bool pblnLoopingRow)
             {
                 bool blnLoopingCmdFound = false;
                 string readLoopEndDelimiter = objMsExcel.Read(mobjDLCommandList.StartRow.Number + 1, pintXLColumn);
@@ -1009,12 +1009,12 @@ namespace ShuttleEngine.RenveLio
                 pobjCommandList.Add(new SaveDSonRun("0", false));
                 pobjCommandList.Add(new TxVersion(System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString()));
                 pobjCommandList.Add(mobjDLCommandList.ProjectTitle);
-                pobjCommandList.Add(new DataSourceType((short)ShuttleEngine.CommandManager.EnuDataSourceType.EXCEL));
+                pobjCommandList.Add(new DataSourceType((short)ShuttleEngine.CommandManager.EnuDataSourceType.MsExcel));
                 pobjCommandList.Add(mobjDLCommandList.DatasourceFileName);
                 pobjCommandList.Add(mobjDLCommandList.RowSource);
                 pobjCommandList.Add(mobjDLCommandList.StartRow);
                 pobjCommandList.Add(mobjDLCommandList.StopAfterRow);
-                pobjCommandList.Add(new MappingPattern((short)ShuttleEngine.CommandManager.EnuMappingPatternType.OneStringORow));
+                pobjCommandList.Add(new MappingPattern((short)ShuttleEngine.CommandManager.MappingPatternType.ColumnBased));
                 pobjCommandList.Add(mobjDLCommandList.LogCol);
                 pobjCommandList.Add(mobjDLCommandList.SAPGuiReleaseNumber);
                 pobjCommandList.Add(new LaunchGUI(true));

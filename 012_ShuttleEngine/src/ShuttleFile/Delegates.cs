@@ -34,4 +34,35 @@ namespace ShuttleEngine.ShuttleFile
     Gui,
     Bapi
   }
+
+  /// <summary>
+  /// The format a script is saved in, as its open methods number it: C is schema 11 (Unicode),
+  /// E schema 10 (ANSI), D version 7.
+  /// </summary>
+  public enum ShuttleFileVersion : short
+  {
+    C = 1,
+    E = 2,
+    D = 3
+  }
+
+  /// <summary>
+  /// The format a script is saved in for each kind of caller.
+  /// </summary>
+  public enum EnuSavingFor : short
+  {
+    Converter = ShuttleFileVersion.C
+  }
+
+  /// <summary>
+  /// The recording modes of RecordingOptions.TxnMode, valued as the transaction modes they are
+  /// recorded with: BDC, CATT with controls, GUI scripting and WFM.
+  /// </summary>
+  public enum TransactionMode : short
+  {
+    SAPGui = DalbeTia.Common.TransactionModes.BDC,
+    CallTransaction = DalbeTia.Common.TransactionModes.CATTWITHCTRLS,
+    WAM = DalbeTia.Common.TransactionModes.SAPGui,
+    WAMGuiScripting = DalbeTia.Common.TransactionModes.WFM
+  }
 }

@@ -202,7 +202,7 @@ namespace ShuttleEngine.ShuttleFile
                 bool wfmFF = false;
                 // In WAM mode with the fire-fighter setting on, the RFC authorisation check is
                 // skipped.
-                if (pshtRecordingMode == (short)RecordInterface.enumTxnMode.WAM)
+                if (pshtRecordingMode == (short)TransactionMode.WAM)
                 {
                     if (ApplicationOptions.Instance.SapDefaults.UseFireFighter)
                     {
@@ -255,11 +255,11 @@ namespace ShuttleEngine.ShuttleFile
 
                 // Recording runs in-process for a 32 bit build, or for any mode other than WAM.
                 // Only a 64 bit build in WAM mode goes through the service.
-                if (_enuAssemblyType == AssemblyType._32_Bit || pshtRecordingMode != (short)RecordInterface.enumTxnMode.WAM)
+                if (_enuAssemblyType == AssemblyType._32_Bit || pshtRecordingMode != (short)TransactionMode.WAM)
                 {
                     DalbeTia.SapTransaction.TransactionFactory mobjTxnfactory = new DalbeTia.SapTransaction.TransactionFactory();
                     bool usingABAP4CallForGuiScripting = false;
-                    if (pshtRecordingMode == (short)RecordInterface.enumTxnMode.WAM)
+                    if (pshtRecordingMode == (short)TransactionMode.WAM)
                     {
                         usingABAP4CallForGuiScripting = ApplicationOptions.Instance.SapDefaults.UseAbap4CallforGuiScripting;
                     }
@@ -478,7 +478,7 @@ namespace ShuttleEngine.ShuttleFile
             if (ApplicationOptions.Instance.MsOfficeStructure == null)
             { ApplicationOptions.Instance.MsOfficeStructure = new MsOfficeStructure(TxApp.ApplicationEdition); }
             // Office 2007 or later gets an .xlsx name, and older versions get .xls.
-            if (ApplicationOptions.Instance.MsOfficeStructure.Version >= Version.Office12)
+            if (ApplicationOptions.Instance.MsOfficeStructure.Version >= MsOfficeStructure.XLVersion.XL2007)
             {
                 mobjCommandSet.AddCommand(new DatasourceNameCmd("Untitled.xlsx"));
             }

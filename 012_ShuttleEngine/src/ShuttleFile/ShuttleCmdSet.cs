@@ -2203,7 +2203,7 @@ namespace ShuttleEngine.ShuttleFile
                             {
                                 alstSyntaxError.Add(ShuttleResource.IDS_FileAttachmentSyntaxErr);
                             }
-                            else if (docFld.MappingType == EnuMappingType.UPLOADFROMDS && intDataSourceIndex == (int)DatasourceType.MSExcel)
+                            else if (docFld.MappingType == EnuMappingType.UPLOADFROMDS && intDataSourceIndex == (int)EnuDataSourceType.MsExcel)
                             {
                                 if (pobjDataSource.MappingPatternType == MappingPatternType.CellBased)
                                 {
@@ -2262,7 +2262,7 @@ namespace ShuttleEngine.ShuttleFile
                                 blnReadFromSAPFound = true;
                             }
 
-                            if (intDataSourceIndex == (int)DatasourceType.MSExcel)
+                            if (intDataSourceIndex == (int)EnuDataSourceType.MsExcel)
                             {
                                 // For Excel, range-based mapping and fields inside an open DO are
                                 // checked as columns. Cell-based fields outside any DO are checked
@@ -2324,7 +2324,7 @@ namespace ShuttleEngine.ShuttleFile
                                     }
                                 }
                             }
-                            else if (intDataSourceIndex == (int)DatasourceType.GoogleSheet)
+                            else if (intDataSourceIndex == (int)EnuDataSourceType.GoogleSheet)
                             {
                                 if (pobjDataSource.MappingPatternType == MappingPatternType.RangeBased || shtDOCount > shtEndLoopFound)
                                 {
@@ -2534,7 +2534,7 @@ namespace ShuttleEngine.ShuttleFile
             }
 
             //// validate ALF mapping
-            if (intDataSourceIndex == (int)DatasourceType.BW)
+            if (intDataSourceIndex == (int)EnuDataSourceType.BW)
             {
                 // For BW data sources, when any table is mapped, the table selected by the
                 // row-source command must be one of them.
@@ -3192,7 +3192,7 @@ namespace ShuttleEngine.ShuttleFile
 
                 // NotFirstTransaction and plain If conditions are always errors for cell-based
                 // Excel mappings.
-                if (objIfCmdCommand.IfType == IfCmd.EnuIfType.NotFirstTransaction || objIfCmdCommand.IfType == IfCmd.EnuIfType.If)
+                if (objIfCmdCommand.IfType == IfCmd.EnuIfType.NotFirstTransaction || objIfCmdCommand.IfType == IfCmd.EnuIfType.IfRow)
                 {
                     errorFound = true;
                 }
@@ -3273,7 +3273,7 @@ namespace ShuttleEngine.ShuttleFile
             if (objIfCmdCommand.IfType == IfCmd.EnuIfType.VerifyText)
             {
                 // VerifyText is accepted only for cell-based MS Excel or SpreadsheetGear sources.
-                if ((!(pobjDataSource is MsExcel) && !(pobjDataSource is SpreadSheetGear)) || pobjDataSource.MappingPatternType != MappingPatternType.CellBased)
+                if ((!(pobjDataSource is ExcelDataSource) && !(pobjDataSource is SpreadSheetGear)) || pobjDataSource.MappingPatternType != MappingPatternType.CellBased)
                 {
                     alstSyntaxError.Add(ShuttleResource.IDS_SyntaxError_IFVerify);
                 }
@@ -4011,7 +4011,7 @@ namespace ShuttleEngine.ShuttleFile
                                             string strIfCondition = fld.IfCondition[intCounter];
                                             IfCmd objIfCommand = new IfCmd();
                                             objIfCommand.Parse(strIfCondition, 0, 0);
-                                            if (objIfCommand.IfType == IfCmd.EnuIfType.NotFirstTransaction || objIfCommand.IfType == IfCmd.EnuIfType.If)
+                                            if (objIfCommand.IfType == IfCmd.EnuIfType.NotFirstTransaction || objIfCommand.IfType == IfCmd.EnuIfType.IfRow)
                                             {
                                                 alstSyntaxError.Add(string.Format(ShuttleResource.IDT_InvalidIffirstCondition, strIfCondition, fld.Name));
                                             }
@@ -4523,7 +4523,7 @@ namespace ShuttleEngine.ShuttleFile
 
                     if (doloop.IdBased)
                     {
-                        if (objDataSource is MsExcel)
+                        if (objDataSource is ExcelDataSource)
                         {
                             blnLoopSheetExists = ExcelUtils.ColumnExists(doloop.IDCol, objDataSource.DataSourceName.Filename);
                         }

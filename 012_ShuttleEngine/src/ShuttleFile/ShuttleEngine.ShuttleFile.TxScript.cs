@@ -19,15 +19,11 @@ using log4net;
 using DalbeTia;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.CommandManager;
-using ShuttleEngine.Display;
-using ShuttleEngine.Extensions;
-using ShuttleEngine.Provider;
 using ShuttleEngine.Resource;
 using ShuttleEngine.UtilityFiles;
-using ShuttleEngine.UtilityFiles.RalnedorEvents;
+using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 using ShuttleEngine.DataSources;
 using DalbeTia.Proxies;
-using ShuttleEngine.Logger;
 using System.Diagnostics;
 using System.Net.NetworkInformation;
 using Talberen.GuiScriptingInterface;
@@ -36,11 +32,8 @@ using Microsoft.Win32.SafeHandles;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using System.Net;
-using ShuttleEngine.PrintMFreeFormDesigner;
 using System.Data.SqlClient;
-using SAP_Shuttle.Controlled_Features.DataStrucute;
-using static ShuttleEngine.UtilityFiles.RalnedorEvents.RalnedorEventHandlers;
-using static ShuttleEngine.UtilityFiles.RalnedorEvents.RalnedorEventTypeEnumerations;
+using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 
 namespace ShuttleEngine.ShuttleFile
 {

@@ -9,8 +9,6 @@ using Google.GData.Extensions;
 using Google.GData.Spreadsheets;
 using Google.GData.Documents;
 using ShuttleEngine.AppOptions;
-using ShuttleEngine.RecorderDataSources;
-using Sap.Connector;
 
 namespace ShuttleEngine.ShuttleFile
 {

@@ -14,8 +14,6 @@ using System.Xml;
 using DalbeTia;
 using DalbeTia.Common;
 using DalbeTia.SapTransaction;
-using DalbeTia.SapConstants;
-using DalbeTia.SapCommand;
 using Talberen.GuiScriptingInterface;
 using DocsEntry = Google.GData.Documents.DocumentEntry;
 using System.Text.RegularExpressions;
@@ -27,7 +25,6 @@ using SpreadsheetGear;
 using ShuttleEngine.CommandManager;
 using ShuttleEngine.UtilityFiles;
 using ShuttleEngine.DataSources;
-using ShuttleEngine.BapiHelper;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.Resource;
 using log4net;
@@ -392,7 +389,7 @@ namespace ShuttleEngine.ShuttleFile
 
             if (blnProcessLinkedTxr)
             {
-                if (TxApp.ApplicationEdition <= EditionType.Premium)
+                if (TxApp.ApplicationEdition <= TxApp.Edition.Premium)
                 {
                     if (objRunCmds.NextTxrName.Length > 0 && (_runExecutionStatus == RunExecution.Finished))
                     {
@@ -531,7 +528,7 @@ namespace ShuttleEngine.ShuttleFile
             if (bln32BitProcessStatus)
             {
                 // do not close ralnedor and validate workbook
-                if (IsConsoleScheduled || (ApplicationOptions.Instance.DataSourceDefaults.ExcelComInBG && TxApp.ApplicationEdition <= EditionType.Premium))
+                if (IsConsoleScheduled || (ApplicationOptions.Instance.DataSourceDefaults.ExcelComInBG && TxApp.ApplicationEdition <= TxApp.Edition.Premium))
                     SaveAndCloseAtEndOfRun(true, true, false, true);
                 else
                     SaveAndCloseAtEndOfRun(objRunCmds.CloseDSAfterRun, blnCheckinAtEnd, blnRunHasError, blnCloseWorkbook);
@@ -667,7 +664,7 @@ namespace ShuttleEngine.ShuttleFile
                 InitializeTablesAgain(this.objRunCmds);
 
                 //For single row mapper, this condition is not required.
-                if (mobjMappingPatternType == MappingPatternType.Regular)
+                if (mobjMappingPatternType == MappingPatternType.ColumnBased)
                 {
                     //if there is not data for current tablename, then return from current iteration and will continue with the next iteration.
                     //If row found is false still so no need to add rows to table.
@@ -693,7 +690,7 @@ namespace ShuttleEngine.ShuttleFile
             {
                 if (_datasource.EmptyRowFound)
                 {
-                    if (mobjMappingPatternType == MappingPatternType.Regular)
+                    if (mobjMappingPatternType == MappingPatternType.ColumnBased)
                     {
                         if (_datasource.EmptyThresholdLimitReached(true))
                         {

@@ -12,18 +12,14 @@ using ERPConnect.Utils;
 using DalbeTia.Common;
 using Talberen.Common;
 using ShuttleEngine.UtilityFiles;
-using ShuttleEngine.Database;
 using System.Runtime.InteropServices;
 using ShuttleEngine.Resource;
-using ShuttleEngine.ActiveAuth.Tfs;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.CommandManager;
 using Talberen.Common.SapConnectorApi;
 using Talberen.Common.SapConnectorApi.AutoLogon;
-using ShuttleEngine.CommandManager.SAP;
 using ShuttleEngine.DataSources;
 using System.ServiceModel;
-using NativeMethods1 = ShuttleEngine.Resource.NativeMethods;
 using CoreCommon = DalbeTia.Common;
 namespace ShuttleEngine.ShuttleFile
 {

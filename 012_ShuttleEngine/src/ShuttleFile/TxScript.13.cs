@@ -16,8 +16,7 @@ namespace ShuttleEngine.ShuttleFile
     using ShuttleEngine.CommandManager;
     using ShuttleEngine.DataSources;
     using ShuttleEngine.UtilityFiles;
-    using ShuttleEngine.UtilityFiles.RalnedorEvents;
-    using ShuttleEngine.UtilityFiles.Profile;
+    using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 
     #endregion
 
@@ -491,7 +490,7 @@ namespace ShuttleEngine.ShuttleFile
         {
             // Writes are silently dropped when there is no data source or it is not an MsExcel
             // source.
-            if (this._datasource != null && this._datasource is MsExcel)
+            if (this._datasource != null && this._datasource is ExcelDataSource)
                 (this._datasource as IDataSourceManager).WriteCell(pstrCellAddress, pstrValue);
         }
 
@@ -504,7 +503,7 @@ namespace ShuttleEngine.ShuttleFile
             string strCellValue = String.Empty;
             // For a missing or non-Excel data source an empty string is returned, which callers
             // cannot tell apart from an empty cell.
-            if (this._datasource != null && this._datasource is MsExcel)
+            if (this._datasource != null && this._datasource is ExcelDataSource)
                 strCellValue = (this._datasource as IDataSourceManager).ReadCell(strCellAddress);
 
             return strCellValue;

@@ -18,14 +18,11 @@ using DalbeTia.SapTransaction;
 
 using ICSharpCode.SharpZipLib.Zip;
 using log4net;
-using SapDev.TableRFCLib;
-using Shuttle;
 using SpreadsheetGear;
 
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.CommandManager;
 using ShuttleEngine.DataSources;
-using ShuttleEngine.GoogleDocs;
 using ShuttleEngine.Resource;
 using ShuttleEngine.UtilityFiles;
 
@@ -692,9 +689,9 @@ namespace ShuttleEngine.ShuttleFile
         {
             SendComplete,
             Sending,
-            Failed
+            Failed,
+            NotSent
         }
-        private delegate void DlgSendMail(MailMessage pobjMailMessage);
 
         #endregion Structure
 

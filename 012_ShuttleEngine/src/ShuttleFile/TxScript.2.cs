@@ -10,13 +10,10 @@ namespace ShuttleEngine.ShuttleFile
     using System.Text;
     using Talberen.GuiScriptingInterface;
     using log4net;
-    using ShuttleCommon;
-    using ShuttleConnector;
     using ShuttleEngine;
     using ShuttleEngine.AppOptions;
     using ShuttleEngine.CommandManager;
     using ShuttleEngine.Resource;
-    using ShuttleEngine.RFCConnection;
     using ShuttleEngine.UtilityFiles;
     using System.Collections.Generic;
     using System.Xml.Linq;

@@ -5,7 +5,7 @@ namespace ShuttleEngine.ShuttleFile
     using System.Security;
     using Talberen.GuiScriptingInterface;
     using ShuttleEngine.CommandManager;
-    using ShuttleEngine.UtilityFiles.RalnedorEvents;
+    using static ShuttleEngine.UtilityFiles.RalnedorEvents;
     using ShuttleEngine.DataSources;
     using System.ServiceModel;
     using System.ServiceModel.Description;
@@ -953,7 +953,7 @@ namespace ShuttleEngine.ShuttleFile
         private void ExecuteRalnedorEventAfterRun(bool pblnCloseDsAfterRun, bool pblnCheckin, bool pblnRunHasError, bool pblnCloseWorkbook)
         {
             //ralnedor events will be invoked here
-            if (this.Datasource is ShuttleEngine.DataSources.MsExcel)
+            if (this.Datasource is ShuttleEngine.DataSources.ExcelDataSource)
             {
                 // The workbook is saved before it can be closed and checked in, so the check-in
                 // holds the results of the run. It is only closed when both check-in and close are

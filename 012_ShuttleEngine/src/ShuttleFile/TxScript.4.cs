@@ -20,10 +20,8 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Security.Cryptography;
 using System.Security.Policy;
 using DalbeTia;
-using ShuttleEngine.ExcelProcessBridge;
 using ShuttleEngine.CommandManager;
 using ShuttleEngine.DataSources;
-using ShuttleEngine.TemplateFileHandler;
 using ShuttleEngine.UtilityFiles;
 using ShuttleEngine.Resource;
 using Talberen.GuiScriptingInterface;
@@ -653,7 +651,7 @@ namespace ShuttleEngine.ShuttleFile
             // If the script has no DataSourceType command, objDataSourceType is still null here
             // and this line throws. The fallback to MsExcel further down is therefore only reached
             // when a DataSourceType command is present.
-            if (objDataSourceType.Value != (int)Excel_Datasource_Type.ACCESS
+            if (objDataSourceType.Value != (int)CommandManager.EnuDataSourceType.MSAccess
                 && ApplicationOptions.Instance.MsOfficeStructure == null)
             {
                 objLog.Debug("MsOfficeStructure is being initialized");
@@ -674,7 +672,7 @@ namespace ShuttleEngine.ShuttleFile
                 }
                 // Only Google spreadsheets receive the shared GoogleService instance. Every other
                 // type gets null for that argument.
-                if (objDataSourceType.Value == (int)Excel_Datasource_Type.Google_Spreadsheet)
+                if (objDataSourceType.Value == (int)CommandManager.EnuDataSourceType.GoogleSheet)
                 {
                     _datasource = DataSourceFactory.GetDataSourceObject(objDataSourceType.Value, pblnUseComObjectOnly, _txRfilename, ObjGoogleService);
                 }
@@ -686,15 +684,15 @@ namespace ShuttleEngine.ShuttleFile
             }
             else
             {
-                _datasource = new MsExcel(ref _txRfilename);
+                _datasource = new ExcelDataSource(ref _txRfilename);
             }
 
             // Once an Excel source has been chosen, the script's DataSourceType command is
             // rewritten to EXCEL. This keeps the command list in step with the object that is
             // actually in use.
-            if (_datasource is MsExcel)
+            if (_datasource is ExcelDataSource)
             {
-                objDataSourceType.Value = (int)Excel_Datasource_Type.EXCEL;
+                objDataSourceType.Value = (int)CommandManager.EnuDataSourceType.MsExcel;
             }
 
             if (_datasource is XmlForms)
@@ -901,7 +899,7 @@ namespace ShuttleEngine.ShuttleFile
 
         public bool ShowWarningInExcelFormattingDisabled()
         {
-            if ((Datasource is MsExcel) && !((MsExcel)Datasource).XLFormatingEnabled())
+            if ((Datasource is ExcelDataSource) && !((ExcelDataSource)Datasource).XLFormatingEnabled())
             {
                 // The warning is shown only when Excel formatting is disabled and either the error
                 // prefix or the fix prefix is missing, because without formatting those prefixes

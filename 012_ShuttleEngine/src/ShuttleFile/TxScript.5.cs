@@ -6,18 +6,12 @@ using DalbeTia.Common;
 using MSScriptControl;
 using Talberen;
 using System.Diagnostics;
-using SapConnector.Connector.SapThreadSafe;
 using System.Data.OleDb;
 using System.Windows.Forms;
 using System.ServiceModel;
-using ShuttleEngine.ShuttleFile.ServiceLayer;
-using ShuttleEngine.UtilityFiles.RalnedorEvents;
+using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 using ShuttleEngine.Resource;
 using System.Threading;
-using ShuttleEngine.GoogleFileManager;
-using IGoogleSecurity = ShuttleEngine.GoogleFileManager.IGoogleSecurity;
-using GDataSecurity = ShuttleEngine.GoogleFileManager.GDataSecurity;
-using PDCSecurity = ShuttleEngine.GoogleFileManager.PDCSecurity;
 using System.Diagnostics.Eventing;
 using Talberen.GuiScriptingInterface;
 using Microsoft.Win32;
@@ -25,17 +19,9 @@ using ShuttleEngine.AppOptions;
 using System.Net.NetworkInformation;
 using ShuttleEngine.DataSources;
 using ShuttleEngine.UtilityFiles;
-using ShuttleEngine.UtilityFiles.PowerlessAutomationAgent;
-using ShuttleEngine.UtilityFiles.FileOperations;
-using ShuttleEngine.ScheduledRuns;
-using ShuttleEngine.Wizards.Wfm;
 using log4net;
-using ShuttleEngine.UtilityFiles.GenericEventArgs;
-using ShuttleEngine.UtilityFiles.Zip;
 using ShuttleEngine.CommandManager;
 using System.Collections.Generic;
-using Talberen.GuiScriptingInterface.MainTableSettings;
-using ShuttleEngine.ShuttleFile.LogParser;
 using System.Diagnostics.Tracing;
 using System.Runtime.ExceptionServices;
 
@@ -230,7 +216,7 @@ namespace ShuttleEngine.ShuttleFile
                         _datasource.Password = _accDbPassword;
                     }
                 }
-                else if (_datasource is MsExcel)
+                else if (_datasource is ExcelDataSource)
                 {
                     _datasource.GetSetValues = objRunCmds.GetSetValue;
                 }

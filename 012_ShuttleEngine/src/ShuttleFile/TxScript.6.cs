@@ -23,10 +23,7 @@ using Application = System.Windows.Forms.Application;
 using System.Threading;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine;
-using DalbeTia.Base;
-using ShuttleEngine.Security.License;
 using InteropVBIDE = Microsoft.Vbe.Interop;
-using ShuttleEngine.Debugger;
 using System.Security;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
@@ -80,7 +77,7 @@ namespace ShuttleEngine.ShuttleFile
             int intLoopCount = GetNoOfLoops();
 
             SapSourcedestDateDecformats sapdateformats = null;
-            ObjRunLogStructure = new ShuttleEngine.UtilityFiles.RunLogStructure();
+            ObjRunLogStructure = new RunLogStructure();
             #endregion
 
             try
@@ -153,7 +150,7 @@ namespace ShuttleEngine.ShuttleFile
                     if (CallinsideGui64bitSerVice)
                     {
                         //For 32-bit SAP Excel macro to Run/Run on Errors
-                        if (Datasource is MsExcel)
+                        if (Datasource is ExcelDataSource)
                         {
                             Datasource.ExcelEditingMode += new ExcelInEditingMode(Datasource_ExcelEditingMode);
                         }
@@ -177,7 +174,7 @@ namespace ShuttleEngine.ShuttleFile
                     if (ApplicationOptions.Instance.LastRunAsAppType == ApplicationOptions.RunAsAppType.EnterpriseApp && mobjMappingPatternType != MappingPatternType.CellBased)
                     {
                         SetLogHeader(objRunCmds, objLogStruct);
-                        if (_datasource is MsExcel)
+                        if (_datasource is ExcelDataSource)
                         {
                             short idxStRow = (short)_commandList.IndexOf(new ShuttleEngine.CommandManager.StartRow());
                             if (idxStRow > -1)
@@ -495,7 +492,7 @@ namespace ShuttleEngine.ShuttleFile
                                         mobjCmdSet.DownloadTable.Clear();
                                     }
 
-                                    if (_datasource is MsExcel && mobjCmdSet.ObjValidateRun.BlnLineItemPresent == false)
+                                    if (_datasource is ExcelDataSource && mobjCmdSet.ObjValidateRun.BlnLineItemPresent == false)
                                     {
                                         objLogStruct.LogFieldMsg = ShuttleResource.IDM_ValidateNOLineItemsFound;
                                         objLogStruct.ExtLogFieldMsg = ShuttleResource.IDM_ValidateNOLineItemsFound;
@@ -612,7 +609,7 @@ namespace ShuttleEngine.ShuttleFile
                             strAllExtendedLogmessage = string.Empty;
                             //Write log.
 
-                            if (objLogStruct.ExtLogType != ExtLogType.None)
+                            if (objLogStruct.ExtLogType != ExtendedLogType.None)
                             {
                                 strAllExtendedLogmessage = mobjSapSystem.Transaction.Data.ExtendedLog;
                                 //Remove last 2 characters added extra, "\n"
@@ -980,7 +977,7 @@ namespace ShuttleEngine.ShuttleFile
                         lngRecordsTotal++;
                         lngReturnCode = 0;
 
-                        if (mobjMappingPatternType == MappingPatternType.Vertical)
+                        if (mobjMappingPatternType == MappingPatternType.CellBased)
                         {
                             mobjCmdSet.InitializeTables(objRunCmds.GuiScriptingMode,
                                                         mobjSapSystem.Connector.SapConnectionObj.IsUnicode);
@@ -1124,7 +1121,7 @@ namespace ShuttleEngine.ShuttleFile
                 #region 64-bit
                 else
                 {
-                    if (Datasource is MsExcel)
+                    if (Datasource is ExcelDataSource)
                     {
                         Datasource.ExcelEditingMode += new ExcelInEditingMode(Datasource_ExcelEditingMode);
                     }

@@ -10,7 +10,7 @@ using ShuttleEngine.CommandManager;
 using ShuttleEngine.DataSources;
 using ShuttleEngine.Resource;
 using ShuttleEngine.UtilityFiles;
-using ShuttleEngine.UtilityFiles.RalnedorEvents;
+using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 
 using DalbeTia;
 using DalbeTia.Common;
@@ -45,7 +45,7 @@ namespace ShuttleEngine.ShuttleFile
                 RunMode runModeCommand = (_commandList[runModeIndex] as RunMode);
                 // Only WFM run mode needs the WFM function modules on the SAP side; every other
                 // run mode passes through without contacting SAP.
-                if (runModeCommand.Value == (int)RunMode.RunModeEnum.WFM)
+                if (runModeCommand.Value == (int)RunModeConstants.WFM)
                 {
                     // The second argument is false here and true in RecordWFMavaliable, so the
                     // same lookup runs under different rules for running and for recording.
@@ -709,7 +709,7 @@ namespace ShuttleEngine.ShuttleFile
                             fieldCmd = cmd as FieldCmd;
                             // This relies on the enum order: values from MANUAL upward are the
                             // mapping types that occupy a datasource column.
-                            if (fieldCmd.MappingType >= EnuMappingType.MANUAL)
+                            if (fieldCmd.MappingType >= EnuMappingType.UPLOADFROMDS)
                             {
                                 columnName = fieldCmd.MappedToValue;
                                 if (!String.IsNullOrEmpty(sheetname))

@@ -10,26 +10,13 @@ using System.ServiceModel;
 using Talberen.GuiScriptingInterface;
 using log4net;
 using System.Xml.Linq;
-using ShuttleEngine.BalloonHelp;
-using ShuttleEngine.CellValidation;
-using ShuttleEngine.CellValueFinder;
 using ShuttleEngine.CommandManager;
-using ShuttleEngine.CustomCode;
 using ShuttleEngine.DataSources;
-using ShuttleEngine.FilterParser;
-using ShuttleEngine.LogFile;
-using ShuttleEngine.ShuttleAccess;
-using ShuttleEngine.ShuttlePlugin1;
 using ShuttleEngine.AppOptions;
-using ShuttleEngine.Helpers;
-using ShuttleEngine.LogExplorer;
 using ShuttleEngine.Resource;
 using ShuttleEngine.UtilityFiles;
 using System.ServiceModel.Channels;
-using ShuttleEngine.LCXBApi.Sap;
-using ShuttleEngine.LCXBSapBapi;
 using System.Windows.Forms;
-using ShuttleEngine.Services;
 using SpreadsheetGear;
 using SpreadsheetGear.Windows.Controls;
 
@@ -78,7 +65,7 @@ namespace ShuttleEngine.ShuttleFile
                             // Only mapping types ranked at or above CONST in the enum order refer
                             // to a source column, so reordering EnuMappingType changes which
                             // fields are collected.
-                            if (fldCmd.MappingType >= EnuMappingType.CONST)
+                            if (fldCmd.MappingType >= EnuMappingType.UPLOADFROMDS)
                             {
                                 htMappedColumns = EnterDataInDict(htMappedColumns, fldCmd.MappedToValue, isExcel);
                             }

@@ -7,17 +7,13 @@ using System.ServiceModel;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
-using ShuttleEngine.Finder;
 using Talberen.GuiScriptingInterface;
 using ShuttleEngine.UtilityFiles;
 using ShuttleEngine.DataSources;
 using ShuttleEngine.AppOptions;
-using ShuttleEngine.ErrorHandling;
 using ShuttleEngine.Resource;
 using DalbeTia;
-using SapUtilityFunctions.Security;
 using Xml = System.Xml;
-using ShuttleEngine.FederatedSql;
 using System.ComponentModel;
 using ShuttleEngine.CommandManager;
 
@@ -86,7 +82,7 @@ namespace ShuttleEngine.ShuttleFile
                     if (ApplicationOptions.Instance.LastRunAsAppType == ApplicationOptions.RunAsAppType.EnterpriseApp && mobjMappingPatternType != CommandManager.MappingPatternType.CellBased)
                     {
                         SetLogHeader(objRunCmds, objLogStruct);
-                        if (_datasource is MsExcel)
+                        if (_datasource is ExcelDataSource)
                         {
                             Int16 intIndex = Convert.ToInt16(_commandList.IndexOf(new StartRow()));
                             if (intIndex > -1)
@@ -573,7 +569,7 @@ namespace ShuttleEngine.ShuttleFile
                                 // Only message type "E" counts as an error. Any other type,
                                 // including an empty one, is treated as success.
                                 objLogStruct.LogError = strMessageType.Equals("E") ? true : false;
-                                if (objLogStruct.ExtLogType != ExtLog.None)
+                                if (objLogStruct.ExtLogType != ExtendedLogType.None)
                                 {
                                     objLogStruct.ExtLogFieldMsg = mobjSapSystem.Transaction.Data.ExtendedLog;
                                 }
@@ -637,7 +633,7 @@ namespace ShuttleEngine.ShuttleFile
                                 // and does not add to the success counter.
                                 objLogStruct.LogFieldMsg = mobjSapSystem.Transaction.Data.LogObject.MSGTX;
                                 objLogStruct.LogError = mobjSapSystem.Transaction.Data.LogObject.MSGTY.Equals("E");
-                                if (objLogStruct.ExtLogType != ExtLog.None)
+                                if (objLogStruct.ExtLogType != ExtendedLogType.None)
                                 {
                                     objLogStruct.ExtLogFieldMsg = mobjSapSystem.Transaction.Data.ExtendedLog;
                                 }

@@ -14,22 +14,18 @@ using System.Linq;
 using System.ServiceModel;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.DataSources;
-using ShuttleEngine.ShuttleRun;
 using ShuttleEngine.UtilityFiles;
-using ShuttleEngine.UtilityFiles.LoggingHandler;
-using ShuttleEngine.UtilityFiles.RalnedorEvents;
-using ShuttleEngine.UtilityFiles.HttpRequestHandler;
+using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 using Talberen.GuiScriptingInterface;
 using log4net;
 using log4net.Appender;
 using DalbeTia;
-using Talberen.GDataSpreadSheetClient;
 
 using Microsoft.Win32;
 using System.Windows.Forms;
 using CommandManager = ShuttleEngine.CommandManager;
+using ShuttleEngine.CommandManager;
 using ShuttleEngine.Resource;
-using ShuttleEngine.Common;
 using ICSharpCode.SharpZipLib.Tar;
 using ICSharpCode.SharpZipLib.GZip;
 using System.Reflection;
@@ -120,7 +116,7 @@ namespace ShuttleEngine.ShuttleFile
         #endregion
         #region "Private Variable Declarations"
         private bool _isRun = false;
-        private RunExecution _runExecutionStatus = null;
+        private RunExecution _runExecutionStatus = RunExecution.None;
         private ArrayList _commandList;
         private bool _isAutoRun = false;
         private RunOptions _runOptions = default(RunOptions);
@@ -142,32 +138,7 @@ namespace ShuttleEngine.ShuttleFile
         /// </summary>
         private bool blnCloseWorkbook = false;
         private bool _enqueueRequired;
-        private struct LogStructure
-        {
-            public string LogPath;
-            public string CurRowLogPath;
-            public bool AppendFileName;
-            public long CurrentFileSize;
-            public bool UserPath;
-            public bool BlnMaxSizeReached;
-        }
         private LogStructure objLogStruct = default(LogStructure);
-        private struct RunCmds
-        {
-            public CommandManager.DropDown ObjDropDown;
-            public CommandManager.RCOkAndContinue ObjRCOkAndContinue;
-            public CommandManager.ErrorRow ObjErrorRow;
-            public CommandManager.TxStartRow ObjTxStartRow;
-            public CommandManager.TxSetFileName ObjTxSetFileName;
-            public CommandManager.TxCheckpointTable ObjCheckpointTable;
-            public CommandManager.TimeStampLog ObjTimeStampLog;
-            public CommandManager.TotalRecords ObjTotalRecords;
-            public CommandManager.TotalCellMappings ObjTotalCellMappings;
-            public CommandManager.TSCodeCommand ObjAsyncCommand;
-            public CommandManager.NoRFC_Out ObjNoRFC_Out;
-            public CommandManager.AddInfoToLOG objExtendedLogInfo;
-            public CommandManager.KC KC;
-        }
         private RunCmds objRunCmds = default(RunCmds);
 
         //Added inorder to get IdentifyBy when Key Columns were in column A
@@ -187,19 +158,14 @@ namespace ShuttleEngine.ShuttleFile
         }
         #endregion
         #region "Event Declarations"
-        /// <summary>
-        /// Event will be rasied to send the status message while running the tx
-        /// </summary>
-        public event StatusMessageEventHandler OnStatusMessage;
-        public event RunLinkedScriptEventHandler OnRunLinkedScript;
-        public event RunLinkedScriptEventHandler OnTChangeDataSourceFinished;
-        public event NotifyRunEventHandler OnSAPRecordingStarted;
-        public event SendEventForClosingWorkBook64bitGui RaiseEventForClosingOf64bitWorkBook;
-        public event NotifyRunEventHandler OnRunFinished;
-        /// <summary>
-        /// This event used to update CurrentRowNumber in ralnedor status bar window
-        /// </summary>
-        public event ShuttleEngine.UtilityFiles.RalnedorEvents.RalnedorEvent ralneDorEvent;
+        // Handlers behind the events of TxScript.4.cs
+        private StatusMessageEventHandler df;
+        private RunLinkedScriptEventHandler dg;
+        private RunLinkedScriptEventHandler dh;
+        private NotifyRunEventHandler di;
+        private SendEventForClosingWorkBook64bitGui dj;
+        private NotifyRunEventHandler dk;
+        private ShuttleEngine.UtilityFiles.RalnedorEvents.RalnedorEvent dl;
         #endregion
         #region "Public Methods"
 

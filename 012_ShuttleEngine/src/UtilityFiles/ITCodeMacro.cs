@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace ShuttleEngine.UtilityFiles
 {

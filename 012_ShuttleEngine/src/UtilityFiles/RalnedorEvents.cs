@@ -93,7 +93,14 @@ namespace ShuttleEngine.UtilityFiles
             WriteLog,
             CheckEvaluation,
             GetNextTxrName,
-            CheckForTrack
+            CheckForTrack,
+            SavetoRalnedor
+        }
+
+        // Keys of the centrally controlled features the engine asks about
+        public enum RalnedorFeatureKeyEnumerations
+        {
+            ProductionSystem_Option
         }
         #endregion
     }

@@ -1,7 +1,6 @@
 using System;
 using DalbeTia.Common;
 using System.Windows.Forms;
-using Excel;    //to access all the declarations of Excel file.
 
 namespace ShuttleEngine.UtilityFiles
 {

@@ -776,7 +776,7 @@ namespace ShuttleEngine.UtilityFiles
         /// </summary>
         /// <param name="pobjBapiXmlObject">Object of ScriptXml</param>
         /// <returns>list of categories</returns>
-        public static IEnumerable<ShuttleEngine.CommandManager.Category> GetStructureCategory(ShuttleEngine.CommandManager.Bapi pobjBapiXmlObject)
+        public static IEnumerable<ShuttleEngine.CommandManager.Category> GetStructureCategory(this ShuttleEngine.CommandManager.Bapi pobjBapiXmlObject)
         {
             // Lazy query, so it runs each time the result is enumerated and sees the Bapi as it is
             // at that moment.
@@ -788,7 +788,7 @@ namespace ShuttleEngine.UtilityFiles
         /// </summary>
         /// <param name="pobjBapiXmlObject">Object of the ScriptXml</param>
         /// <returns>List of categories</returns>
-        public static IEnumerable<ShuttleEngine.CommandManager.Category> GetTableCategories(ShuttleEngine.CommandManager.Bapi pobjBapiXmlObject)
+        public static IEnumerable<ShuttleEngine.CommandManager.Category> GetTableCategories(this ShuttleEngine.CommandManager.Bapi pobjBapiXmlObject)
         {
             return pobjBapiXmlObject.Information.Category.Where(x => x.Table.Count > 0);
         }

@@ -2,7 +2,6 @@ namespace Talberen.Transaction.MetaDataReader
 {
     using ShuttleEngine.CommandManager;
     using ShuttleEngine.ShuttleFile;
-    using Talberen.Transaction.SharedClass;
     using System;
 
     /// <summary>
