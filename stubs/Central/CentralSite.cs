@@ -1,8 +1,11 @@
 // Stand-in for the central site: the SharePoint site that hosts the product's web services, which
 // can't be had here. A plain HttpListener that answers the SOAP 1.1 (document/literal) web methods
 // the clients call, from the data in central.xml (users with passwords and products, sites, server
-// version). Every request needs HTTP Basic credentials of a user in the data ("domain\user" is
-// taken as "user"). Its licence service always refuses a checkout.
+// version, lists and library files, SAP servers and logons), and GET/PUT of files in a site's
+// document libraries. Every request needs HTTP Basic credentials of a user in the data
+// ("domain\user" is taken as "user"); a web method that a ServiceAccount row names is also
+// answered without credentials from that account's addresses (the 014 server's proxies send the
+// process's Windows identity, which Mono can't). Its licence answers always refuse.
 // Start: mono Central.exe [prefix]; the prefix (e.g. http://127.0.0.1:8480/) comes from the
 // argument or the CENTRAL_URL environment variable. A site is the URL path before "_vti_bin/".
 using System;
@@ -26,10 +29,10 @@ namespace Central
         /// <summary>
         /// The web methods by name, each service's table joined (a service's file holds its table
         /// and handlers). A handler's result is written with XmlSerializer as the method's Result
-        /// element; null writes none (a void method).
+        /// element (an XElement goes inside it as it is); null writes none (a void method or null).
         /// </summary>
         static readonly Dictionary<string, Func<Call, object>> Methods =
-            new[] { LicenseMethods }.SelectMany(service => service).ToDictionary(method => method.Key, method => method.Value);
+            new[] { LicenseMethods, ListsMethods, ServerRunnerMethods, AutoPostMethods, WFServicesMethods }.SelectMany(service => service).ToDictionary(method => method.Key, method => method.Value);
 
         readonly HttpListener listener = new HttpListener();
 
@@ -79,14 +82,22 @@ namespace Central
             HttpListenerResponse response = context.Response;
             try
             {
-                DataRow user = Authenticate(context.Request.Headers["Authorization"]);
+                // GET and PUT are a library's files; anything else is a SOAP call.
+                bool file = context.Request.HttpMethod == "GET" || context.Request.HttpMethod == "PUT";
+                XElement method = file ? null : XDocument.Load(context.Request.InputStream).Root.Element(Soap + "Body").Elements().First();
+                string header = context.Request.Headers["Authorization"];
+                DataRow user = header == null && !file ? ServiceAccount(context.Request.RemoteEndPoint.Address.ToString(), method.Name.LocalName) : Authenticate(header);
                 if (user == null)
                 {
                     response.StatusCode = 401;
                     response.AddHeader("WWW-Authenticate", "Basic realm=\"Central\"");
                     return;
                 }
-                XElement method = XDocument.Load(context.Request.InputStream).Root.Element(Soap + "Body").Elements().First();
+                if (file)
+                {
+                    AnswerFile(context, user);
+                    return;
+                }
                 string name = method.Name.LocalName, fault = null;
                 object result = null;
                 try
@@ -107,13 +118,16 @@ namespace Central
                         writer.WriteStartElement("soap", "Fault", Soap.NamespaceName);
                         writer.WriteElementString("faultcode", "soap:Server");
                         writer.WriteElementString("faultstring", fault);
+                        writer.WriteElementString("detail", string.Empty); // a fault of the body, not of a header
                         writer.WriteEndElement();
                     }
                     else
                     {
                         string ns = method.Name.NamespaceName;
                         writer.WriteStartElement(name + "Response", ns);
-                        if (result != null)
+                        if (result is XElement node) // XML content, as SharePoint's XmlNode results
+                            new XElement(XName.Get(name + "Result", ns), node).WriteTo(writer);
+                        else if (result != null)
                             new XmlSerializer(result.GetType(), new XmlRootAttribute(name + "Result") { Namespace = ns }).Serialize(writer, result);
                         writer.WriteEndElement();
                     }
@@ -142,6 +156,28 @@ namespace Central
             string[] login = Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6).Trim())).Split(new[] { ':' }, 2);
             DataRow user = FindUser(login[0]);
             return user != null && login.Length == 2 && user["Password"].ToString() == login[1] ? user : null;
+        }
+
+        /// <summary>
+        /// The service account that calls the web method from that address, else null.
+        /// </summary>
+        DataRow ServiceAccount(string address, string method)
+        {
+            return Data.Tables["ServiceAccount"].Rows.Cast<DataRow>().FirstOrDefault(row => Lists(row["Addresses"], address) && Lists(row["Methods"], method));
+        }
+
+        /// <summary>
+        /// The table of that name, made with these (text) columns when the data has none yet.
+        /// </summary>
+        public DataTable Table(string name, params string[] columns)
+        {
+            lock (Data)
+            {
+                DataTable table = Data.Tables[name] ?? Data.Tables.Add(name);
+                foreach (string column in columns.Where(column => !table.Columns.Contains(column)))
+                    table.Columns.Add(column);
+                return table;
+            }
         }
 
         /// <summary>
@@ -195,6 +231,9 @@ namespace Central
         /// <summary>The site's row in the data, or null when no site is there.</summary>
         public DataRow Site { get; }
 
-        public string this[string argument] => method.Elements().FirstOrDefault(e => e.Name.LocalName == argument)?.Value;
+        public string this[string argument] => Element(argument)?.Value;
+
+        /// <summary>The argument's element, for an argument of a complex type.</summary>
+        public XElement Element(string argument) => method.Elements().FirstOrDefault(e => e.Name.LocalName == argument);
     }
 }
