@@ -415,7 +415,7 @@ namespace DalbeTia
 
                 _objConnector = alfMng.SapConnector;
 
-                _objConnector.AdvanceProperties.LaunchGui = LaunchGui.LaunchNone;
+                _objConnector.AdvanceProperties.LaunchGui = LaunchGui.No;
                 isLogonThroughLinkedScriptCompleted = true;
             }
 
@@ -423,7 +423,7 @@ namespace DalbeTia
 
             logonParameters.RememberLastPassword = false;
             logonParameters.DefaultLogonLanguage = pstrDefLogonLanguage;
-            logonParameters.LaunchGui = LaunchGui.LaunchNone;
+            logonParameters.LaunchGui = LaunchGui.No;
             logonParameters.SapLogonIniFileName = pstrSapLogonIniFileName;
             logonParameters.SncLibFileName = pstrSSOConfigPath;
             logonParameters.CentralSapCredentialsRepository = Connection.Instance.SapCredentialsRepositoryInstance;
@@ -433,7 +433,7 @@ namespace DalbeTia
             if (!SAPUtility.FirstLogon && _objConnector != null && _objConnector.SapConnectionObj != null)
             {
                 isLogonThroughLinkedScriptCompleted = true;
-                _objConnector.AdvanceProperties.LaunchGui = LaunchGui.LaunchNone;
+                _objConnector.AdvanceProperties.LaunchGui = LaunchGui.No;
             }
 
             if (isLogonThroughLinkedScriptCompleted)
@@ -512,7 +512,7 @@ namespace DalbeTia
             ConnectionProvider.GetConnection(ref objSapConnector, new LogonParametersAppOptions()
                                                                      {
                                                                          DefaultLogonLanguage = pstrDefaultLang,
-                                                                         LaunchGui = LaunchGui.LaunchNone,
+                                                                         LaunchGui = LaunchGui.No,
                                                                          RememberLastPassword = blnRememberPassword,
                                                                          SapLogonIniFileName = pstrIniFileName,
                                                                          SncLibFileName = pstrSSOConfigPath,

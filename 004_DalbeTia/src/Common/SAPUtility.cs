@@ -185,7 +185,7 @@ namespace DalbeTia.Common
                         // without this module still pass. The returned patch level is not used.
                         int iClientVersion = SAPUtility.GetClientVersion();
                         int iSAPPatchLevel;
-                        objProxy._WINSHTLQ_QRE_RFC_GETVER(out iSAPPatchLevel, iClientVersion);
+                        objProxy._SYDERENQ_QRE_RFC_GETVER(out iSAPPatchLevel, iClientVersion);
                     }
                     catch
                     {
@@ -231,7 +231,7 @@ namespace DalbeTia.Common
                     {
                         int iClientVersion = SAPUtility.GetClientVersion();
                         int iSAPPatchLevel;
-                        objProxy._WINSHTLQ_QRE_RFC_GETVER(out iSAPPatchLevel, iClientVersion);
+                        objProxy._SYDERENQ_QRE_RFC_GETVER(out iSAPPatchLevel, iClientVersion);
                     }
                     catch
                     {
@@ -296,7 +296,7 @@ namespace DalbeTia.Common
                 {
                     int iClientVersion = SAPUtility.GetClientVersion();
                     int iSAPPatchLevel;
-                    objProxy._WINSHTLQ_QRE_RFC_GETVER(out iSAPPatchLevel, iClientVersion);
+                    objProxy._SYDERENQ_QRE_RFC_GETVER(out iSAPPatchLevel, iClientVersion);
                 }
                 catch
                 {
@@ -438,12 +438,12 @@ namespace DalbeTia.Common
                     SAPContext.strTraceWFM = "/WINSHTLQ/TRN_TX_TRACE_EXTRACT";
                     // The recording id is sent upper-cased. A null id throws and ends in the outer
                     // catch.
-                    objProxy._WINSHTL_TRN_TX_TRACE_EXTRACT(strPurpose, strType, strTxrID.ToUpper(), retTrace);
+                    objProxy._SYDEREN_TRN_TX_TRACE_EXTRACT(strPurpose, strType, strTxrID.ToUpper(), retTrace);
                 }
                 catch
                 {
                     SAPContext.strTraceWFM = "/WINSHTL/TRN_TX_TRACE_EXTRACT";
-                    objProxy._WINSHTL_TRN_TX_TRACE_EXTRACT(strPurpose, strType, strTxrID.ToUpper(), retTrace);
+                    objProxy._SYDEREN_TRN_TX_TRACE_EXTRACT(strPurpose, strType, strTxrID.ToUpper(), retTrace);
                 }
 
                 if (retTrace.RowCount > 0)

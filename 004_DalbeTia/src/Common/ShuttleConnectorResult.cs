@@ -29,6 +29,10 @@ namespace DalbeTia.Common
         TAM_NotAvailable = 21,
         TAM_NotAuthorized = 22,
         TAM_LogWritten = 23,
-        TAM_LogWriteFailed = 24
+        TAM_LogWriteFailed = 24,
+        FunctionModuleNotFound = 25,
+        WAMAccessForceFullSessionEnd = 26,
+        Success = Successful,
+        UserAuthorizationFailure = TAM_UserAccessFailed
     }
 }

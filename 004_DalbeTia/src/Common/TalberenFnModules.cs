@@ -71,7 +71,7 @@ namespace DalbeTia.Common
             try
             {
                 accessType = GetActionDescription(strAction);
-                mobjProxy._SYDEREN_TXA_RFC_READ_ACCESS(out accessResult, mobjProxy.Connection.Client, strAction, accessType, mobjProxy.Connection.UserName.ToUpperInvariant(), strTransactionCode.ToUpperInvariant());
+                mobjProxy._WINSHTL_TXA_RFC_READ_ACCESS(out accessResult, mobjProxy.Connection.Client, strAction, accessType, mobjProxy.Connection.UserName.ToUpperInvariant(), strTransactionCode.ToUpperInvariant());
 
             }
             catch (Exception ex)
@@ -159,7 +159,7 @@ namespace DalbeTia.Common
 
             try
             {
-                mobjProxy._SYDEREN_TXU_RFC_WRITE_AUDIT(out accessResult, string.Format("{0:yyyyMMdd}", DateTime.Now), string.Format("{0:HH:mm:ss}", DateTime.Now), mobjProxy.Connection.Client,
+                mobjProxy._WINSHTL_TXU_RFC_WRITE_AUDIT(out accessResult, string.Format("{0:yyyyMMdd}", DateTime.Now), string.Format("{0:HH:mm:ss}", DateTime.Now), mobjProxy.Connection.Client,
                strAction, GetActionDescription(strAction), mobjProxy.Connection.UserName.ToUpperInvariant(), intNumberOfTransactions.ToString(), strTxnCode);
             }
             catch (Exception ex)
@@ -198,7 +198,7 @@ namespace DalbeTia.Common
 
 
             pEnmResult = (accessResult == 1) //RECORD INSERTED
-                ? ShuttleConnectorResult.TAM_LogWritePassed
+                ? ShuttleConnectorResult.TAM_LogWritten
                 : ShuttleConnectorResult.TAM_LogWriteFailed;
 
 

@@ -7,6 +7,9 @@ namespace DalbeTia.Common
     {
         NoCatt = 0,
         CattWithSingleScreen = 1,
-        CattWithoutSingleScreen = 2
+        CattWithoutSingleScreen = 2,
+        CattModeDisplayVisible = NoCatt,
+        CattModeNoDisplay = CattWithSingleScreen,
+        CattModeDisplayManual = CattWithoutSingleScreen
     }
 }

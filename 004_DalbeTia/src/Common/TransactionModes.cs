@@ -10,6 +10,14 @@ namespace DalbeTia.Common
         CATTWITHOUTCTRLS = 2,
         SAPGui = 3,
         BAPI = 4,
-        WFM = 5
+        WFM = 5,
+        BatchInput = BDC,
+        NonBatchInputWithControls = CATTWITHCTRLS,
+        NonBatchInputWithoutControls = CATTWITHOUTCTRLS,
+        Gui = SAPGui,
+        GuiScripting = SAPGui,
+        Bapi = BAPI,
+        BapiMode = BAPI,
+        WFMBatchInput = WFM
     }
 }

@@ -8,6 +8,17 @@ namespace DalbeTia.Common
         DisplayScreens = 0,
         DisplayScreensOnError = 1,
         DoNotDisplayScreens = 2,
-        DoNotDisplayScreensDebugPossible = 3
+        DoNotDisplayScreensDebugPossible = 3,
+        Foreground = DisplayScreens,
+        ProcessingModeAll = DisplayScreens,
+        Normal = DisplayScreens,
+        StepByStep = DisplayScreens,
+        StepByStepExecution = DisplayScreens,
+        ForegroundDebug = DisplayScreensOnError,
+        Auto = DisplayScreensOnError,
+        Background = DoNotDisplayScreens,
+        Batchinput = DoNotDisplayScreens,
+        BackgroundDebug = DoNotDisplayScreensDebugPossible,
+        Batchplusairlock = DoNotDisplayScreensDebugPossible
     }
 }

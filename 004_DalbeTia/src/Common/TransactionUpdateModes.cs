@@ -7,6 +7,12 @@ namespace DalbeTia.Common
     {
         AsynchronousUpdate = 0,
         SynchronousUpdate = 1,
-        LocalUpdate = 2
+        LocalUpdate = 2,
+        Asynchronous = AsynchronousUpdate,
+        UpdateModeAsynchronous = AsynchronousUpdate,
+        Synchronous = SynchronousUpdate,
+        UpdateModeSynchronous = SynchronousUpdate,
+        UpdateModeSynchronousDebug = SynchronousUpdate,
+        Local = LocalUpdate
     }
 }

@@ -12,6 +12,10 @@ namespace DalbeTia.GuiScripting
     [SuppressUnmanagedCodeSecurity]
     internal static class SafeNativeMethods
     {
+        internal const int WM_SETTEXT = 0x000C;
+        internal const int WM_LBUTTONDOWN = 0x0201;
+        internal const int WM_LBUTTONUP = 0x0202;
+
         /// <summary>
         /// Callback for EnumChildWindows; returning false stops the enumeration early.
         /// </summary>

@@ -12,7 +12,7 @@ namespace DalbeTia.SapTransaction
 	using System.Windows.Forms;
 	using DalbeTia.Common;
 	using DalbeTia.GuiScripting;
-	using DalbeTia.Proxies.SAPContext;
+	using static DalbeTia.Proxies.SAPContext;
 	using DalbeTia.ResourceFiles;
 	using Talberen.Common.SapConnectorApi;
 

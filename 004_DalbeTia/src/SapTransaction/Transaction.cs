@@ -4,7 +4,6 @@ using System.Reflection;
 using log4net;
 using Talberen.Common.SapConnectorApi;
 using ERPConnect;
-using Talberen.Sazzrfc;
 using DalbeTia.Common;
 using DalbeTia.Proxies;
 namespace DalbeTia.SapTransaction
@@ -175,7 +174,7 @@ namespace DalbeTia.SapTransaction
             SAPContext.USER_FORMATTable objFormat = SAPContext.GetRfcObject<SAPContext.USER_FORMATTable>(this._connector.SapConnectionObj.IsUnicode);
             // Reads the format rows for the connection's logon user name and returns them as an
             // ADO.NET table.
-            this.Proxy.SYDERENQ_TRN_USER_FORMAT(this._connector.SapConnectionObj.UserName, objFormat);
+            this.Proxy.WINSHTLQ_TRN_USER_FORMAT(this._connector.SapConnectionObj.UserName, objFormat);
             objLog.Debug("Get user specific date format using SYDERENQ_TRN_USER_FORMAT: Finish");
             return objFormat.Table.ToADOTable();
         }

@@ -402,7 +402,7 @@ namespace DalbeTia.SapTransaction
 
             // The GUI setting is changed on the connector's properties and is not restored when
             // the method returns.
-            pobjConnector.AdvanceProperties.LaunchGui = LaunchGui.None;
+            pobjConnector.AdvanceProperties.LaunchGui = LaunchGui.No;
             pobjConnector.OpenConnection();
 
             //RFC's constructor was modified to accept a connection object in 3.0
@@ -663,7 +663,7 @@ namespace DalbeTia.SapTransaction
             // ReadDataType for the given field and table lists.
             System.Threading.Thread.Sleep(1000);
 
-            pobjConnector.AdvanceProperties.LaunchGui = LaunchGui.None;
+            pobjConnector.AdvanceProperties.LaunchGui = LaunchGui.No;
             pobjConnector.OpenConnection();
 
             //RFC's constructor was modified to accept a connection object in 3.0
