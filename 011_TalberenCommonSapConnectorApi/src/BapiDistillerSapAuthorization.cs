@@ -29,5 +29,18 @@ namespace Talberen.Common.SapConnectorApi
             this.SapConnectorObj = null;
             return strResult;
         }
+
+        /// <summary>
+        /// Like the list check, binds and releases the connector; returns null.
+        /// </summary>
+        public override string[] CheckAuthority(SapConnector pobjSapConnector)
+        {
+            mobjLog.Debug("Entering, CheckAuthority for  Bapi distiller.");
+            string[] arrObjBDRead = null;
+            this.SapConnectorObj = pobjSapConnector;
+            mobjLog.Debug("Exiting, CheckAuthority for  Bapi distiller.");
+            this.SapConnectorObj = null;
+            return arrObjBDRead;
+        }
     }
 }

@@ -8,6 +8,7 @@ namespace Talberen.Common.SapConnectorApi
         None = 0,
         Credentials = 1,
         SPNego = 2,
-        Browser = 3
+        Browser = 3,
+        SAPGUI = 4
     }    
 }

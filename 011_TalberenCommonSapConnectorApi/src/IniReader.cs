@@ -1,9 +1,11 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Reflection;
+using System.Text;
 
 namespace Talberen.Common.SapConnectorApi
 {
@@ -52,8 +54,7 @@ namespace Talberen.Common.SapConnectorApi
         /// <returns>All sub-keys for the category.</returns>
         private static List<string> GetKeys(string iniFile, string category)
         {
-            string smallReturnString = new string(' ', 32 * 1024);
-            GetPrivateProfileString(category, null, null, smallReturnString, 32 * 1024, iniFile);
+            string smallReturnString = GetPrivateProfileString(category, null, null, iniFile);
 
             List<string> keys = new List<string>(smallReturnString.Split((char)0));
             keys.RemoveRange(keys.Count - 2, 2);
@@ -63,8 +64,7 @@ namespace Talberen.Common.SapConnectorApi
 
         private static string GetIniFileString(string iniFile, string category, string key, string defaultValue)
         {
-            string smallReturnString = new string(' ', 1024);
-            GetPrivateProfileString(category, key, defaultValue, smallReturnString, 1024, iniFile);
+            string smallReturnString = GetPrivateProfileString(category, key, defaultValue, iniFile);
             return smallReturnString.Split((char)0)[0];
         }
 
@@ -206,8 +206,47 @@ namespace Talberen.Common.SapConnectorApi
 
         #region API Functions
 
-        [System.Runtime.InteropServices.DllImport("KERNEL32.DLL", EntryPoint = "GetPrivateProfileStringW", ExactSpelling = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
-        private static extern int GetPrivateProfileString(string lpAppName, string lpKeyName, string lpDefault, string lpReturnString, int nSize, string lpFilename);
+        /// <summary>
+        /// Reads the ini file as the Windows profile API does, also where that API is missing:
+        /// section and key names match without regard to case, the first section of a name
+        /// counts, values are trimmed and lose enclosing quotes. Without a key name it returns the
+        /// section's key names, each followed by a NUL, then a closing NUL.
+        /// </summary>
+        private static string GetPrivateProfileString(string lpAppName, string lpKeyName, string lpDefault, string lpFilename)
+        {
+            List<string> keys = new List<string>();
+            bool inSection = false;
+            foreach (string fileLine in File.Exists(lpFilename) ? File.ReadAllLines(lpFilename, Encoding.Default) : new string[0])
+            {
+                string line = fileLine.Trim();
+                int equals = line.IndexOf('=');
+                if (line.StartsWith("[") && line.IndexOf(']') > 0)
+                {
+                    if (inSection)
+                    {
+                        break;
+                    }
+
+                    inSection = line.Substring(1, line.IndexOf(']') - 1).Trim().Equals(lpAppName, StringComparison.OrdinalIgnoreCase);
+                }
+                else if (inSection && line.Length > 0 && !line.StartsWith(";"))
+                {
+                    string key = (equals < 0 ? line : line.Substring(0, equals)).Trim();
+                    string value = equals < 0 ? string.Empty : line.Substring(equals + 1).Trim();
+                    if (lpKeyName == null)
+                    {
+                        keys.Add(key);
+                    }
+                    else if (key.Equals(lpKeyName, StringComparison.OrdinalIgnoreCase))
+                    {
+                        bool quoted = value.Length > 1 && (value[0] == '"' || value[0] == '\'') && value[value.Length - 1] == value[0];
+                        return quoted ? value.Substring(1, value.Length - 2) : value;
+                    }
+                }
+            }
+
+            return lpKeyName == null ? string.Concat(keys.Select(k => k + "\0")) + "\0 " : lpDefault ?? string.Empty;
+        }
 
         #endregion
     }

@@ -797,6 +797,7 @@ namespace Talberen.Common.SapConnectorApi
 
         /// <summary>
         /// Search order: the SAPLOGON_INI_FILE user variable, then the machine variable, then the
+        /// process variable, then the
         /// SAP GUI 7.20+ registry and APPDATA locations, then the UAC VirtualStore copies (local,
         /// then roaming), then WINDIR. A path from a variable is checked for existence only when
         /// GUI 7.20 or later was found.
@@ -832,6 +833,12 @@ namespace Talberen.Common.SapConnectorApi
             }
             catch
             {
+            }
+
+            // Then the variable as this process sees it; outside Windows it exists only there.
+            if (string.IsNullOrEmpty(iniPath))
+            {
+                iniPath = Environment.GetEnvironmentVariable(McstrEnvVarIniFile);
             }
 
             // Without GUI 7.20+, the variable's value is returned even when no file exists at that
@@ -893,7 +900,7 @@ namespace Talberen.Common.SapConnectorApi
                 // is off or the lookup threw before a path was built.
                 if (string.IsNullOrEmpty(iniPath))
                 {
-                    iniPath = Path.Combine(Environment.GetEnvironmentVariable(McstrEnvVarWindows), McstrIniFileName);
+                    iniPath = Path.Combine(Environment.GetEnvironmentVariable(McstrEnvVarWindows) ?? string.Empty, McstrIniFileName);
                 }
             }
 
@@ -957,9 +964,9 @@ namespace Talberen.Common.SapConnectorApi
             }
             else if (this is SapConnectorIni && Retry == 0)
             {
-                // Assumes the path holds a backslash. LastIndexOf returning -1 would make
-                // Substring throw and stop the open.
-                string directory = sapLogonIniFileName.Substring(0, sapLogonIniFileName.LastIndexOf(@"\"));
+                // Assumes the path holds a directory separator. LastIndexOf returning -1 would
+                // make Substring throw and stop the open.
+                string directory = sapLogonIniFileName.Substring(0, sapLogonIniFileName.LastIndexOf(Path.DirectorySeparatorChar));
                 mobjLog.Debug("Setting current directory for logon only, SetCurrentDirectory : " + directory
                                 + ", with saplogon.ini in folder = " + sapLogonIniFileName);
                 // This changes the current directory of the whole process, not just this

@@ -33,6 +33,19 @@ namespace Talberen.Common.SapConnectorApi
         }
 
         /// <summary>
+        /// Like the list check, binds and releases the connector; returns null.
+        /// </summary>
+        public override string[] CheckAuthority(SapConnector pobjSapConnector)
+        {
+            mobjLog.Debug("Entering, CheckAuthority for TxShuttle.");
+            string[] arrObjTSRead = null;
+            this.SapConnectorObj = pobjSapConnector;
+            mobjLog.Debug("Exiting, CheckAuthority for TxShuttle.");
+            this.SapConnectorObj = null;
+            return arrObjTSRead;
+        }
+
+        /// <summary>
         /// Check Authorization for tables
         /// </summary>
         private string _CheckAuthorization_UsingRfcReadTable (string strTableName)

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Talberen.Common.SapConnectorApi.SimpleEncryption;
 using System.IO;
 using System.Windows.Forms;
 
@@ -552,7 +551,7 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
                 pstrFileBuffer = McipCipher128.Decrypt(pstrFileBuffer, McstrALFKey);
 
                 intStartPos = (pstrFileBuffer.IndexOf((char)244, 0) + 1);
-                intEndPos = (pstrFileBuffer.IndexOf((char)243, 0) + 1);
+                intEndPos = (pstrFileBuffer.IndexOf((char)243, 0));
 
                 string mstrMsgServerAddress = Decrpyt(pstrFileBuffer.Substring(intStartPos, intEndPos - intStartPos));
 

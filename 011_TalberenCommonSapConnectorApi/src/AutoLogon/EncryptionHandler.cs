@@ -102,7 +102,7 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
         /// </summary>
         /// <param name="pstrInputText">Input is string</param>
         /// <param name="pstrDecrytionString">string to be used as key</param>
-        internal static string DecryptString(string pstrInputText, string pstrDecrytionString)
+        public static string DecryptString(string pstrInputText, string pstrDecrytionString)
         {
             mobjLog.Debug("Entering, Cipher for AesCryptoServiceProvider, Decrypt()");
             string result = string.Empty;
