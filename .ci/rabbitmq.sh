@@ -4,11 +4,10 @@
 set -euo pipefail
 export ERL_EPMD_ADDRESS=127.0.0.1 RABBITMQ_NODE_IP_ADDRESS=127.0.0.1
 export RABBITMQ_SERVER_ADDITIONAL_ERL_ARGS='-kernel inet_dist_use_interface {127,0,0,1} -rabbitmq_management tcp_config [{ip,"127.0.0.1"},{port,15672}]'
-PIDFILE="/var/lib/rabbitmq/mnesia/rabbit@$(hostname -s).pid"
 case "${1:-start}" in
   start)
     rabbitmq-plugins enable --offline rabbitmq_management >/dev/null
-    rabbitmq-server -detached
-    rabbitmqctl -q wait --timeout 120 "$PIDFILE" ;;
-  stop) rabbitmqctl -q stop "$PIDFILE"; epmd -kill >/dev/null ;;
+    rabbitmq-diagnostics -q ping >/dev/null 2>&1 || rabbitmq-server -detached
+    timeout 120 sh -c 'until rabbitmqctl -q await_startup >/dev/null 2>&1; do sleep 1; done' ;;
+  stop) rabbitmqctl -q shutdown; epmd -kill >/dev/null ;;
 esac

@@ -23,8 +23,6 @@ namespace BrineRio.QueueManagement
 
                 using (IModel channel = connection.CreateModel())
                 {
-                    connection.AutoClose = queueInfo.IsDynamicQueue;
-
                     Dictionary<string, object> dictArgs = null;
                     if (queueInfo.IsRPCDurableQueue)
                     {
@@ -44,8 +42,10 @@ namespace BrineRio.QueueManagement
                     properties.DeliveryMode = 2;
                     properties.CorrelationId = correlationId;
 
-                    channel.BasicPublish(queueInfo.ExchangeName, queueInfo.QueueName, false, false, properties, QueueManager.Instance.Serialize(data));
+                    channel.BasicPublish(queueInfo.ExchangeName, queueInfo.QueueName, false, properties, QueueManager.Instance.Serialize(data));
                 }
+                // 6.x has no AutoClose: a dynamic queue's own connection is closed with its channel.
+                if (queueInfo.IsDynamicQueue) connection.Close();
             }
             catch (Exception ex)
             {

@@ -5,8 +5,12 @@ using System.Linq;
 
 namespace BrineRio.QueueManagement
 {
-    internal class QueueConnectionFactory : ConnectionFactory
+    internal class QueueConnectionFactory
     {
+        // RabbitMQ.Client 6.x seals ConnectionFactory: this class holds one and hands on to it.
+        readonly ConnectionFactory factory = new ConnectionFactory();
+        public string UserName { get { return factory.UserName; } set { factory.UserName = value; } }
+        public string Password { get { return factory.Password; } set { factory.Password = value; } }
         static QueueConnectionFactory _instance;
         static AmqpTcpEndpoint[] _endpoints;
 
@@ -36,14 +40,13 @@ namespace BrineRio.QueueManagement
             }
 
             _instance = new QueueConnectionFactory();
-            _instance.Protocol = Protocols.FromEnvironment();
             _instance.UserName = username;
             _instance.Password = password;
-            _instance.RequestedHeartbeat = 60;
+            _instance.factory.RequestedHeartbeat = TimeSpan.FromSeconds(60);
 
             if (!string.IsNullOrEmpty(clientName))
             {
-                _instance.ClientProperties.Add("TalberenWorkerName", clientName);
+                _instance.factory.ClientProperties.Add("TalberenWorkerName", clientName);
             }
         }
 
@@ -71,7 +74,7 @@ namespace BrineRio.QueueManagement
         ///     </para>
         /// </summary>
         /// <returns>Instance of <see cref="IConnection"/></returns>
-        public override IConnection CreateConnection()
+        public IConnection CreateConnection()
         {
             var attemptedEndpoints = new Dictionary<AmqpTcpEndpoint, Exception>();
 
@@ -105,13 +108,13 @@ namespace BrineRio.QueueManagement
         /// </param>
         /// <param name="endpoints">The potential endpoints you can connect to.</param>
         /// <returns>Our <see cref="IConnection"/></returns>
-        protected override IConnection CreateConnection(int maxRedirects,
+        protected IConnection CreateConnection(int maxRedirects,
                                                         IDictionary<AmqpTcpEndpoint, int> connectionAttempts,
                                                         IDictionary<AmqpTcpEndpoint, Exception> connectionErrors,
                                                         params AmqpTcpEndpoint[] endpoints)
         {
 
-            return base.CreateConnection(maxRedirects, connectionAttempts, connectionErrors, endpoints);
+            return factory.CreateConnection(endpoints);
 
         }
         #endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using RabbitMQ.Client;
 using RabbitMQ.Client.Events;
 using RabbitMQ.Client.Exceptions;
@@ -45,15 +46,18 @@ namespace BrineRio.QueueManagement
                         using (IModel replyChannel = replyConnection.CreateModel())
                         {
                             replyChannel.QueueDeclare(replyQueue, false, false, true, null);
-                            QueueingBasicConsumer replyConsumer = new QueueingBasicConsumer(replyChannel);
+                            // 6.x has no QueueingBasicConsumer; the body is copied because 6.x reuses its buffer after the handler.
+                            var replies = new BlockingCollection<BasicDeliverEventArgs>();
+                            EventingBasicConsumer replyConsumer = new EventingBasicConsumer(replyChannel);
+                            replyConsumer.Received += (s, a) => { a.Body = a.Body.ToArray(); replies.Add(a); };
                             replyChannel.BasicConsume(replyQueue, true, replyConsumer);
-                            channel.BasicPublish(string.Empty, queueInfo.QueueName, false, false, properties, QueueManager.Instance.Serialize(data));
+                            channel.BasicPublish(string.Empty, queueInfo.QueueName, false, properties, QueueManager.Instance.Serialize(data));
                             BasicDeliverEventArgs deliveryArgs = null;
-                            replyConsumer.Queue.Dequeue(queueInfo.Timeout * 1000, out deliveryArgs);
+                            replies.TryTake(out deliveryArgs, queueInfo.Timeout * 1000);
 
                             if (deliveryArgs != null)
                             {
-                                response = QueueManager.Instance.Deserialize(deliveryArgs.Body) as T;
+                                response = QueueManager.Instance.Deserialize(deliveryArgs.Body.ToArray()) as T;
                                 if (response == null)
                                 {
                                     throw new Exception("Error: No worker is available to handle the request.");

@@ -20,14 +20,14 @@ namespace BrineRio.QueueManagement
 
         public event RequestReceivedDelegate RequestReceived;
 
-        void Consumer_Received(IBasicConsumer sender, BasicDeliverEventArgs args)
+        void Consumer_Received(object sender, BasicDeliverEventArgs args)
         {
             object data = null;
             try
             {
                 if (!QueueConnectionFactory.Instance.IsHA && args.Redelivered)
                 {
-                    sender.Model.BasicAck(args.DeliveryTag, false);
+                    ((IBasicConsumer)sender).Model.BasicAck(args.DeliveryTag, false);
                     return;
                 }
 
@@ -39,7 +39,7 @@ namespace BrineRio.QueueManagement
                 {
                     dictDeliveryTags[args.BasicProperties.CorrelationId] = args.DeliveryTag;
                 }
-                data = QueueManager.Instance.Deserialize(args.Body);
+                data = QueueManager.Instance.Deserialize(args.Body.ToArray());
             }
             catch (Exception ex)
             {
@@ -77,9 +77,9 @@ namespace BrineRio.QueueManagement
             {
                 channel.BasicQos(0, (ushort)queueInfo.Prefetch, false);
             }
-            consumer = new EventingBasicConsumer();
+            consumer = new EventingBasicConsumer(channel);
             consumer.Model = channel;
-            consumer.Received += new BasicDeliverEventHandler(Consumer_Received);
+            consumer.Received += new EventHandler<BasicDeliverEventArgs>(Consumer_Received);
             channel.BasicConsume(queueInfo.QueueName, false, consumer);
         }
 
@@ -113,7 +113,7 @@ namespace BrineRio.QueueManagement
 
             try
             {
-                consumer.Received -= new BasicDeliverEventHandler(Consumer_Received);
+                consumer.Received -= new EventHandler<BasicDeliverEventArgs>(Consumer_Received);
                 channel.Close();
                 channel.Dispose();
                 channel = null;

@@ -56,7 +56,7 @@ namespace BrineRio.Queue.QueueDeployment
                     string path = PathTextBox.Text.Trim();
                     string hostName = HostNameTextBox.Text.Trim().ToUpperInvariant();
 
-                    if (!File.Exists(path + @"\rabbitmqctl.bat"))
+                    if (!File.Exists(Path.Combine(path, "rabbitmqctl.bat")) && !File.Exists(Path.Combine(path, "rabbitmqctl")))
                     {
                         System.Windows.Forms.MessageBox.Show("Enter a valid path");
                         return;
@@ -91,7 +91,7 @@ namespace BrineRio.Queue.QueueDeployment
         {
             string loc1 = Environment.ExpandEnvironmentVariables("%systemroot%");
             string loc2 = Environment.ExpandEnvironmentVariables("%HOMEDRIVE%%HOMEPATH%");
-            string filename = @"\.erlang.cookie";
+            string filename = Path.DirectorySeparatorChar + ".erlang.cookie";
 
             bool loc1FileExists = File.Exists(loc1 + filename);
             bool loc2FileExists = File.Exists(loc2 + filename);
@@ -248,7 +248,7 @@ namespace BrineRio.Queue.QueueDeployment
 
         private void CreateConfigFile()
         {
-            string rabbitmqApadterPath = System.Environment.ExpandEnvironmentVariables(@"%APPDATA%") + @"\RabbitMQ\";
+            string rabbitmqApadterPath = Path.Combine(System.Environment.ExpandEnvironmentVariables(@"%APPDATA%"), "RabbitMQ") + Path.DirectorySeparatorChar;
             string configfilename = "rabbitmq.config";            
             try
             {
