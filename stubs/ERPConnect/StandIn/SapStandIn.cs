@@ -1,9 +1,10 @@
 // SAP stand-in (host program not rebuilt; used by the ERPConnect replacement): finds the data file
-// and logs a connection string on to the system it names.
+// and logs a connection string on to the system it names, resolving SAPLOGON_ID from saplogon.ini.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Net;
 
 namespace ERPConnect.StandIn
@@ -12,13 +13,19 @@ namespace ERPConnect.StandIn
     /// Logon to the in-process SAP stand-in. The data file is named by the environment variable
     /// SAP_STANDIN_DATA or the appSetting SapStandInData, else SapStandIn.dat beside the program.
     /// ASHOST (or MSHOST) must name this machine; SYSNR (or R3NAME) picks the system of the
-    /// SYSTEMS table; CLIENT, USER and PASSWD must match T000 and USR02.
+    /// SYSTEMS table; CLIENT, USER and PASSWD must match T000 and USR02. A SAPLOGON_ID without
+    /// ASHOST and MSHOST names the saplogon.ini entry that gives them.
     /// </summary>
     internal static class SapStandIn
     {
         internal static SapSession Logon(IDictionary<string, string> settings)
         {
             SapData data = SapData.Load(DataPath());
+            if (Setting(settings, "SAPLOGON_ID").Length > 0 && Setting(settings, "ASHOST").Length == 0 && Setting(settings, "MSHOST").Length == 0)
+            {
+                settings = FromSapLogonIni(settings);
+            }
+
             string host = Setting(settings, "ASHOST");
             string sysnr = Setting(settings, "SYSNR");
             string sid = null;
@@ -81,6 +88,62 @@ namespace ERPConnect.StandIn
         {
             string value;
             return settings.TryGetValue(key, out value) ? value.Trim() : string.Empty;
+        }
+
+        /// <summary>
+        /// The settings with the host of the saplogon.ini entry whose description is SAPLOGON_ID:
+        /// the file named by SAPLOGON_INI_FILE, else saplogon.ini (any case) in the current directory.
+        /// </summary>
+        private static IDictionary<string, string> FromSapLogonIni(IDictionary<string, string> settings)
+        {
+            string path = Environment.GetEnvironmentVariable("SAPLOGON_INI_FILE");
+            if (string.IsNullOrEmpty(path))
+            {
+                path = Array.Find(Directory.GetFiles(Directory.GetCurrentDirectory()), f => Path.GetFileName(f).Equals("saplogon.ini", StringComparison.OrdinalIgnoreCase));
+            }
+
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            {
+                throw new ERPException("File saplogon.ini not found");
+            }
+
+            Dictionary<string, Dictionary<string, string>> ini = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
+            Dictionary<string, string> section = null;
+            foreach (string line in File.ReadAllLines(path))
+            {
+                string text = line.Trim();
+                if (text.StartsWith("[", StringComparison.Ordinal) && text.EndsWith("]", StringComparison.Ordinal))
+                {
+                    ini[text.Trim('[', ']')] = section = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                }
+                else if (section != null && text.IndexOf('=') > 0)
+                {
+                    section[text.Substring(0, text.IndexOf('=')).Trim()] = text.Substring(text.IndexOf('=') + 1).Trim();
+                }
+            }
+
+            Func<string, string, string> value = (name, item) => ini.ContainsKey(name) && ini[name].ContainsKey(item) ? ini[name][item] : string.Empty;
+            string id = Setting(settings, "SAPLOGON_ID");
+            string key = ini.ContainsKey("Description") ? ini["Description"].Where(d => d.Value == id).Select(d => d.Key).FirstOrDefault() : null;
+            if (key == null)
+            {
+                throw new ERPException("Entry '" + id + "' not found in saplogon.ini");
+            }
+
+            Dictionary<string, string> result = new Dictionary<string, string>(settings, StringComparer.OrdinalIgnoreCase);
+            if (value("MSSrvName", key).Length > 0)
+            {
+                result["MSHOST"] = value("Router", key) + value("MSSrvName", key);
+                result["R3NAME"] = value("MSSysName", key);
+                result["GROUP"] = value("Server", key);
+            }
+            else
+            {
+                result["ASHOST"] = value("Router", key) + value("Server", key);
+                result["SYSNR"] = value("Database", key);
+            }
+
+            return result;
         }
 
         private static string DataPath()
