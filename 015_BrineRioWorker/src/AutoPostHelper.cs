@@ -40,7 +40,7 @@ namespace BrineRio.Worker
                     serResponse.RoiDetails = GetROIData(data.ROIData);
                     // The status is worked out again from the stored message: no error text is OK,
                     // anything else is Error.
-                    serResponse.StatusCode = (string.IsNullOrEmpty(data.ErrorMessage)) ? StatusCodes.Ok : StatusCodes.Error;
+                    serResponse.StatusCode = (string.IsNullOrEmpty(data.ErrorMessage)) ? StatusCodes.OK : StatusCodes.Error;
                     responsePublisher.PublishRequest(id, serResponse);
                     // Each row is deleted only after its publish, so rows still pending after a
                     // publish failure remain stored.

@@ -147,6 +147,11 @@ namespace BrineRio.Worker
         /// New generic Queue to post/get the autopost and webservice messages/responses. 
         /// </summary>
         internal const string PublishServiceQueue = "ws.alwsp.rqq";
+        /// <summary>
+        /// Fanout exchange that hands each handled request id to every worker; each worker's own
+        /// broadcast queue is this name followed by "." and the worker name.
+        /// </summary>
+        internal const string BroadcastExchange = "ws.broadcast";
 
     }
 }

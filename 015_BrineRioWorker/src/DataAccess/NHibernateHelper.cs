@@ -1,4 +1,5 @@
 using System;
+using NHibernate.Cfg;
 using NHibernate.Cfg.Loquacious;
 using ISession = NHibernate.ISession;
 using ISessionFactory = NHibernate.ISessionFactory;
@@ -24,7 +25,7 @@ namespace BrineRio.Worker.DataAccess
         {
             // The database file sits in App_Data next to the executing assembly, not in the
             // working directory, which differs when running as a Windows service.
-            string connString = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "App_Data\\TalberenWorkerDB.db");
+            string connString = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "App_Data", "TalberenWorkerDB.db");
             // New=True lets SQLite create the file when it is missing; Version=3 selects the
             // SQLite 3 format.
             connString = string.Format("Data Source={0};Version=3;New=True;", connString);
@@ -33,14 +34,13 @@ namespace BrineRio.Worker.DataAccess
             {
                 db.ConnectionString = connString;
                 db.Dialect<NHibernate.Dialect.SQLiteDialect>();
-                db.Driver<NHibernate.Driver.SQLite20Driver>();
+                db.Driver<BrineRio.DataAccess.Repositories.MonoSqliteDriver>();
             };
 
             // Mappings are read from the embedded resources of the BrineRio.Worker assembly, so
             // renaming the assembly breaks every entity mapping.
             var hibernateConfig =
                   new NHibernate.Cfg.Configuration()
-                  .Proxy(p => p.ProxyFactoryFactory<NHibernate.ByteCode.Castle.ProxyFactoryFactory>())
                   .DataBaseIntegration(cfg)
                   .AddAssembly("BrineRio.Worker");
             // Never true in practice, because the fluent calls return the configuration object;
