@@ -42,13 +42,13 @@ namespace Talberen.Composer
 
                     context.Response.Cache.SetCacheability(HttpCacheability.Private);
                     context.Response.AddHeader("Content-Disposition", "attachment; filename=" + solutionName);
-                    context.Response.AddHeader("Content-Length", solutionContent.Length.ToString());
+                    context.Response.AddHeader("Content-Length", System.Text.Encoding.UTF8.GetByteCount(solutionContent).ToString());
                     context.Response.ContentType = "text/xml";
                     context.Response.ContentEncoding = System.Text.Encoding.UTF8;
                     context.Response.Expires = -1;
                     context.Response.Cache.SetAllowResponseInBrowserHistory(true);
 
-                    solutionDoc.Save(context.Response.Output);
+                    context.Response.Write(solutionContent);
                     context.Response.Flush();
                     context.Response.End();
                     context.ApplicationInstance.CompleteRequest();

@@ -1,0 +1,1 @@
+<%@ Application Inherits="Talberen.Composer.Global" %>

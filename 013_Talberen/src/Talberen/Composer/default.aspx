@@ -1,0 +1,6 @@
+<%@ Page Language="C#" Inherits="Talberen.Composer._default" %>
+<!DOCTYPE html>
+<html>
+<head><title>Composer</title></head>
+<body></body>
+</html>

@@ -1,0 +1,7 @@
+#!/bin/sh
+# Stops the Composer site that start.sh started on PORT (first argument, else 8013) and removes its run folder.
+D=${TMPDIR:-/tmp}/talberen-composer.${1:-8013}
+[ -f "$D/run/nginx.pid" ] && nginx -c "$D/nginx.conf" -p "$D/" -s quit
+[ -f "$D/run/fastcgi.pid" ] && kill "$(cat "$D/run/fastcgi.pid")" 2>/dev/null
+i=0; while [ -f "$D/run/nginx.pid" ] && [ $i -lt 50 ]; do i=$((i+1)); sleep 0.1; done
+rm -rf "$D"
