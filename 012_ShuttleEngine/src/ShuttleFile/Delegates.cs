@@ -32,7 +32,9 @@ namespace ShuttleEngine.ShuttleFile
     Nonbatch_WithControl,
     Batch,
     Gui,
-    Bapi
+    Bapi,
+    None,
+    WFM
   }
 
   /// <summary>

@@ -6,6 +6,7 @@ using System.Linq;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using DalbeTia;
+using Proxies = DalbeTia.Proxies;
 using BDCDATATable = DalbeTia.Proxies.SAPContext.BDCDATATable;
 using BDCDATAStructure = DalbeTia.Proxies.SAPContext.BDCDATAStructure;
 using ShuttleEngine.CommandManager;

@@ -4,6 +4,7 @@ using System.IO;
 using System.ServiceModel;
 using Talberen.Common.SapConnectorApi.AutoLogon;
 using DalbeTia;
+using DalbeTia.Common;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.CommandManager;
 using ShuttleEngine.Resource;
@@ -161,7 +162,7 @@ namespace ShuttleEngine.ShuttleFile
                 objLog.Debug("Setting parameters like Default Language, Inifile name, Trace Directory etc");
                 mobjRecordingOption.DefaultLogonLanguage = ApplicationOptions.Instance.SapDefaults.DefLogonLanguage;
 
-                LaunchGui pobjLaunchGui = LaunchGui.Logon;
+                LaunchGui pobjLaunchGui = LaunchGui.InForeground;
 
                 mobjSapSystem.SapLogonIniFileName = ApplicationOptions.Instance.SapDefaults.File_SapLogonIni;
                 mobjSapSystem.TraceDir = ApplicationOptions.Instance.PathDefaults.Folder_Log;

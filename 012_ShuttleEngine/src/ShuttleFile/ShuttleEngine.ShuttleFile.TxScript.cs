@@ -17,6 +17,7 @@ using ERPConnect;
 using Excel = Microsoft.Office.Interop.Excel;
 using log4net;
 using DalbeTia;
+using DalbeTia.Common;
 using ShuttleEngine.AppOptions;
 using ShuttleEngine.CommandManager;
 using ShuttleEngine.Resource;

@@ -490,7 +490,7 @@ namespace ShuttleEngine.ShuttleFile
             // A non-empty pstrAlfFile means automatic logon. It holds either a path to an .alf
             // file or the logon content itself, as decided by the extension check below.
             bool iAutoLogon = (pstrAlfFile.Length > 0) ? true : false;
-            LaunchGui Launchgui = LaunchGui.False;
+            LaunchGui Launchgui = LaunchGui.No;
             bool bool_SustainLogon = false;
 
             // Sustained logon applies only when no connection is kept from an earlier file.
@@ -511,7 +511,7 @@ namespace ShuttleEngine.ShuttleFile
             {
                 bool blnLaunchGuiSet = false;
 
-                if (this.mobjSapSystem.Connector.AdvanceProperties.LaunchGui != LaunchGui.False)
+                if (this.mobjSapSystem.Connector.AdvanceProperties.LaunchGui != LaunchGui.No)
                     blnLaunchGuiSet = true;
 
                 // The connection is reused when the GUI is launched exactly when the script asks
@@ -527,7 +527,7 @@ namespace ShuttleEngine.ShuttleFile
                 Sap_Logoff(false);
                 if (pblnLaunchGuiInScript)
                 {
-                    Launchgui = LaunchGui.External;
+                    Launchgui = LaunchGui.InForeground;
                     this.mobjSapSystem.Connector.AdvanceProperties.LaunchGui = Launchgui;
                 }
 
@@ -580,16 +580,16 @@ namespace ShuttleEngine.ShuttleFile
                 this.mobjSapSystem.Connector = logon.SapConnector;
             }
 
-            Launchgui = LaunchGui.False;
+            Launchgui = LaunchGui.No;
             if (pblnLaunchGuiInScript)
             {
-                Launchgui = LaunchGui.External;
+                Launchgui = LaunchGui.InForeground;
             }
 
             // Debug runs always get an external GUI, even when the script does not ask for one.
             if (pblnLaunchGuiForDebug)
             {
-                Launchgui = LaunchGui.External;
+                Launchgui = LaunchGui.InForeground;
             }
 
             // For manual logon the launch setting already on the connector is left unchanged.

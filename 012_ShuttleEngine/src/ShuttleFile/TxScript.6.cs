@@ -585,7 +585,7 @@ namespace ShuttleEngine.ShuttleFile
                             lngIntervalRecords++;
 
                             //Pass (false) in Start() function for Recording to be on.
-                            lngReturnCode = mobjSapSystem.Transaction.Start(false);
+                            lngReturnCode = (long)mobjSapSystem.Transaction.Start(false);
 
                             if (!_validateRunData && _mapperSheetType != MapperSheetType.Multiple)
                             {

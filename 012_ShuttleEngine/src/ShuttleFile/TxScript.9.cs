@@ -544,7 +544,7 @@ namespace ShuttleEngine.ShuttleFile
                             mobjSapSystem.Transaction.Data.DataSetForUploadTables = this.mobjCmdSet.DataSetForUpload;
                             mobjSapSystem.Transaction.Data.DataSetForDownloadTables = this.mobjCmdSet.DataSetForDownload;
                             mobjSapSystem.Transaction.Data.BapiDatatypeProperties = dataTypePropertyCollection;
-                            long SAPRetcode = mobjSapSystem.Transaction.Start(false);
+                            long SAPRetcode = (long)mobjSapSystem.Transaction.Start(false);
                             // The loop position is advanced right after the call. The do-while
                             // state is then reset so the next record starts its loops afresh.
                             Datasource.SetCurrentRowForLoop();

@@ -46,6 +46,7 @@ namespace ShuttleEngine.UtilityFiles
             strSapErr = string.Format(Resource.ShuttleResource.IDS_TAM_AuthFailed, pobjSapSystem.Connector.UserName, pstrAction, pstrTxnCode);
             return strSapErr;
           case ShuttleConnectorResult.Success:
+          case ShuttleConnectorResult.TAM_UserAccessPassed:
           // A forced full session end is allowed through, the same as success.
           case ShuttleConnectorResult.WAMAccessForceFullSessionEnd:
             // Proceed
@@ -107,6 +108,7 @@ namespace ShuttleEngine.UtilityFiles
         switch (intRetVal)
         {
           case ShuttleConnectorResult.Success:
+          case ShuttleConnectorResult.TAM_LogWritten:
           // A missing function module does not fail the run, so audit writing is skipped where it
           // is not installed.
           case ShuttleConnectorResult.FunctionModuleNotFound:

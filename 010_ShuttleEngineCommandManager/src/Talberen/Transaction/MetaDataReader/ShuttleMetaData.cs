@@ -126,13 +126,13 @@ namespace Talberen.Transaction.MetaDataReader
             switch (intMode)
             {
                 case 0:
-                    recordingMode = RecordingMode.NonBatch;
+                    recordingMode = RecordingMode.Nonbatch_WithoutControl;
                     break;
                 case 1:
                     recordingMode = RecordingMode.Batch;
                     break;
                 case 2:
-                    recordingMode = RecordingMode.GuiScripting;
+                    recordingMode = RecordingMode.Gui;
                     break;
                 case 3:
                     recordingMode = RecordingMode.Bapi;
@@ -159,10 +159,10 @@ namespace Talberen.Transaction.MetaDataReader
                     recordingMode = RecordingMode.Batch;
                     break;
                 case 1:
-                    recordingMode = RecordingMode.NonBatch;
+                    recordingMode = RecordingMode.Nonbatch_WithoutControl;
                     break;
                 case 2:
-                    recordingMode = RecordingMode.NonBatchWithControls;
+                    recordingMode = RecordingMode.Nonbatch_WithControl;
                     break;
                 default:
                     recordingMode = RecordingMode.None;
