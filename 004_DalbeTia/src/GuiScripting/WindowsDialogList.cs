@@ -70,6 +70,11 @@ namespace DalbeTia.GuiScripting
                     }
                 }
             }
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+            {
+                // Without user32 (Mono outside Windows) there are no windows to look through, so
+                // no dialog is found.
+            }
             finally
             {
                 sbClassName = null;

@@ -263,7 +263,9 @@ namespace DalbeTia.SapTransaction
 						if (objBDCDATAGsStructure.skipScreenField.Length <= 0 || strSkipScreenField.Length <= 0 ||
 							!objBDCDATAGsStructure.skipScreenField.Equals(strSkipScreenField))
 						{
-							if (!string.IsNullOrEmpty(objBDCDATAGsStructure.FNAM))
+							// Loop and IF marker rows carry no field name, so an empty FNAM still
+							// goes through the marker checks.
+							if (objBDCDATAGsStructure.FNAM != null)
 							{
 								if (objBDCDATAGsStructure.FNAM.Equals("Windows_Dialog_File", StringComparison.InvariantCultureIgnoreCase) ||
 									objBDCDATAGsStructure.FNAM.Equals("Windows_Dailog_File", StringComparison.InvariantCultureIgnoreCase))
