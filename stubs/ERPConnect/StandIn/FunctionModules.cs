@@ -37,7 +37,7 @@ namespace ERPConnect.StandIn
                 case "TRN_TX_F4_106": F4Texts(s, f); break;
                 case "RHF4_RFC_FIELD_VALUE_REQUEST": F4Request(s, f); break;
                 case "BDS_BUSINESSDOCUMENT_CREA_TAB": CreateDocument(s, f); break;
-                case "BAPI_TRANSACTION_COMMIT": break;
+                case "BAPI_TRANSACTION_COMMIT": s.Pending.ForEach(change => change()); s.Pending.Clear(); break;
                 case "BAPI_USER_GET_DETAIL": UserGetDetail(s, f); break;
                 case "BAPI_USER_CHANGE": UserChange(s, f); break;
                 default: throw new ERPException("Function module " + f.Name + " cannot run in the SAP stand-in");
@@ -164,7 +164,8 @@ namespace ERPConnect.StandIn
             int count = InInt(f, "ROWCOUNT");
             foreach (string line in lines.Skip(InInt(f, "ROWSKIPS")).Take(count > 0 ? count : int.MaxValue))
             {
-                Put(data.AddRow(), "WA", line);
+                // Character values come over RFC without their trailing blanks.
+                Put(data.AddRow(), "WA", line.TrimEnd(' '));
             }
         }
 
@@ -188,7 +189,7 @@ namespace ERPConnect.StandIn
             {
                 string kind = fupararef.Value(rows[i], "PARAMTYPE"), spec = fupararef.Value(rows[i], "STRUCTURE");
                 DdicTable structure = spec.Contains("-") ? null : s.Data.Table(spec);
-                DdicField type = s.ScalarType(spec);
+                DdicField type = structure == null ? s.ScalarType(spec) : null;
                 RFCStructure row = parameters.AddRow();
                 Put(row, "PARAMCLASS", kind);
                 Put(row, "PARAMETER", fupararef.Value(rows[i], "PARAMETER"));
@@ -572,8 +573,8 @@ namespace ERPConnect.StandIn
         }
 
         /// <summary>
-        /// Changes the user's defaults marked in DEFAULTSX; a value outside the field's fixed
-        /// values is refused.
+        /// Changes the user's defaults marked in DEFAULTSX at the session's next
+        /// BAPI_TRANSACTION_COMMIT; a value outside the field's fixed values is refused.
         /// </summary>
         private static void UserChange(SapSession s, RFCFunction f)
         {
@@ -603,7 +604,7 @@ namespace ERPConnect.StandIn
                     return;
                 }
 
-                usr01.Set(defaults, column.Name, value);
+                s.Pending.Add(() => usr01.Set(defaults, column.Name, value));
             }
 
             Return(s, messages.AddRow(), "S", "01", "039", user);

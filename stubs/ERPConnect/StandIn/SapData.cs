@@ -77,9 +77,9 @@ namespace ERPConnect.StandIn
         {
             get
             {
-                string types = "CCHARNNUMCDDATSTTIMSIINT4sINT2bINT1PDEC FFLTPXRAW gSTRG";
-                int i = types.IndexOf(this.Type);
-                return i < 0 ? "CHAR" : types.Substring(i + 1, 4).Trim();
+                string types = " C:CHAR N:NUMC D:DATS T:TIMS I:INT4 s:INT2 b:INT1 P:DEC  F:FLTP X:RAW  g:STRG";
+                int i = types.IndexOf(" " + this.Type + ":", StringComparison.Ordinal);
+                return i < 0 ? "CHAR" : types.Substring(i + 3, 4).Trim();
             }
         }
 
@@ -266,10 +266,33 @@ namespace ERPConnect.StandIn
                 current.Rows.Add(values.Select(v => v ?? string.Empty).ToArray());
             }
 
+            if (this.Table("TFDIR") == null)
+            {
+                this.AddFunctionDirectory();
+            }
+
             if (this.Table("DD03L") == null)
             {
                 this.AddFieldDirectory();
             }
+        }
+
+        /// <summary>
+        /// Builds TFDIR, the function directory, from the modules of FUPARAREF, all of them
+        /// remote-enabled (FMODE R).
+        /// </summary>
+        private void AddFunctionDirectory()
+        {
+            DdicTable tfdir = new DdicTable { Name = "TFDIR" };
+            tfdir.Fields.Add(DdicField.Parse("FUNCNAME:C30"));
+            tfdir.Fields.Add(DdicField.Parse("FMODE:C1"));
+            DdicTable fupararef = this.Table("FUPARAREF");
+            foreach (string function in fupararef.Rows.Select(r => fupararef.Value(r, "FUNCNAME")).Distinct())
+            {
+                tfdir.NewRow("FUNCNAME", function, "FMODE", "R");
+            }
+
+            this.tables[tfdir.Name] = tfdir;
         }
 
         /// <summary>

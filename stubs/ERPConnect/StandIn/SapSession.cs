@@ -14,6 +14,11 @@ namespace ERPConnect.StandIn
         internal readonly string Language;
         private readonly string[] system;
 
+        /// <summary>
+        /// Changes of BAPIs that wait for BAPI_TRANSACTION_COMMIT.
+        /// </summary>
+        internal readonly List<Action> Pending = new List<Action>();
+
         internal SapSession(SapData data, string[] system, string client, string user, string language)
         {
             this.Data = data;
