@@ -53,7 +53,7 @@ namespace BrineRio
         /// </returns>
         public Message Process(Message objMessage)
         {
-            // Any message that is not a GET is returned unchanged, and so is the original message
+            // A POST runs the published service; the original message is returned unchanged
             // when anything below throws.
             Message returnMessage = objMessage;
             HttpRequestMessageProperty httpReq = null;
@@ -108,6 +108,12 @@ namespace BrineRio
 
                     ServerInterface.Logger.Debug("WSDL is written in the response message successfully.");
                 }
+                else
+                {
+                    // A POST runs the published service that the URL names (?Name.wsdl).
+                    string originalUrl = objMessage.Properties.Via.Query;
+                    returnMessage = ServiceRequestHandler.HandleSoapRequest(objMessage, HttpUtility.UrlDecode(originalUrl.Substring(1, originalUrl.Length - 6), Encoding.UTF8), ProductEnum.QUERY);
+                }
             }
             catch (Exception ex)
             {
@@ -132,7 +138,7 @@ namespace BrineRio
         public string Publish(QueryPublishParameters publishParams)
         {
             // Validate Caller.
-            if (System.ServiceModel.ServiceSecurityContext.Current == null)
+            if (ServerInterface.CallerIdentity == null)
             {
                 // Rejects callers with no security context before any other work.
                 throw new Exception(ServerResources.ServerResources.IDS_AnonymousCall);
@@ -142,8 +148,8 @@ namespace BrineRio
 
             try
             {
-                string strUserName = System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name;
-                if (System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.IsAuthenticated)
+                string strUserName = ServerInterface.CallerIdentity.Name;
+                if (ServerInterface.CallerIdentity.IsAuthenticated)
                 {
                     // Validation runs before the URL is built, because the URL uses ServiceName.
                     this.ValidatePublishParameters(publishParams);

@@ -503,7 +503,7 @@ namespace BrineRio
 
                 ServiceDataDao serviceDao = new ServiceDataDao();
                 success = serviceDao.UpdateCacheStatus(serviceName, enableCache, cacheTimeout,
-                                                        ServiceSecurityContext.Current.WindowsIdentity.Name);
+                                                        ServerInterface.CallerIdentity.Name);
             }
             catch (NHibernate.Exceptions.GenericADOException nHibernateExc)
             {

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Diagnostics;
 using System.ServiceModel;
+using System.Security.Principal;
 using System.ServiceModel.Channels;
 using System.Threading;
 using log4net;
@@ -109,13 +110,14 @@ namespace BrineRio
         /// </summary>
         internal static string ValidateAllowedIdentity()
         {
-            if (ServiceSecurityContext.Current == null)
+            IIdentity caller = CallerIdentity;
+            if (caller == null)
             {
                 throw new FaultException<ServerFault>(new ServerFault() { ErrorCode = (int)ErrorCodes.ANONYMOUS_CALL }, ServerResources.ServerResources.IDS_AnonymousCall);
             }
 
-            string uName = ServiceSecurityContext.Current.WindowsIdentity.Name;
-            if (ServiceSecurityContext.Current.WindowsIdentity.IsAuthenticated)
+            string uName = caller.Name;
+            if (caller.IsAuthenticated)
             {
                 if (!ServerInterface.ServerConfiguration.AllowedIdentities.Contains(uName))
                 {
@@ -131,6 +133,32 @@ namespace BrineRio
             return uName;
         }
         
+        /// <summary>
+        /// The caller's identity as the transport gives it: the Windows identity where WCF
+        /// authenticates the caller, else the user that the web server in front of the site (nginx
+        /// auth_basic) authenticated and names in the X-Remote-User header; null for an anonymous
+        /// call.
+        /// </summary>
+        internal static IIdentity CallerIdentity
+        {
+            get
+            {
+                if (ServiceSecurityContext.Current != null)
+                {
+                    return ServiceSecurityContext.Current.WindowsIdentity;
+                }
+
+                object property;
+                string userName = null;
+                if (OperationContext.Current != null && OperationContext.Current.IncomingMessageProperties.TryGetValue(HttpRequestMessageProperty.Name, out property))
+                {
+                    userName = ((HttpRequestMessageProperty)property).Headers["X-Remote-User"];
+                }
+
+                return string.IsNullOrEmpty(userName) ? null : new GenericIdentity(userName, "Basic");
+            }
+        }
+
         /// <summary>
         /// Throws when the QueueCredentials entry is missing or empty, so callers never get an
         /// empty string.

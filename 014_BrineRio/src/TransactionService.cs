@@ -53,7 +53,7 @@ namespace BrineRio
         /// <summary>
         /// Generic method to handle GET and POST requests.
         /// For GET request it will just return WSDL contents.
-        /// For any other request the incoming message is returned unchanged.
+        /// Any other request runs the published service through its request handler.
         /// </summary>
         /// <param name="request">WCF Message containing HTTP reuqest and stream.</param>
         /// <returns>Message containing the response.</returns>
@@ -71,6 +71,11 @@ namespace BrineRio
                 {
                     string returnString = Get(request);
                     retMsg = Message.CreateMessage(request.Version, string.Empty, XmlReader.Create(new System.IO.StringReader(returnString)));
+                }
+                else
+                {
+                    // A POST runs the published service that the URL names (?Name.wsdl).
+                    retMsg = ServiceRequestHandler.HandleSoapRequest(request, GetServiceNameFromUrl(request.Properties.Via), ProductEnum.TRANSACTION);
                 }
 
                 ServerInterface.Logger.Debug("End of process method");
@@ -121,7 +126,7 @@ namespace BrineRio
 
                 ServerInterface.Logger.Debug("Publish parameters are filled from data table.");
 
-                PublishTxR(parameters, ServiceSecurityContext.Current.WindowsIdentity, soapHeader, serviceUri);
+                PublishTxR(parameters, ServerInterface.CallerIdentity, soapHeader, serviceUri);
             }
             catch (Exception ex)
             {
@@ -154,7 +159,7 @@ namespace BrineRio
             {
                 serviceUri = ServerInterface.GetServerUrl(OperationContext.Current.RequestContext.RequestMessage) + "/?";
                 serviceUri = serviceUri + HttpUtility.UrlEncode(serviceParameters.ServiceName, Encoding.UTF8) + ".wsdl";
-                PublishTxR(serviceParameters, ServiceSecurityContext.Current.WindowsIdentity, soapHeader, serviceUri);
+                PublishTxR(serviceParameters, ServerInterface.CallerIdentity, soapHeader, serviceUri);
                 ServerInterface.Logger.Debug("Service is published with URL:" + serviceUri);
             }
             catch (GenericADOException ex)
@@ -178,12 +183,12 @@ namespace BrineRio
         public F4HelpResult[] GetF4Help(F4HelpSearchParams searchParams)
         {
             bool anonymousMode = ServerInterface.ServerConfiguration.IntegratedLogon.Value && !ServerInterface.ServerConfiguration.IntegratedLogon.X509SSO;
-            if (!anonymousMode && (ServiceSecurityContext.Current==null || ServiceSecurityContext.Current.WindowsIdentity==null))
+            if (!anonymousMode && ServerInterface.CallerIdentity == null)
             {
                 throw new Exception(ServerResources.ServerResources.IDS_AnonymousCall);
             }
 
-            string userName = anonymousMode ? string.Empty : ServiceSecurityContext.Current.WindowsIdentity.Name;
+            string userName = anonymousMode ? string.Empty : ServerInterface.CallerIdentity.Name;
 
             //Check the header for userIdentity
             MessageHeaders messageHeaders = OperationContext.Current.IncomingMessageHeaders;

@@ -81,8 +81,8 @@ namespace BrineRio.BusinessLogic
             objServiceData.CentralUrl = pobjPublishParams.CentralSiteUrl.ToLowerInvariant();
             // On overwrite, the creation time and user are reset to this publish.
             objServiceData.CreatedTime = DateTime.Now;
-            // Works only inside a WCF operation with a Windows security context.
-            objServiceData.CreatedUser = System.ServiceModel.ServiceSecurityContext.Current.WindowsIdentity.Name;
+            // Works only inside a WCF operation, which gives the caller's identity.
+            objServiceData.CreatedUser = ServerInterface.CallerIdentity.Name;
             objServiceData.SapClient = pobjPublishParams.SapClient;
             objServiceData.SapServer = pobjPublishParams.SapSystem;
             objServiceData.ServiceDescription = pobjPublishParams.ServiceDescription;

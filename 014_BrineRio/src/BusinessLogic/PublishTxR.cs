@@ -85,9 +85,9 @@ namespace BrineRio.BusinessLogic
             // Stored lower-case, though the comparison above ignores case anyway.
             objServiceData.CentralUrl = pobjPublishParams.CentralUrl.ToLowerInvariant();
             // On overwrite, creation time and user are replaced. The user comes from the caller's
-            // Windows identity in the WCF security context.
+            // identity as the transport gives it (ServerInterface.CallerIdentity).
             objServiceData.CreatedTime = DateTime.Now;
-            objServiceData.CreatedUser = ServiceSecurityContext.Current.WindowsIdentity.Name;
+            objServiceData.CreatedUser = ServerInterface.CallerIdentity.Name;
             objServiceData.SapClient = pobjPublishParams.SapClient;
             objServiceData.SapServer = pobjPublishParams.SapSystem;
             objServiceData.SapUser = pobjPublishParams.SapUser;

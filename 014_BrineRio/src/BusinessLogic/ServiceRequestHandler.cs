@@ -9,6 +9,7 @@ namespace BrineRio.BusinessLogic
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using System.ServiceModel;
     using System.ServiceModel.Channels;
     using System.Text;
     using System.Xml;
@@ -83,6 +84,37 @@ namespace BrineRio.BusinessLogic
             }
 
             return response;
+        }
+
+        /// <summary>
+        /// Runs a SOAP request to a published service: the body's method element goes through the
+        /// handler of the service, whose response is the reply's body; an error is the reply's fault.
+        /// </summary>
+        internal static Message HandleSoapRequest(Message request, string serviceName, ProductEnum serviceType)
+        {
+            try
+            {
+                XmlDictionaryReader body = request.GetReaderAtBodyContents();
+                body.MoveToContent();
+                System.Security.Principal.IIdentity caller = ServerInterface.CallerIdentity;
+                SoapRequestToBL soapRequest = new SoapRequestToBL
+                {
+                    RequestId = Guid.NewGuid().ToString(),
+                    ServiceName = serviceName,
+                    UserName = caller == null ? string.Empty : caller.Name,
+                    RequestDocument = XDocument.Parse(body.ReadOuterXml()),
+                    ServiceType = serviceType
+                };
+                XmlServicesResponse response = GetRequestHandler(soapRequest).HandleRequest();
+                Message reply = Message.CreateMessage(request.Version, null, XmlReader.Create(new StringReader(response.XmlDatasource)));
+                reply.Headers.Action = null;
+                return reply;
+            }
+            catch (Exception ex)
+            {
+                ServerInterface.Logger.Error(serviceName + ": Error while handling the service request.", ex);
+                return Message.CreateMessage(request.Version, MessageFault.CreateFault(new FaultCode("Server", "http://schemas.xmlsoap.org/soap/envelope/"), ex.Message), null);
+            }
         }
 
         /// <summary>
