@@ -395,7 +395,7 @@ using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 	            try
 	            {
 	                //	Create excel datasource
-	                mdsExcel = new ExcelDataSource();
+	                mdsExcel = new SpreadSheetGear();
 	                // The strings passed in are shown as totals in the export. They are not
 	                // computed from the table.
 	                mdsExcel.ExportLogDataTable(mdtblLogViewer, strTotalTimeSaved,
@@ -447,7 +447,7 @@ using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 	            // non-UNC path gets it. The path passed in is expected to end with a separator.
 	            if (((!mstrFileName.StartsWith(@"\\")) || (LocalPath())))
 	            {
-	                mstrFileName = mstrFileName + Environment.UserName + @"\";
+	                mstrFileName = mstrFileName + Environment.UserName + Path.DirectorySeparatorChar;
 	            }
 
 	            if ((!Directory.Exists(mstrFileName)))
@@ -478,7 +478,7 @@ using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 	            }
 
 	            //	Appends the xml file name after the path name
-	            mstrFileName = mstrFileName + "\\" + "SHUTTLElog.xml";
+	            mstrFileName = Path.Combine(mstrFileName, "SHUTTLElog.xml");
 
 	            ReadXMLFile();
 

@@ -116,7 +116,8 @@ namespace ShuttleEngine.CommandManager
     ColumnBased,
     CellBased,
     RowBased,
-    RangeBased,
-    PostBlock
+    // The column-based pattern under the name the command set checks it by.
+    RangeBased = ColumnBased,
+    PostBlock = 4
   }
 }

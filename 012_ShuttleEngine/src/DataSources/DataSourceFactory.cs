@@ -15,7 +15,8 @@ namespace ShuttleEngine.DataSources
         /// <summary>
         /// Maps a numeric data-set type to a concrete data source. 0 is Excel, 1 Access, 2 XML
         /// forms, 3 online spreadsheet, and any other value falls back to the COM Excel handler.
-        /// The Google service is used only for type 3.
+        /// The Google service is used only for type 3. Excel automation is a stand-in here, so the
+        /// COM Excel handler is the SpreadsheetGear one, as for a web service call.
         /// </summary>
         public static IDataSourceManager GetDataSourceObject(short mDataSetType, bool mUseComObjectOnly, string mTxRfilename, GoogleService objGoogleService)
         {
@@ -32,7 +33,7 @@ namespace ShuttleEngine.DataSources
                         if (ApplicationOptions.Instance.IsWebServiceCall == false)
                         {
 
-                            objDS = new ExcelDataSource(ref mTxRfilename);
+                            objDS = new SpreadSheetGear(mTxRfilename);
 
 
                         }
@@ -67,7 +68,7 @@ namespace ShuttleEngine.DataSources
                     objDS = new GoogleSpreadSheet(mTxRfilename, objGoogleService);
                     break;
                 default:
-                    objDS = new ExcelDataSource(ref mTxRfilename);
+                    objDS = new SpreadSheetGear(mTxRfilename);
                     break;
             }
             return objDS;

@@ -558,7 +558,7 @@ namespace ShuttleEngine.DataSources
                     if (ApplicationOptions.Instance.LastRunAsAppType == ApplicationOptions.RunAsAppType.RalneDorApp ||
                         ApplicationOptions.Instance.LastRunAsAppType == ApplicationOptions.RunAsAppType.ConnectApp)
                     {
-                        if (MappingPatternType == MappingPatternType.RowBased && IsHeaderRowEmpty() == false)
+                        if (MappingPatternType == MappingPatternType.ColumnBased && IsHeaderRowEmpty() == false)
                         {
                             intUserResult = WriteHeaders(this, new UtilityFiles.ExportEventArgs(ShuttleResource.IDM_headerrowData, false));
                             if (intUserResult == DialogResult.No)
@@ -616,7 +616,7 @@ namespace ShuttleEngine.DataSources
                 string strLogFormat = pstructLog.LogFieldMsg;
                 string strWarningLogFormat = string.Empty;
 
-                if (MappingPatternType == MappingPatternType.RowBased)
+                if (MappingPatternType == MappingPatternType.ColumnBased)
                 {
                     // In a do-while the log first goes to the header row. The flag is then cleared
                     // at the end and the method calls itself once, so the same log is also written
@@ -661,7 +661,7 @@ namespace ShuttleEngine.DataSources
             if (pstructLog.ExtLogType == ExtendedLogType.AsText)
             {
                 strColumn = pstructLog.ExtLogField;
-                if (MappingPatternType == MappingPatternType.RowBased)
+                if (MappingPatternType == MappingPatternType.ColumnBased)
                 {
                     strColumn = pstructLog.ExtLogField + mrows.CurrentRow.ToString();
                 }
@@ -669,7 +669,7 @@ namespace ShuttleEngine.DataSources
                 // text instead of parsing it as a number or formula.
                 WriteCell(strColumn, "'" + pstructLog.ExtLogFieldMsg);
             }
-            if (MappingPatternType == MappingPatternType.RowBased)
+            if (MappingPatternType == MappingPatternType.ColumnBased)
             {
                 if (mblnWriteLog4DoWhile)
                 {
@@ -695,7 +695,7 @@ namespace ShuttleEngine.DataSources
                 // Row-based addresses always get a row number, and a cell-based address gets one
                 // only when it is a bare column. Inside the innermost loop this is the current
                 // row, otherwise the header row at the top of the do-loop stack.
-                if (MappingPatternType == MappingPatternType.RowBased ||
+                if (MappingPatternType == MappingPatternType.ColumnBased ||
                     !Char.IsDigit(pstrCellAddress, pstrCellAddress.Length - 1))
                 {
                     if (pblnInnerMostLoop)
@@ -843,7 +843,7 @@ namespace ShuttleEngine.DataSources
                             objLog.Debug("Writing to back up sheet");
                             pstrSheet = pastrReadFromSAP[intRow, 0].Substring(0, intFindDot).Trim();
 
-                            if (MappingPatternType == MappingPatternType.RowBased)
+                            if (MappingPatternType == MappingPatternType.ColumnBased)
                             {
                                 int intIndex = pastrReadFromSAP[intRow, 0].IndexOf('.');
                                 // Row-based addresses carry a dot between the column and the row,
@@ -858,7 +858,7 @@ namespace ShuttleEngine.DataSources
                         }
                         else
                         {
-                            if (MappingPatternType == MappingPatternType.RowBased)
+                            if (MappingPatternType == MappingPatternType.ColumnBased)
                             {
                                 int intIndex = pastrReadFromSAP[intRow, 0].IndexOf('.');
                                 pstrCellAddress = pastrReadFromSAP[intRow, 0].Substring(0, intIndex) + pastrReadFromSAP[intRow, 0].Substring(intIndex + 1);
@@ -925,7 +925,7 @@ namespace ShuttleEngine.DataSources
                     {
                         string at = pstructLog.LogField;
                         string bt = pstructLog.LogField;
-                        if (MappingPatternType == MappingPatternType.RowBased)
+                        if (MappingPatternType == MappingPatternType.ColumnBased)
                         {
                             at += mrows.HeaderRow.ToString();
                             bt += mrows.CurrentRow.ToString();

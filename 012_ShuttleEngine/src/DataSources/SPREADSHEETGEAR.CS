@@ -792,6 +792,14 @@ namespace ShuttleEngine.DataSources
         }
 
         /// <summary>
+        /// Reads the text of a cell of the row source by its row and column number (both from 1).
+        /// </summary>
+        public override string Read(long plngRowNumber, int pintColumnIndex)
+        {
+            return mobjWorkbook.Worksheets[rowSource.SheetName].Cells[(int)plngRowNumber - 1, pintColumnIndex - 1].Text;
+        }
+
+        /// <summary>
         /// This function reads the value of the specified cell for loop and if conditions.
         /// </summary>
         /// <param name="strCellAddress">Cell address of the value to be read.</param>

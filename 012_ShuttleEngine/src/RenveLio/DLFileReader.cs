@@ -164,10 +164,10 @@ namespace ShuttleEngine.RenveLio
                                     if (objRenameProjectNames.Count == 0)
                                     {
                                         // Remember first shuttle file name to be loaded in UI
-                                        renamedDLProject = mstrDestFolderName.TrimEnd('\\') + "\\" + Path.GetFileNameWithoutExtension(objEasyTesterFields[index]) + ".TxR";
+                                        renamedDLProject = Path.Combine(mstrDestFolderName, Path.GetFileNameWithoutExtension(objEasyTesterFields[index]) + ".TxR");
                                     }
                                     //remember all other shuttle files used for chaining
-                                    objRenameProjectNames.Add(mstrDestFolderName.TrimEnd('\\') + "\\" + Path.GetFileNameWithoutExtension(objEasyTesterFields[index]) + ".TxR");
+                                    objRenameProjectNames.Add(Path.Combine(mstrDestFolderName, Path.GetFileNameWithoutExtension(objEasyTesterFields[index]) + ".TxR"));
                                 }
                                 index += 3; //next DLPrj entry
                             }
@@ -279,7 +279,7 @@ namespace ShuttleEngine.RenveLio
                             {
                                 if (objEasyTesterFields[index + 2].Equals("True", StringComparison.InvariantCultureIgnoreCase))
                                 {
-                                    fileToOverWrite = mstrDestFolderName.TrimEnd('\\') + "\\" + Path.GetFileNameWithoutExtension(objEasyTesterFields[index]) + ".TxR";
+                                    fileToOverWrite = Path.Combine(mstrDestFolderName, Path.GetFileNameWithoutExtension(objEasyTesterFields[index]) + ".TxR");
                                     if (File.Exists(fileToOverWrite))
                                     {
                                         lstFilesToOverWrite.Add(fileToOverWrite);
@@ -319,7 +319,7 @@ namespace ShuttleEngine.RenveLio
                     {
                         objTxScript.CommandList.Insert(2, new LinkedScript(pstrNextScriptName, false, false, false, false));
                     }
-                    objTxScript.Save(mstrDestFolderName.TrimEnd('\\') + "\\" + Path.GetFileNameWithoutExtension(pstrProjectFileName) + ".TxR", (short)ShuttleEngine.ShuttleFile.EnuSavingFor.Converter);
+                    objTxScript.Save(Path.Combine(mstrDestFolderName, Path.GetFileNameWithoutExtension(pstrProjectFileName) + ".TxR"), (short)ShuttleEngine.ShuttleFile.EnuSavingFor.Converter);
                 }
                 catch
                 {
@@ -407,7 +407,7 @@ namespace ShuttleEngine.RenveLio
                     int intValue = 0;
                     string folderpath = string.Empty;
                     folderpath = Path.GetDirectoryName(mobjDLCommandList.ProjectFileName);
-                    folderpath = folderpath + @"\";
+                    folderpath = folderpath + Path.DirectorySeparatorChar;
                     //Read Project File
 
                     //iFields[2] = ProgramPath\ProgramName.vbs
@@ -493,7 +493,7 @@ namespace ShuttleEngine.RenveLio
 
                 try
                 {
-                    objMsExcel = new ExcelDataSource();
+                    objMsExcel = new SpreadSheetGear();
                     objMsExcel.DataSourceName = mobjDLCommandList.DatasourceFileName;
                     objMsExcel.RowSource = mobjDLCommandList.RowSource;
 

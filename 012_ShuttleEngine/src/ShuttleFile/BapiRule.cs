@@ -30,7 +30,7 @@ namespace ShuttleEngine.ShuttleFile
             {
                 xmlFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             }
-            xmlFilePath = xmlFilePath + @"\" + cBAPIRULEXMLFILENAME;
+            xmlFilePath = Path.Combine(xmlFilePath, cBAPIRULEXMLFILENAME);
 
             _xmlDoc = new XmlDocument();
             // With no resolver, external entities and DTDs referenced by the rules file are not

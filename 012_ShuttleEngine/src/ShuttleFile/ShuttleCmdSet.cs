@@ -2075,7 +2075,7 @@ namespace ShuttleEngine.ShuttleFile
             {
                 objLog.Error("No datasource command found");
                 alstSyntaxError.Add(ShuttleResource.IDS_SyntaxError_DSCmdMissing);
-                return alstSyntaxError;
+                return new ArrayList { alstSyntaxError, palstInvalidMapping };
             }
 
             int intCommandSetLength = this.mobjArrCmd.Count;
@@ -2111,7 +2111,7 @@ namespace ShuttleEngine.ShuttleFile
                         if (objStack.Count == 0)
                         {
                             alstSyntaxError.Add(ShuttleResource.IDS_SyntaxError_ElseWithoutIfCmdMissing);
-                            return alstSyntaxError;
+                            return new ArrayList { alstSyntaxError, palstInvalidMapping };
                         }
 
                         // ELSE must close an open IF. After ELSE, both IF and ELSE are pushed, so
@@ -2119,7 +2119,7 @@ namespace ShuttleEngine.ShuttleFile
                         if (objStack.Pop() != "IF")
                         {
                             alstSyntaxError.Add(ShuttleResource.IDS_SyntaxError_ElseWithoutIfCmdMissing);
-                            return alstSyntaxError;
+                            return new ArrayList { alstSyntaxError, palstInvalidMapping };
                         }
 
                         objStack.Push("IF");
@@ -2131,7 +2131,7 @@ namespace ShuttleEngine.ShuttleFile
                         if (objStack.Count == 0)
                         {
                             alstSyntaxError.Add(ShuttleResource.IDS_SyntaxError_IfCmdMissing);
-                            return alstSyntaxError;
+                            return new ArrayList { alstSyntaxError, palstInvalidMapping };
                         }
 
                         string strPopped = objStack.Pop();
@@ -2143,7 +2143,7 @@ namespace ShuttleEngine.ShuttleFile
                         else if (strPopped != "IF")
                         {
                             alstSyntaxError.Add(ShuttleResource.IDS_SyntaxError_IfCmdMissing);
-                            return alstSyntaxError;
+                            return new ArrayList { alstSyntaxError, palstInvalidMapping };
                         }
                     }
                     else if (objCommand is DoWhileCmd)
@@ -2165,13 +2165,13 @@ namespace ShuttleEngine.ShuttleFile
                         if (objStack.Count == 0)
                         {
                             alstSyntaxError.Add(ShuttleResource.IDS_SyntaxError_DoCmdMissing);
-                            return alstSyntaxError;
+                            return new ArrayList { alstSyntaxError, palstInvalidMapping };
                         }
 
                         if (objStack.Pop() != "DO")
                         {
                             alstSyntaxError.Add(ShuttleResource.IDS_SyntaxError_DoCmdMissing);
-                            return alstSyntaxError;
+                            return new ArrayList { alstSyntaxError, palstInvalidMapping };
                         }
 
                         shtEndLoopFound++;
@@ -2549,8 +2549,7 @@ namespace ShuttleEngine.ShuttleFile
 
             objLog.Debug("Command set is validated. Errors found: " + alstSyntaxError.Count.ToString());
             // The result holds two lists: index 0 is the syntax errors and index 1 is the mappings
-            // that did not resolve. The early return for a missing data source command returns the
-            // error list alone.
+            // that did not resolve.
             return alstCommandResult;
         }
 
@@ -2600,7 +2599,7 @@ namespace ShuttleEngine.ShuttleFile
             {
                 objLog.Error("No datasource command found");
                 alstSyntaxError.Add(ShuttleResource.IDS_SyntaxError_DSCmdMissing);
-                return alstSyntaxError;
+                return new ArrayList { alstSyntaxError, palstInvalidMapping };
             }
 
             foreach (object mobjtemparray in this.mobjArrCmd)

@@ -33,7 +33,7 @@ namespace ShuttleEngine.ShuttleFile
 
         #region "ShuttleRule Variables"
 
-        private string mstrShuttleRulePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + "ShuttleRule.xml";
+        private string mstrShuttleRulePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "ShuttleRule.xml");
         private int _txnRecordMode = 2;
         private DataSet mdsetShuttleRule;
         private DataTable mdtblErrors;

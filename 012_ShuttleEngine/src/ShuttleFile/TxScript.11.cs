@@ -807,10 +807,10 @@ namespace ShuttleEngine.ShuttleFile
             }
 
 
-            // In cell-based mapping, the log field is checked as a column. In the other pattern it
+            // In column-based mapping, the log field is checked as a column. In cell-based mapping it
             // is checked as a cell, unless a validation run has a first loop identifier, in which
             // case it is checked as a column.
-            if (mobjMappingPatternType == CommandManager.MappingPatternType.CellBased)
+            if (mobjMappingPatternType != CommandManager.MappingPatternType.CellBased)
             {
 
                 if (_datasource is GoogleSpreadSheet)

@@ -551,6 +551,8 @@ namespace ShuttleEngine.ShuttleFile
                     break;
             }
 
+            _txRfilename = psFileName;
+
             if (memRecordingBackupStream != null)
             {
                 objLog.Debug("Generating backup file");
@@ -573,7 +575,6 @@ namespace ShuttleEngine.ShuttleFile
                 memRecordingBackupStream = null;
             }
 
-            _txRfilename = psFileName;
             objLog.Debug("Calling Appropriate Save method- version 7/8 and based on encoding- Default/Unicode : Success");
         }
         /// <summary>

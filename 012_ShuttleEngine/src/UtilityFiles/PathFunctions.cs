@@ -13,6 +13,8 @@ namespace ShuttleEngine.UtilityFiles
     {
         static readonly ILog objLog = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         const int NO_ERROR = 0;
+        // The folder separator of the platform the engine runs on (a backslash on Windows).
+        static readonly string Separator = Path.DirectorySeparatorChar.ToString();
 
         const int ERROR_MORE_DATA = 234;
         const int ERROR_NOT_CONNECTED = 2250;
@@ -101,9 +103,9 @@ namespace ShuttleEngine.UtilityFiles
             {
                 return string.Empty;
             }
-            // Without a backslash the whole text counts as a file name with no folder. Forward
-            // slashes are not treated as separators.
-            if (pstrFullName.Contains("\\") == false)
+            // Without a separator the whole text counts as a file name with no folder. On Windows
+            // forward slashes are not treated as separators.
+            if (pstrFullName.Contains(Separator) == false)
             {
                 if (2 == pshtWhat)
                 {
@@ -116,13 +118,13 @@ namespace ShuttleEngine.UtilityFiles
             }
             if (2 == pshtWhat)
             {
-                return pstrFullName.Substring(pstrFullName.LastIndexOf("\\") + 1);
+                return pstrFullName.Substring(pstrFullName.LastIndexOf(Separator) + 1);
             }
             else if (1 == pshtWhat)
             {
                 // Drops the last backslash itself. For example "C:\a\b.txt" gives "C:\a", and
                 // "C:\b.txt" gives "C:".
-                return pstrFullName.Substring(0, pstrFullName.LastIndexOf("\\"));
+                return pstrFullName.Substring(0, pstrFullName.LastIndexOf(Separator));
             }
             return string.Empty;
         }
@@ -151,7 +153,7 @@ namespace ShuttleEngine.UtilityFiles
             strFullPath = PathFunctions.GetFileORPath(pstrFileName, 1);
             if (strFullPath.Length == 0)
             {
-                strFullPath = strPath + "\\" + pstrFileName;
+                strFullPath = strPath + Separator + pstrFileName;
             }
             else
             {
