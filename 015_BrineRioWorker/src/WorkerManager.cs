@@ -132,6 +132,8 @@ namespace BrineRio.Worker
             {
                 case Queues.TXF4HELP:
                     return new ExecuteF4Help().HandleRequest;
+                case Queues.PUBLISH:
+                    return new PublishServiceRequest().HandleRequest;
                 default:
                     return null;
             }

@@ -48,7 +48,7 @@ namespace BrineRio.Tests
         /// The token a publishing client sends: the text encrypted the way the service decrypts
         /// it, with the same (placeholder) keys.
         /// </summary>
-        private static string Token(string text)
+        internal static string Token(string text)
         {
             byte[] key = new PasswordDeriveBytes("<passphrase>", Encoding.ASCII.GetBytes("<salt-value>"), "SHA1", 2).GetBytes(32);
             using (var aes = new RijndaelManaged { Mode = CipherMode.CBC })
