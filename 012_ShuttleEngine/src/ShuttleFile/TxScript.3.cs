@@ -1,6 +1,7 @@
 namespace ShuttleEngine.ShuttleFile
 {
     using System.Data;
+    using System.Net;
     using System.Net.Mail;
     using System.Security;
     using Talberen.GuiScriptingInterface;
@@ -409,7 +410,8 @@ namespace ShuttleEngine.ShuttleFile
                     objSmtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
                     // The SMTP server is reached with the credentials of the current Windows
                     // account. No user name or password is set here.
-                    objSmtpClient.UseDefaultCredentials = true;
+                    // Mono refuses UseDefaultCredentials = true; this is what that setter does on .NET.
+                    objSmtpClient.Credentials = CredentialCache.DefaultNetworkCredentials;
 
                     // The message is held in a field so that SendMailCompleted can dispose it,
                     // along with any open attachment stream, once the background send ends.

@@ -1086,6 +1086,9 @@ namespace ShuttleEngine.ShuttleFile
                         continue;
                     }
                 CheckNextSheet:
+                    if (_runExecutionStatus == RunExecution.None)
+                        _runExecutionStatus = RunExecution.Finished;
+
 
                     if (_datasource is ExcelDataSource && mobjMappingPatternType != MappingPatternType.CellBased)
                     {

@@ -697,6 +697,8 @@ namespace ShuttleEngine.ShuttleFile
                             }
                         }
                     } // end of While Loop
+                    if (_runExecutionStatus == RunExecution.None)
+                        _runExecutionStatus = RunExecution.Finished;
 
                     if (_datasource is ExcelDataSource && mobjMappingPatternType != CommandManager.MappingPatternType.CellBased
                         && ApplicationOptions.Instance.LogHeaderDetails.ShowNumberOfErrors)
