@@ -280,7 +280,10 @@ namespace BrineRio
                 ServerInterface.Logger.DebugFormat("{0}: Autopost request recived for Excel file '{1}' and Transaction script '{2}'.",
                     executionId, runParameters.TransactionScripts[0].DataSourceName, runParameters.TransactionScripts[0].ScriptName);
 
-                autoPostInfo.UserHostAddress = HttpContext.Current.Request.UserHostAddress;
+                // Mono's WCF runs without the ASP.NET context: the address is the message's then.
+                object remote;
+                autoPostInfo.UserHostAddress = HttpContext.Current != null ? HttpContext.Current.Request.UserHostAddress
+                    : OperationContext.Current.IncomingMessageProperties.TryGetValue(System.ServiceModel.Channels.RemoteEndpointMessageProperty.Name, out remote) ? ((System.ServiceModel.Channels.RemoteEndpointMessageProperty)remote).Address : string.Empty;
                 autoPostInfo.EnablePerfCounters = ServerInterface.PerfCountersInstalled && ServerInterface.ServerConfiguration.EnablePerfCounters.AutopostTxrRun;
                 autoPostInfo.DelayForCpuPerformance = ServerInterface.ServerConfiguration.ExecutionSettings.DelayForCpuPerformance;
                 autoPostInfo.IsX509SSOLogon = ServerInterface.ServerConfiguration.IntegratedLogon.X509SSO;

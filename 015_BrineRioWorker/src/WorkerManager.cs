@@ -130,6 +130,12 @@ namespace BrineRio.Worker
         {
             switch (queue)
             {
+                case Queues.TXAUTOPOST:
+                case Queues.TXAUTOPOSTGUI:
+                    return new TxAutoPostExecution(queue).ExecuteRequest;
+                case Queues.TXSERVICES:
+                case Queues.TXSERVICESGUI:
+                    return new TxServiceRequest(queue).HandleRequest;
                 case Queues.TXF4HELP:
                     return new ExecuteF4Help().HandleRequest;
                 case Queues.PUBLISH:

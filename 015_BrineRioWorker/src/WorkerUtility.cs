@@ -1,5 +1,8 @@
 using System;
+using System.ComponentModel;
 using System.Runtime.InteropServices;
+using System.Security.Principal;
+using BrineRio.Common;
 
 namespace BrineRio.Worker
 {
@@ -21,5 +24,34 @@ namespace BrineRio.Worker
         /// </summary>
         [DllImport("kernel32.dll", EntryPoint = "CloseHandle", SetLastError = true)]
         internal static extern bool CloseHandle(IntPtr handle);
+
+        /// <summary>
+        /// Runs an engine call as the request's Windows user, as ExecuteF4Help does: under the
+        /// worker's own identity when there are no Windows credentials or X.509 SSO is used.
+        /// </summary>
+        internal static void RunAs(WindowsCreds creds, bool isX509SSOLogon, Action action)
+        {
+            if (creds == null || isX509SSOLogon)
+            {
+                action();
+                return;
+            }
+            IntPtr token;
+            if (!LogonUser(creds.UserName, creds.Domain, creds.Password, LogonTypes.Interactive, LogonProviders.Default, out token))
+            {
+                throw new Win32Exception(Marshal.GetLastWin32Error());
+            }
+            try
+            {
+                using (WindowsIdentity.Impersonate(token))
+                {
+                    action();
+                }
+            }
+            finally
+            {
+                CloseHandle(token);
+            }
+        }
     }
 }

@@ -110,7 +110,7 @@ namespace BrineRio.Tests
         {
             // WorkerManagedService stored the worker with the capability it serves, and handed it
             // the broker it is now consuming from; the server subscribed to the dead-letter queue.
-            Assert.Equal("TXF4HELP", ServerSite.Execute("SELECT CapabilityType FROM WorkerCapabilities WHERE ConsumerName = @p0", site.WorkerName));
+            Assert.Equal(1L, ServerSite.Execute("SELECT COUNT(*) FROM WorkerCapabilities WHERE ConsumerName = @p0 AND CapabilityType = 'TXF4HELP'", site.WorkerName));
             using (IConnection connection = new ConnectionFactory { HostName = "localhost" }.CreateConnection())
             using (IModel channel = connection.CreateModel())
             {

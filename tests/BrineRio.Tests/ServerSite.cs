@@ -52,6 +52,9 @@ namespace BrineRio.Tests
         /// <summary>A site of the central stand-in, as a service's central URL names it.</summary>
         public string Finance { get; }
 
+        /// <summary>The central site stand-in (its data: the callbacks it got, what it refuses).</summary>
+        public CentralSite Central => central;
+
         /// <summary>The name the worker registered under (its machine's).</summary>
         public string WorkerName => Environment.MachineName;
 
