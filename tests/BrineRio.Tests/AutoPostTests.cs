@@ -121,6 +121,43 @@ namespace BrineRio.Tests
             }
         }
 
+        [Fact]
+        public void TheCallersSapLogonReplacesTheRequestsAndValidatingRunsTheEnginesValidation()
+        {
+            var factory = site.Client<IAutoPostService>("autopostservice.svc", "publisher");
+            SAPParameters Logon(string password) => new SAPParameters { UserName = "DEVELOPER", Password = password, SAPSystem = "NSP", SAPClient = "800", ApplicationServerHost = "localhost", SystemNumber = "00" };
+            try
+            {
+                IAutoPostService service = factory.CreateChannel();
+                Assert.Equal(ServerResources.ServerResources.IDS_AutoPost_InvalidSapCreds,
+                    Assert.ThrowsAny<System.ServiceModel.FaultException>(() => service.ExecuteMultipleWithSAPCreds(Request(null, "4"), new SAPParameters())).Message);
+
+                ServerRunnerReturn refused = Result(service, service.ExecuteMultipleWithSAPCreds(Request(null, "4"), Logon("wrong")));
+                Assert.Equal(StatusCodes.Error, refused.StatusCode);
+                Assert.NotEmpty(refused.ErrorMessage);
+
+                // Validating reaches the engine, which validates no script whose last screen takes uploaded values.
+                ServerRunnerReturn validated = Result(service, service.ValidateWithSAPCreds(Request(null, "4"), Logon("Init1234")));
+                Assert.Equal(StatusCodes.Error, validated.StatusCode);
+                Assert.Equal("ERROR: The Last Screen modify in the Session does not have any transaction with last screen upload fields", validated.ErrorMessage);
+            }
+            finally
+            {
+                factory.Abort();
+            }
+        }
+
+        static ServerRunnerReturn Result(IAutoPostService service, string guid)
+        {
+            ServerRunnerReturn result = null;
+            for (int i = 0; i < 90 && (result == null || result.StatusCode == StatusCodes.Pending); i++)
+            {
+                Thread.Sleep(1000);
+                result = service.CheckDataPosted(guid);
+            }
+            return result;
+        }
+
         static bool Wait(Func<bool> done)
         {
             for (int i = 0; i < 90; i++)
