@@ -2,9 +2,11 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Security.Principal;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 
 
 namespace Talberen.GuiScriptingInterface
@@ -22,7 +24,7 @@ namespace Talberen.GuiScriptingInterface
 
             try
             {
-                Process[] ARR = Process.GetProcessesByName("GuiScriptingServer");
+                Process[] ARR = GetServerProcesses();
 
                 // Only the first match is checked, so when there are several instances the answer
                 // depends on which one the system lists first.
@@ -42,9 +44,9 @@ namespace Talberen.GuiScriptingInterface
                 {
                     // The helper is expected in a GuiScripting64Bit folder next to this assembly,
                     // not on the PATH or in the working directory.
-                    string strAppPath = Path.GetDirectoryName
-                        (Assembly.GetExecutingAssembly().Location) + "\\GuiScripting64Bit\\" +
-                        "GuiScriptingServer.exe";
+                    string strAppPath = Path.Combine(Path.GetDirectoryName
+                        (Assembly.GetExecutingAssembly().Location), "GuiScripting64Bit",
+                        "GuiScriptingServer.exe");
 
                     var objScriptsrvc = new Process();
 
@@ -81,6 +83,47 @@ namespace Talberen.GuiScriptingInterface
         }
 
         /// <summary>
+        /// The helper's processes. Mono runs an .exe as a process named after the runtime, so there
+        /// the helper is found by its command line.
+        /// </summary>
+        private static Process[] GetServerProcesses()
+        {
+            Process[] ARR = Process.GetProcessesByName("GuiScriptingServer");
+            if (ARR.Length > 0 || Type.GetType("Mono.Runtime") == null)
+            {
+                return ARR;
+            }
+            return Process.GetProcesses().Where(p =>
+            {
+                try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains("GuiScriptingServer.exe"); }
+                catch { return false; }
+            }).ToArray();
+        }
+
+        /// <summary>
+        /// The service's address: the GUISCRIPTING64BIT_ADDRESS environment variable, which the
+        /// started helper inherits, else TCP on this machine.
+        /// </summary>
+        public static EndpointAddress Address
+        {
+            get { return new EndpointAddress(Environment.GetEnvironmentVariable("GUISCRIPTING64BIT_ADDRESS") ?? "net.tcp://127.0.0.1:8765/GuiScripting64bitService"); }
+        }
+
+        /// <summary>
+        /// Mono's WCF has no duplex channel over named pipes, so TCP carries the duplex contract,
+        /// with the timeouts the caller gave.
+        /// </summary>
+        public static Binding CreateBinding(Binding pobjBinding)
+        {
+            return new NetTcpBinding(SecurityMode.None)
+            {
+                OpenTimeout = pobjBinding.OpenTimeout, CloseTimeout = pobjBinding.CloseTimeout,
+                SendTimeout = pobjBinding.SendTimeout, ReceiveTimeout = pobjBinding.ReceiveTimeout,
+                MaxReceivedMessageSize = int.MaxValue
+            };
+        }
+
+        /// <summary>
         /// Kills the first process named GuiScriptingServer and spins until it has exited, which
         /// keeps the CPU busy for the whole wait.
         /// </summary>
@@ -88,7 +131,7 @@ namespace Talberen.GuiScriptingInterface
         {
             try
             {
-                Process[] ARR = Process.GetProcessesByName("GuiScriptingServer");
+                Process[] ARR = GetServerProcesses();
 
                 if (ARR.Length > 0)
                 {

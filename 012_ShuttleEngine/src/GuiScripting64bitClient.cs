@@ -1,3 +1,4 @@
+using System.Net.Sockets;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using Talberen.GuiScriptingInterface;
@@ -17,8 +18,12 @@ namespace ShuttleEngine
             : base(callbackInstance, endpointConfigurationName) { }
 
 
+        /// <summary>
+        /// The service is reached at GuiScriptingChannel's address, over the binding it makes from
+        /// the given one.
+        /// </summary>
         public GuiScripting64bitClient(InstanceContext callbackInstance, Binding binding, EndpointAddress endPointAdd)
-            : base(callbackInstance, binding, endPointAdd) { }
+            : base(callbackInstance, GuiScriptingChannel.CreateBinding(binding), GuiScriptingChannel.Address) { }
        
 
         public Talberen.GuiScriptingInterface.RecordingResult Record(Talberen.GuiScriptingInterface.RecordingParameters objRecordParams, string strAppGuid)
@@ -39,9 +44,20 @@ namespace ShuttleEngine
             return base.Channel.CloseGuiChanel(strAppGuid);
         }
 
+        /// <summary>
+        /// Mono reports a helper that is not listening yet as a socket error, which is the missing
+        /// endpoint the callers wait for.
+        /// </summary>
         public void Ping()
         {
-            base.Channel.Ping();
+            try
+            {
+                base.Channel.Ping();
+            }
+            catch (SocketException ex)
+            {
+                throw new EndpointNotFoundException(ex.Message, ex);
+            }
         }
     }
 }
