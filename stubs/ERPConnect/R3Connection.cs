@@ -17,6 +17,7 @@ namespace ERPConnect
     {
         private readonly Dictionary<string, string> settings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private SapSession session;
+        private object guiSession;
 
         public R3Connection(string connectionString)
         {
@@ -84,16 +85,23 @@ namespace ERPConnect
         }
 
         /// <summary>
-        /// Logs on; a wrong user or password is refused with an ERPException.
+        /// Logs on; a wrong user or password is refused with an ERPException. With USE_SAPGUI=1 the
+        /// session is shown in SAP GUI too.
         /// </summary>
         public void Open()
         {
             this.session = SapStandIn.Logon(this.settings);
+            if (this.Setting("USE_SAPGUI") == "1" && this.guiSession == null)
+            {
+                this.guiSession = SapGui.Open(this.settings);
+            }
         }
 
         public void Close()
         {
             this.session = null;
+            SapGui.Close(this.guiSession);
+            this.guiSession = null;
         }
 
         /// <summary>

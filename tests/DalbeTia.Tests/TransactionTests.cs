@@ -75,7 +75,8 @@ namespace DalbeTia.Tests
             SetRecordingOptions(bdc);
 
             Assert.Equal(ShuttleConnectorResult.Successful, bdc.Start(true));
-            SAPContext.BDCDATAStructure first = bdc.Data.BdcDataTable.Rows[0];
+            SAPContext.BDCDATAStructure start = bdc.Data.BdcDataTable.Rows[0], first = bdc.Data.BdcDataTable.Rows[1];
+            Assert.Equal(new[] { "T", "SU3" }, new[] { start.DYNBEGIN, start.FNAM.Trim() });
             Assert.Equal(new[] { "SAPLSUU5", "0100", "X" }, new[] { first.PROGRAM, first.DYNPRO, first.DYNBEGIN });
             Assert.True(bdc.Data.BdcDataTable.RowCount > 4);
             Assert.Equal("1", Field(bdc.Data.BdcDataTable, "USDEFAULTS-DATFM").FVAL.Trim());
@@ -94,7 +95,7 @@ namespace DalbeTia.Tests
             sapSystem.CloseConnection(true);
             Assert.Equal(0, bdc.Data.ReadDescriptionAfterRecording(sapSystem.Connector, "SU3", "TXB"));
             DataTable described = bdc.Data.BdcDataDescTable;
-            Assert.Equal(new[] { "Maintain Own User Defaults", "OK Code for this screen", "Logon language" }, described.Rows.Cast<DataRow>().Take(3).Select(r => r["DESCRIPTION"].ToString()));
+            Assert.Equal(new[] { "Maintain Own User Data", "Maintain Own User Defaults", "OK Code for this screen" }, described.Rows.Cast<DataRow>().Take(3).Select(r => r["DESCRIPTION"].ToString()));
             sapSystem.CloseConnection(false);
         }
 

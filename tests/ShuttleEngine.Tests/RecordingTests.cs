@@ -64,7 +64,8 @@ namespace ShuttleEngine.Tests
             string[] lines = ScriptFileTests.Lines(script).SelectMany(l => l.Split(new[] { Environment.NewLine }, StringSplitOptions.None)).ToArray();
             Assert.Contains("+TXSU3", lines);
             Assert.Contains("+BI1", lines);
-            Assert.Contains("+TTMaintain Own User Defaults", lines);
+            Assert.Contains("+TTMaintain Own User Data", lines);
+            Assert.Equal(new[] { "+SPSAPLSUU5", "+SN0100", "-SPMaintain Own User Defaults" }, lines.SkipWhile(l => !l.StartsWith("+SP")).Take(3));
             Assert.Contains("-FnDate format", lines);
             Assert.Equal("1", script.CommandList.OfType<FieldCmd>().Single(f => f.FieldName == "USDEFAULTS-DATFM").MappedToValue);
         }

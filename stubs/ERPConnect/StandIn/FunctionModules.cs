@@ -533,13 +533,16 @@ namespace ERPConnect.StandIn
             }
         }
 
-        private static void Return(SapSession s, RFCStructure row, string type, string id, string number, string v1)
+        private static void Return(SapSession s, RFCStructure row, string type, string id, string number, params string[] v)
         {
             Put(row, "TYPE", type);
             Put(row, "ID", id);
             Put(row, "NUMBER", number);
-            Put(row, "MESSAGE", s.Data.MessageText(s.Language, id, number, v1));
-            Put(row, "MESSAGE_V1", v1);
+            Put(row, "MESSAGE", s.Data.MessageText(s.Language, id, number, v));
+            for (int i = 0; i < v.Length; i++)
+            {
+                Put(row, "MESSAGE_V" + (i + 1), v[i]);
+            }
         }
 
         private static void UserGetDetail(SapSession s, RFCFunction f)
@@ -600,7 +603,7 @@ namespace ERPConnect.StandIn
                 List<string> allowed = Transactions.FixedValues(s, "USR01-" + column.Name);
                 if (allowed != null && !allowed.Contains(value, StringComparer.OrdinalIgnoreCase))
                 {
-                    Return(s, messages.AddRow(), "E", "00", "058", value);
+                    Return(s, messages.AddRow(), "E", "00", "058", value, "DEFAULTS-" + column.Name);
                     return;
                 }
 

@@ -55,7 +55,8 @@ namespace ERPConnect.StandIn
         private static readonly string[] ControlFields = { "BDC_OKCODE", "BDC_CURSOR", "BDC_SUBSCR" };
 
         /// <summary>
-        /// Runs the transaction with the BDC rows (PROGRAM, DYNPRO, DYNBEGIN, FNAM, FVAL): every
+        /// Runs the transaction with the BDC rows (PROGRAM, DYNPRO, DYNBEGIN, FNAM, FVAL; a recording's
+        /// start row is passed over): every
         /// screen must belong to the transaction, in its order from the first screen, every field
         /// to its screen, and a value of a field with fixed values must be one of them.
         /// </summary>
@@ -90,7 +91,7 @@ namespace ERPConnect.StandIn
                 }
 
                 string name = FunctionModules.Get(row, "FNAM").ToUpperInvariant(), value = FunctionModules.Get(row, "FVAL");
-                if (name.Length == 0 || ControlFields.Contains(name))
+                if (name.Length == 0 || ControlFields.Contains(name) || FunctionModules.Get(row, "DYNBEGIN") == "T")
                 {
                     continue;
                 }
@@ -123,7 +124,7 @@ namespace ERPConnect.StandIn
 
         /// <summary>
         /// Records the transaction as a user stepping through its screens with the usual entries,
-        /// writing the BDC rows into the table.
+        /// writing the BDC rows into the table after the transaction's start row (DYNBEGIN "T").
         /// </summary>
         internal static TxResult Record(SapSession session, string tcode, RFCTable bdc)
         {
@@ -136,6 +137,10 @@ namespace ERPConnect.StandIn
 
             bdc.Clear();
             DdicTable dynpfields = session.Data.Table("DYNPFIELDS");
+            RFCStructure start = bdc.AddRow();
+            FunctionModules.Put(start, "DYNPRO", "0000");
+            FunctionModules.Put(start, "DYNBEGIN", "T");
+            FunctionModules.Put(start, "FNAM", tcode.Trim().ToUpperInvariant());
             foreach (KeyValuePair<string, List<string[]>> screen in flow)
             {
                 RFCStructure row = bdc.AddRow();
