@@ -693,8 +693,8 @@ namespace BrineRio.ServerTools.DataImporter
             if (objValue != null)
             {
                 tstrTimeSpan = objValue.ToString();
-                int tTotalTicks = 0;
-                int.TryParse(tstrTimeSpan, out tTotalTicks);
+                long tTotalTicks = 0;
+                long.TryParse(tstrTimeSpan, out tTotalTicks);
                 tstrTimeSpan = tTotalTicks == 0 ? string.Empty : new TimeSpan(tTotalTicks).ToString();
             }
 

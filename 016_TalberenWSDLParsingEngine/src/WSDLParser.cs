@@ -278,10 +278,8 @@ namespace Talberen.WSDLParsingEngine
                             // SOAP header type.
                             lstElements.Add(new InfopathElementDetails(strGuid, strHeaderName, strCaption, string.Empty, true, false, InfopathElementScope.InputSOAPHeader, pobjWSDLOperation.OperationName,
                                                                        false, strMinOccurs, strMaxOccurs, null, false, true, false, strHeaderName));
-                            // The whole header list is passed each time, so with several headers
-                            // the fields of every header are added once per header. Each copy
-                            // hangs under that iteration's group ID.
-                            lstElements.AddRange(ProcessPartElements(pobjWSDL, lstInputSOAPHeaders, pobjManager, pobjWSDLOperation.OperationName, InfopathElementScope.InputSOAPHeader, strGuid));
+                            // Only this header's fields are added, under this header's group ID.
+                            lstElements.AddRange(ProcessPartElements(pobjWSDL, new List<XmlNode> { objHeaderNode }, pobjManager, pobjWSDLOperation.OperationName, InfopathElementScope.InputSOAPHeader, strGuid));
                         }
                     }
                 }
@@ -323,7 +321,7 @@ namespace Talberen.WSDLParsingEngine
 
                         lstElements.Add(new InfopathElementDetails(strGuid, strHeaderName, strCaption, string.Empty, true, false, InfopathElementScope.OutputSOAPHeader, pobjWSDLOperation.OperationName,
                                                                    false, strMinOccurs, strMaxOccurs, null, false, true, false, strHeaderName));
-                        lstElements.AddRange(ProcessPartElements(pobjWSDL, lstOutputSOAPHeaders, pobjManager, pobjWSDLOperation.OperationName, InfopathElementScope.OutputSOAPHeader, strGuid));
+                        lstElements.AddRange(ProcessPartElements(pobjWSDL, new List<XmlNode> { objHeaderNode }, pobjManager, pobjWSDLOperation.OperationName, InfopathElementScope.OutputSOAPHeader, strGuid));
                     }
                 }
             }
@@ -593,8 +591,7 @@ namespace Talberen.WSDLParsingEngine
                 string strElementType = string.Empty;
                 XmlNode objParentCaptionNode = objPartNode.ParentNode;
                 // Every node passed in must carry an element attribute. GetSoapHeaders supplies
-                // parts, and the caller has already checked that attribute for at least one of
-                // them.
+                // parts, and the caller has already checked that attribute.
                 string strTypeName = objPartNode.Attributes["element"].Value;
                 if (strTypeName.Contains(@":"))
                 {

@@ -67,7 +67,12 @@ namespace BrineRio.Queue.QueueDeployment.Tests
                 Assert.EndsWith("Execution Finished.", output.TrimEnd());
                 Assert.Equal(0, Run(Sbin + "/rabbitmqctl", "-q authenticate_user talberen RABBITMQ_PASSWORD_PLACEHOLDER"));
                 Assert.Equal(0, Run(Sbin + "/rabbitmq-plugins", "-q is_enabled rabbitmq_management"));
-                Assert.True(File.Exists(Path.Combine(root, "AppData", "RabbitMQ", "rabbitmq.config")));
+                // The node that RabbitMQService.bat restarted runs with the copied file.
+                string config = Path.Combine(root, "AppData", "RabbitMQ", "rabbitmq.config");
+                using (Process status = Process.Start(new ProcessStartInfo(Sbin + "/rabbitmqctl", "status") { UseShellExecute = false, RedirectStandardOutput = true }))
+                {
+                    Assert.Contains(config, status.StandardOutput.ReadToEnd());
+                }
             }
             finally
             {

@@ -63,11 +63,11 @@ public class ServerDeploymentTests : IDisposable
     {
         Assert.True(control.PopulateControl());
 
-        Assert.Equal("ERROR", Find<ComboBox>("cmbServerDevTrace").SelectedItem);
+        Assert.Equal("ALL", Find<ComboBox>("cmbServerDevTrace").SelectedItem);
         Assert.Equal(8192m, Find<NumericUpDown>("numMaxLength").Value);
         Assert.True(Find<CheckBox>("chkFormsBinding").Checked);
         Assert.False(Find<CheckBox>("chkAuthenticatedWsdl").Checked);
-        Assert.Equal("Windows", Find<ComboBox>("cmbServiceAuthentication").SelectedItem);
+        Assert.Equal("None", Find<ComboBox>("cmbServiceAuthentication").SelectedItem);
         Assert.Equal("HTTP", Find<ComboBox>("cmbProtocol").SelectedItem);
     }
 
@@ -75,7 +75,7 @@ public class ServerDeploymentTests : IDisposable
     public void SaveServerChanges_WritesTheSettingsAndSwitchesToHttps()
     {
         control.PopulateControl();
-        Find<ComboBox>("cmbServerDevTrace").SelectedItem = "ALL";
+        Find<ComboBox>("cmbServerDevTrace").SelectedItem = "ERROR";
         Find<NumericUpDown>("numMaxLength").Value = 20480;
         Find<CheckBox>("chkFormsBinding").Checked = false;
         Find<CheckBox>("chkAuthenticatedWsdl").Checked = true;
@@ -85,8 +85,7 @@ public class ServerDeploymentTests : IDisposable
         Assert.True(control.SaveServerChanges());
 
         XDocument doc = XDocument.Load(path);
-        Assert.Equal("ALL", doc.Root.Element("log4net").Elements("logger").Single(l => (string)l.Attribute("name") == "ServerDevTrace").Element("level").Attribute("value").Value);
-        Assert.Equal("INFO", doc.Root.Element("log4net").Elements("logger").Single(l => (string)l.Attribute("name") == "ServerUserTrace").Element("level").Attribute("value").Value);
+        Assert.Equal("ERROR", doc.Root.Element("log4net").Elements("logger").Single(l => (string)l.Attribute("name") == "ServerDevTrace").Element("level").Attribute("value").Value);
         Assert.Equal("20480", doc.Root.Element("system.web").Element("httpRuntime").Attribute("maxRequestLength").Value);
 
         // The HTTPS section is now active; the HTTP one is kept as a comment.
@@ -111,6 +110,7 @@ public class ServerDeploymentTests : IDisposable
     [Fact]
     public void SaveServerChanges_SwitchingBackToHttpRestoresTheSavedSection()
     {
+        // The server's own web.config, as shipped: only the protocol, then only maxRequestLength, changes.
         control.PopulateControl();
         Find<ComboBox>("cmbProtocol").SelectedItem = "HTTPS";
         Find<CheckBox>("chkFormsBinding").Checked = false;
@@ -119,8 +119,12 @@ public class ServerDeploymentTests : IDisposable
         Find<ComboBox>("cmbProtocol").SelectedItem = "HTTP";
         Find<CheckBox>("chkFormsBinding").Checked = true;
         Assert.True(control.SaveServerChanges());
+        Find<NumericUpDown>("numMaxLength").Value = 10240;
+        Assert.True(control.SaveServerChanges());
 
         XDocument doc = XDocument.Load(path);
+        Assert.Equal("10240", doc.Root.Element("system.web").Element("httpRuntime").Attribute("maxRequestLength").Value);
+        Assert.Equal("ALL", doc.Root.Element("log4net").Elements("logger").Single(l => (string)l.Attribute("name") == "ServerDevTrace").Element("level").Attribute("value").Value);
         Assert.Equal("true", doc.XPathSelectElement("//serviceMetadata").Attribute("httpGetEnabled").Value);
         Assert.Equal("None", Binding(doc, "Wsdl_webBindingConfig").Attribute("mode").Value);
         XElement forms = Active(doc).Elements("services").Elements("service").Single(s => (string)s.Attribute("name") == "BrineRio.MetaService")

@@ -95,6 +95,30 @@ INSERT INTO QueryRoiData (QueryFileName, DateTimeOfRun, NumberOfRecords, Session
         }
 
         [Fact]
+        public void MigratesA101DatabaseTurningTickCountsIntoTimeSpans()
+        {
+            string oldPath = ImporterWindow.TempDb("old-10.1.db");
+            ImporterWindow.Query(oldPath, OldDatabase.Replace("'10.3.1'", "'10.1.0'")
+                + "UPDATE QueryRoiData SET TimeToExecute = '30000000000'; UPDATE TransactionRoiData SET ManualUploadTime = '600000000';");
+            string newPath = ImporterWindow.TempDb("migrated-10.1.db");
+            using (var window = new ImporterWindow())
+            {
+                CreateSqlite(window, newPath);
+                window.Messages.Clear();
+                window.Get<RadioButton>("MigrateRadioButton").Checked = true;
+                window.Get<TextBox>("OldDbTextBox").Text = oldPath;
+                window.Get<TextBox>("NewDbTextBox").Text = newPath;
+                window.Next();
+                window.Next();
+
+                Assert.Equal(new[] { ImporterWindow.Strings.GetString("IDM_MigrationSuccess") }, window.Messages);
+            }
+
+            Assert.Equal("00:50:00", ImporterWindow.Query(newPath, "SELECT TimeToExecute FROM QueryRoiData"));
+            Assert.Equal("00:01:00", ImporterWindow.Query(newPath, "SELECT ManualUploadTime FROM TransactionRoiData"));
+        }
+
+        [Fact]
         public void MigrationIntoADatabaseThatHoldsDataIsRefused()
         {
             string oldPath = ImporterWindow.TempDb("old-again.db");

@@ -24,7 +24,7 @@ namespace Talberen.WSDLParsingEngine.Tests
             Assert.Equal(new List<string> { "PlaceOrder", "GetOrder" }, objParser.GetWSDLOperations());
 
             List<InfopathElementDetails> lstElements = objParser.ParseWSDL("placeorder");
-            Assert.Equal(new[] { "Order", "Customer", "Status", "Line", "Material", "Quantity", "AuthHeader", "UserName", "OrderNumber" },
+            Assert.Equal(new[] { "Order", "Customer", "Status", "Line", "Material", "Quantity", "AuthHeader", "UserName", "Ticket", "TraceHeader", "CorrelationId", "OrderNumber" },
                          lstElements.Select(e => e.ElementName).ToArray());
             Dictionary<string, InfopathElementDetails> objByName = lstElements.ToDictionary(e => e.ElementName);
 
@@ -50,6 +50,8 @@ namespace Talberen.WSDLParsingEngine.Tests
             Assert.Equal("AuthHeader", objHeader.SOAPHeaderType);
             Assert.Equal(objHeader.ElementUniqueID, objByName["UserName"].ParentID);
             Assert.Equal(InfopathElementScope.InputSOAPHeader, objByName["UserName"].ElementScope);
+            Assert.Equal(objHeader.ElementUniqueID, objByName["Ticket"].ParentID);
+            Assert.Equal(objByName["TraceHeader"].ElementUniqueID, objByName["CorrelationId"].ParentID);
 
             Assert.Equal(InfopathElementScope.Output, objByName["OrderNumber"].ElementScope);
             Assert.All(lstElements, e => Assert.Equal("PlaceOrder", e.ParentOperation));
