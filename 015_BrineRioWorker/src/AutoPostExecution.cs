@@ -99,6 +99,37 @@ namespace BrineRio.Worker
         }
 
         /// <summary>
+        /// Runs the request as its Windows user; then sends the response, with the error of a failed
+        /// run (a response that can't be sent is saved), and acks the request.
+        /// </summary>
+        internal void RunAndRespond(AutoPostInfo autopostInfo, Queues queue, Action<ServerRunnerReturn> run)
+        {
+            ServerRunnerReturn response = new ServerRunnerReturn { StatusCode = StatusCodes.OK };
+            try
+            {
+                WorkerUtility.RunAs(autopostInfo.WindowsCreds, autopostInfo.IsX509SSOLogon, () => run(response));
+                WorkerManager.Logger.Debug(mstrRequestId + ": Autopost request is executed.");
+            }
+            catch (Exception exc)
+            {
+                WorkerManager.Logger.Error(mstrRequestId + ": Exception while executing autopost request.", exc);
+                response.StatusCode = StatusCodes.Error;
+                response.ErrorMessage = exc.Message;
+            }
+
+            try
+            {
+                SendResponse(response, false);
+            }
+            catch (Exception exc)
+            {
+                WorkerManager.Logger.Warn(mstrRequestId + ": Autopost response could not be sent.", exc);
+                SaveResponse(response);
+            }
+            WorkerManager.QueueListeners[queue].SendAck(mstrRequestId);
+        }
+
+        /// <summary>
         /// Saves failed response to database for future transfer.
         /// </summary>
         /// <param name="response"></param>

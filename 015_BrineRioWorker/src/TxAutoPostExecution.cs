@@ -24,30 +24,11 @@ namespace BrineRio.Worker
         {
             TransactionAutoPostInfo info = (TransactionAutoPostInfo)autopostInfo;
             MultiExecutionParameters parameters = (MultiExecutionParameters)runParameters;
-            ServerRunnerReturn response = new ServerRunnerReturn { StatusCode = StatusCodes.OK };
-            try
+            RunAndRespond(info, queue, response =>
             {
                 SendResponse(new ServerRunnerReturn { StatusCode = StatusCodes.Pending, ErrorMessage = "Running " + parameters.TransactionScripts[0].ScriptName }, true);
-                WorkerUtility.RunAs(info.WindowsCreds, info.IsX509SSOLogon, () => Run(info, parameters, response));
-                WorkerManager.Logger.Debug(mstrRequestId + ": Autopost request is executed.");
-            }
-            catch (Exception exc)
-            {
-                WorkerManager.Logger.Error(mstrRequestId + ": Exception while executing autopost request.", exc);
-                response.StatusCode = StatusCodes.Error;
-                response.ErrorMessage = exc.Message;
-            }
-
-            try
-            {
-                SendResponse(response, false);
-            }
-            catch (Exception exc)
-            {
-                WorkerManager.Logger.Warn(mstrRequestId + ": Autopost response could not be sent.", exc);
-                SaveResponse(response);
-            }
-            WorkerManager.QueueListeners[queue].SendAck(mstrRequestId);
+                Run(info, parameters, response);
+            });
         }
 
         private void Run(TransactionAutoPostInfo info, MultiExecutionParameters parameters, ServerRunnerReturn response)
@@ -55,17 +36,7 @@ namespace BrineRio.Worker
             ApplicationOptions.Instance.IsWebServiceCall = true;
             TxApp app = new TxApp(TxApp.Edition.Basic);
             BrineRioInterface server = app.TxScript.ServerInterfaceObject;
-            server.SAPConnectionString = parameters.SAPConnectionString;
-            if (info.SAPParameters != null)
-            {
-                SAPParameters sap = info.SAPParameters;
-                server.SAPConnectionString = TxServiceRequest.LogonData(server.SapLogonData, new SapLogonProperties
-                {
-                    SAPUser = sap.UserName, SAPPassword = sap.Password, SAPLogonLanguage = sap.Language, SAPSystem = sap.SAPSystem, SAPClient = sap.SAPClient,
-                    ApplicatioServerHost = sap.ApplicationServerHost, SystemNumber = sap.SystemNumber, MessageServerHost = sap.MessageServerHost, MsgLogonGroup = sap.LogonGroup,
-                    SNCPartnerName = sap.SNCPartnerName, SNC_MyName = sap.SNCMyName, SNCQop = sap.SNCQop.ToString(), EPLogonUrl = sap.EPLogonUrl
-                }).GetConnectionString();
-            }
+            server.SAPConnectionString = SapConnectionString(server.SapLogonData, parameters.SAPConnectionString, info.SAPParameters);
             server.ObjRunOptions = new RunoptionsServer { IntDelayPerformance = info.DelayForCpuPerformance };
             server.AutoPostProperties = new AutoPostServicePorperties
             {
@@ -83,6 +54,23 @@ namespace BrineRio.Worker
 
             response.DataSource = server.AutoPostProperties.DataSourceFile;
             response.RoiDetails = server.ROIDataTable;
+        }
+
+        /// <summary>
+        /// The request's SAP logon string, or the caller's own SAP logon (sap) when it gives one.
+        /// </summary>
+        internal static string SapConnectionString(LogonDetailsForServer logon, string connectionString, SAPParameters sap)
+        {
+            if (sap == null)
+            {
+                return connectionString;
+            }
+            return TxServiceRequest.LogonData(logon, new SapLogonProperties
+            {
+                SAPUser = sap.UserName, SAPPassword = sap.Password, SAPLogonLanguage = sap.Language, SAPSystem = sap.SAPSystem, SAPClient = sap.SAPClient,
+                ApplicatioServerHost = sap.ApplicationServerHost, SystemNumber = sap.SystemNumber, MessageServerHost = sap.MessageServerHost, MsgLogonGroup = sap.LogonGroup,
+                SNCPartnerName = sap.SNCPartnerName, SNC_MyName = sap.SNCMyName, SNCQop = sap.SNCQop.ToString(), EPLogonUrl = sap.EPLogonUrl
+            }).GetConnectionString();
         }
     }
 }

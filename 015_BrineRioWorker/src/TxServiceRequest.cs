@@ -31,11 +31,22 @@ namespace BrineRio.Worker
         /// </summary>
         internal void HandleRequest(object objParams)
         {
+            Handle<TxWsExecutionParameters>(objParams, queue, Execute, ProductType.TRANSACTION, Constants.TxXmlAsyncResponseQueue);
+        }
+
+        /// <summary>
+        /// Handles a service request of the shape [T or an error string, request id, Publisher]: runs
+        /// it as the request's Windows user and sends the response, with the error of a failed run,
+        /// to the caller (sync) or to the server's async response queue; then acks the request.
+        /// </summary>
+        internal static void Handle<T>(object objParams, Queues queue, Func<T, WsExecutionResponse> execute, ProductType product, string asyncResponseQueue)
+            where T : WsExecutionParameters
+        {
             string requestId = null;
             try
             {
                 object[] paramList = objParams as object[];
-                TxWsExecutionParameters parameters = paramList[0] as TxWsExecutionParameters;
+                T parameters = paramList[0] as T;
                 requestId = paramList[1] as string;
                 WsExecutionResponse response = new WsExecutionResponse();
                 try
@@ -44,18 +55,18 @@ namespace BrineRio.Worker
                     {
                         throw new Exception(paramList[0] as string);
                     }
-                    WorkerUtility.RunAs(parameters.WindowsCreds, parameters.IsX509SSOLogon, () => response = Execute(parameters));
-                    WorkerManager.Logger.Debug(requestId + ": Transaction service request is executed.");
+                    WorkerUtility.RunAs(parameters.WindowsCreds, parameters.IsX509SSOLogon, () => response = execute(parameters));
+                    WorkerManager.Logger.Debug(requestId + ": " + product + " service request is executed.");
                 }
                 catch (Exception exc)
                 {
-                    WorkerManager.Logger.Error(requestId + ": Exception while executing transaction service request.", exc);
+                    WorkerManager.Logger.Error(requestId + ": Exception while executing " + product + " service request.", exc);
                     response.ErrorMessage = exc.Message;
                 }
 
                 if (parameters != null && parameters.IsAsyncRequest)
                 {
-                    SendAsyncResponse(requestId, response, (int)ProductType.TRANSACTION, Constants.TxXmlAsyncResponseQueue);
+                    SendAsyncResponse(requestId, response, (int)product, asyncResponseQueue);
                 }
                 else
                 {
@@ -65,7 +76,7 @@ namespace BrineRio.Worker
             }
             catch (Exception exc)
             {
-                WorkerManager.Logger.Error(requestId + ": TxServiceRequest error.", exc);
+                WorkerManager.Logger.Error(requestId + ": " + product + " service request error.", exc);
             }
         }
 

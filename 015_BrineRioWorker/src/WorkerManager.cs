@@ -136,6 +136,10 @@ namespace BrineRio.Worker
                 case Queues.TXSERVICES:
                 case Queues.TXSERVICESGUI:
                     return new TxServiceRequest(queue).HandleRequest;
+                case Queues.QSAUTOPOST:
+                    return new QyAutoPostExecution(queue).ExecuteRequest;
+                case Queues.QSSERVICES:
+                    return new QyServiceRequest(queue).HandleRequest;
                 case Queues.TXF4HELP:
                     return new ExecuteF4Help().HandleRequest;
                 case Queues.PUBLISH:

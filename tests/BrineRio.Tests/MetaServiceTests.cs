@@ -29,6 +29,7 @@ namespace BrineRio.Tests
             try
             {
                 ServerSite.Execute("DELETE FROM TransactionRoiData");
+                ServerSite.Execute("DELETE FROM QueryRoiData");
                 string url = TransactionServiceTests.Publish(site, "Date Format Roi");
                 await TransactionServiceTests.Soap(url, "Run", new XElement(TransactionServiceTests.Tns + "Run",
                     new XElement(TransactionServiceTests.Tns + "RunParameter", new XElement(TransactionServiceTests.Tns + "Date_format", "4"))));

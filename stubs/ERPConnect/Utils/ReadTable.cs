@@ -32,6 +32,11 @@ namespace ERPConnect.Utils
         public string Delimiter { get; set; }
 
         /// <summary>
+        /// The most rows to read; 0 reads all.
+        /// </summary>
+        public int RowCount { get; set; }
+
+        /// <summary>
         /// The rows read by Run, one string column per field.
         /// </summary>
         public DataTable Result { get; private set; }
@@ -54,6 +59,7 @@ namespace ERPConnect.Utils
             RFCFunction function = this.connection.CreateFunction("RFC_READ_TABLE");
             function.Exports["QUERY_TABLE"].ParamValue = this.TableName;
             function.Exports["DELIMITER"].ParamValue = this.Delimiter;
+            function.Exports["ROWCOUNT"].ParamValue = this.RowCount;
             RFCTable options = function.Tables["OPTIONS"];
             string where = this.WhereClause.Trim();
             while (where.Length > 0)
