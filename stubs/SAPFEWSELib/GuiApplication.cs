@@ -1,7 +1,7 @@
 // Stand-in for SAP GUI's scripting API (SAPFEWSELib): the scripting engine of a running SAP GUI and
 // its connections. Creating a GuiApplication starts the stand-in SAP GUI: it registers itself in the
 // running object table (SapROTWr) as "SAPGUI", where the project's code finds it. Connections are
-// opened to the simulated SAP system whose transactions are added with AddTransaction.
+// opened to the SAP stand-in of stubs/ERPConnect, whose own transactions the sessions run.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -10,7 +10,6 @@ namespace SAPFEWSELib
 {
     public class GuiApplication : GuiComponent
     {
-        private readonly Dictionary<string, GuiTransaction> transactions = new Dictionary<string, GuiTransaction>(StringComparer.OrdinalIgnoreCase);
         private int connectionCount;
 
         public GuiApplication()
@@ -44,17 +43,6 @@ namespace SAPFEWSELib
         public GuiConnection OpenConnectionByConnectionString(string connectionString, object sync = null, object raise = null)
         {
             return this.Open(connectionString, connectionString);
-        }
-
-        public void AddTransaction(GuiTransaction transaction)
-        {
-            this.transactions[transaction.Code] = transaction;
-        }
-
-        internal GuiTransaction FindTransaction(string pstrCode)
-        {
-            GuiTransaction objTransaction;
-            return this.transactions.TryGetValue(pstrCode, out objTransaction) ? objTransaction : null;
         }
 
         private GuiConnection Open(string pstrDescription, string pstrConnectionString)

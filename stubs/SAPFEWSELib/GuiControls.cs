@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace SAPFEWSELib
@@ -172,13 +173,15 @@ namespace SAPFEWSELib
         internal GuiTableControl(string type, string name, string id, object parent, GuiScreen.Entry pobjEntry)
             : base(type, name, id, parent)
         {
-            this.columns = pobjEntry != null ? pobjEntry.Columns : new string[0];
+            this.columns = pobjEntry != null ? pobjEntry.Columns.ToArray() : new string[0];
             this.VisibleRowCount = pobjEntry != null ? pobjEntry.VisibleRowCount : 0;
             if (pobjEntry != null)
             {
                 foreach (string[] arrRow in pobjEntry.Rows)
                 {
-                    this.rows.Add((string[])arrRow.Clone());
+                    string[] arrCopy = (string[])arrRow.Clone();
+                    Array.Resize(ref arrCopy, this.columns.Length);
+                    this.rows.Add(arrCopy);
                 }
             }
             this.VerticalScrollbar = new GuiScrollbar(this);
@@ -200,6 +203,12 @@ namespace SAPFEWSELib
         }
 
         public GuiScrollbar VerticalScrollbar { get; private set; }
+
+        /// <summary>The table's rows, each with a value a column.</summary>
+        internal List<string[]> Rows
+        {
+            get { return this.rows; }
+        }
 
         public GuiTableRow GetAbsoluteRow(int index)
         {
@@ -321,7 +330,7 @@ namespace SAPFEWSELib
         internal GuiGridView(string type, string name, string id, object parent, GuiScreen.Entry pobjEntry)
             : base(type, name, id, parent)
         {
-            this.columns = new List<string>(pobjEntry != null ? pobjEntry.Columns : new string[0]);
+            this.columns = new List<string>(pobjEntry != null ? pobjEntry.Columns : new List<string>());
             if (pobjEntry != null)
             {
                 foreach (string[] arrRow in pobjEntry.Rows)

@@ -1,19 +1,22 @@
-// Stand-in for SAP GUI's scripting API (SAPFEWSELib): a session and its screen. The screen is the
-// current screen of the running transaction: its components by id (plus the standard ok-code field,
-// toolbar buttons and status bar), built from the transaction's GuiScreen. A dialog step (a virtual
-// key or a button) works as follows, and its outcome goes to the status bar:
-//  - on the logon screen, Enter logs on when client and user are filled (a second logon of the same
-//    user to the same system first asks in a popup whether to end the other logons);
-//  - an ok-code such as "/nVA01" (or "VA01") ends the transaction and starts the named one;
-//  - Enter (0) goes to the transaction's next screen, Save (11) posts the entered values and shows
-//    the transaction's save message, each only when the screen's required fields are filled
-//    (else an "E" message names the empty field); Back (3) goes back, Cancel (12) and Exit (15) end.
+// Stand-in for SAP GUI's scripting API (SAPFEWSELib): a session and its screen. The session is
+// logged on to the SAP stand-in of stubs/ERPConnect and shows the current screen of a transaction of
+// that system (see GuiTransaction): its components by id (plus the standard ok-code field, toolbar
+// buttons and status bar). A dialog step (a virtual key or a button) works as follows, and its
+// outcome goes to the status bar with the system's message:
+//  - on the logon screen, Enter logs on with client, user, password and language (a second logon
+//    of the same user to the same system first asks in a popup whether to end the other logons);
+//  - an ok-code such as "/nSU3" (or "SU3") ends the transaction and starts the named one;
+//  - Enter (0) goes to the transaction's next screen, Save (11) posts what was changed on the
+//    screens, as batch input would, and starts the transaction again; each checks the entries
+//    first (a value the field's fixed values lack stops it); Back (3) goes back, Cancel (12) and
+//    Exit (15) end.
 // While Record is set, user actions raise Change; SetFocus raises FocusChanged; an unknown
 // transaction raises Error; closing the session raises Destroy.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using System.Text.RegularExpressions;
+using ERPConnect;
+using ERPConnect.StandIn;
 
 namespace SAPFEWSELib
 {
@@ -27,10 +30,10 @@ namespace SAPFEWSELib
         private const string MessageClass = "SG";
         private const string OkCodeId = "wnd[0]/tbar[0]/okcd";
 
-        private static readonly GuiTransaction Logon = new GuiTransaction("S000", "SAPMSYST", null,
-            new GuiScreen("Logon").Field("wnd[0]/usr/txtRSYST-MANDT", "", true).Field("wnd[0]/usr/txtRSYST-BNAME", "", true)
+        private static readonly GuiTransaction Logon = new GuiTransaction("S000",
+            new GuiScreen("SAPMSYST", "Logon").Field("wnd[0]/usr/txtRSYST-MANDT").Field("wnd[0]/usr/txtRSYST-BNAME")
                 .Field("wnd[0]/usr/pwdRSYST-BCODE").Field("wnd[0]/usr/txtRSYST-LANGU"));
-        private static readonly GuiTransaction Menu = new GuiTransaction("SMEN", "MENU", null, new GuiScreen("Main menu"));
+        private static readonly GuiTransaction Menu = new GuiTransaction("SMEN", new GuiScreen("MENU", "Main menu"));
         private static readonly string[] StandardIds =
         {
             OkCodeId, "wnd[0]/tbar[0]/btn[0]", "wnd[0]/tbar[0]/btn[3]", "wnd[0]/tbar[0]/btn[11]",
@@ -44,11 +47,13 @@ namespace SAPFEWSELib
         private GuiTransaction transaction;
         private int screenIndex;
         private bool multiLogonAsked;
+        private SapSession sap;
 
         internal GuiSession(GuiConnection pobjConnection, int pintNumber, GuiSession pobjFrom)
             : base("GuiSession", "ses[" + pintNumber + "]", pobjConnection.Id + "/ses[" + pintNumber + "]", pobjConnection)
         {
             this.Info = pobjFrom != null ? pobjFrom.Info.Copy() : GuiSessionInfo.FromConnectionString(pobjConnection.ConnectionString);
+            this.sap = pobjFrom != null ? pobjFrom.sap : null;
             this.Info.SessionNumber = pintNumber + 1;
             this.window = (GuiFrameWindow)Create("wnd[0]", this, null);
             this.statusbar = (GuiStatusbar)Create("sbar", this.window, null);
@@ -109,12 +114,16 @@ namespace SAPFEWSELib
                 this.statusbar.Show("E", MessageClass, "004", "Log on first");
                 return;
             }
-            GuiTransaction objTransaction = ((GuiApplication)((GuiComponent)this.Parent).Parent).FindTransaction(transaction.Trim());
+            TxResult objResult = new TxResult();
+            GuiTransaction objTransaction;
+            lock (this.sap.Data)
+            {
+                objTransaction = GuiTransaction.Open(this.sap, transaction.Trim(), objResult);
+            }
             if (objTransaction == null)
             {
-                string strText = "Transaction " + transaction.Trim().ToUpperInvariant() + " does not exist";
-                this.statusbar.Show("E", MessageClass, "003", strText);
-                if (this.Error != null)
+                string strText = this.Show(objResult.Last);
+                if (objResult.Invalid && this.Error != null)
                 {
                     this.Error(this, 3, strText, string.Empty, string.Empty, string.Empty);
                 }
@@ -190,7 +199,7 @@ namespace SAPFEWSELib
             objOkCode.Value = string.Empty;
             if (this.transaction == Logon)
             {
-                if (pintVKey == 0 && this.Complete())
+                if (pintVKey == 0)
                 {
                     this.LogOn();
                 }
@@ -208,17 +217,15 @@ namespace SAPFEWSELib
             switch (pintVKey)
             {
                 case 0:
-                    if (this.Complete() && this.screenIndex < this.transaction.Screens.Count - 1)
+                    if (this.Collect() && this.screenIndex < this.transaction.Screens.Count - 1)
                     {
-                        this.Collect();
                         this.screenIndex++;
                         this.Show();
                     }
                     break;
                 case 11:
-                    if (this.Complete())
+                    if (this.Collect())
                     {
-                        this.Collect();
                         this.Save();
                     }
                     break;
@@ -257,7 +264,7 @@ namespace SAPFEWSELib
         {
             GuiScreen objScreen = this.transaction.Screens[this.screenIndex];
             this.Info.Transaction = this.transaction.Code;
-            this.Info.Program = this.transaction.Program;
+            this.Info.Program = objScreen.Program;
             this.multiLogonAsked = false;
             this.screen.Clear();
             this.Children.Clear();
@@ -294,46 +301,65 @@ namespace SAPFEWSELib
             return objComponent;
         }
 
-        /// <summary>True when every required field of the screen is filled, else an error message.</summary>
-        private bool Complete()
+        /// <summary>
+        ///     Keeps what was changed on the screen (a table control's cells as TABLE-FIELD(nn)); false,
+        ///     with the error in the status bar, when a changed value is not one the field takes.
+        /// </summary>
+        private bool Collect()
         {
             foreach (GuiScreen.Entry objEntry in this.transaction.Screens[this.screenIndex].Entries)
             {
                 GuiVComponent objField = this.Find(objEntry.Id) as GuiVComponent;
-                if (objEntry.Required && objField != null && objField.Value.Trim().Length == 0)
+                GuiTableControl objTable = objField as GuiTableControl;
+                for (int i = 0; objTable != null && i < objTable.Rows.Count; i++)
                 {
-                    this.statusbar.Show("E", MessageClass, "002", "Fill in required field " + objField.Name);
-                    return false;
+                    for (int j = 0; j < objEntry.Columns.Count; j++)
+                    {
+                        string strValue = objTable.Rows[i][j] ?? string.Empty;
+                        if (strValue != (i < objEntry.Rows.Count && j < objEntry.Rows[i].Length ? objEntry.Rows[i][j] ?? string.Empty : string.Empty))
+                        {
+                            this.entered[objEntry.ColumnFields[j] + "(" + (i + 1).ToString("D2") + ")"] = strValue;
+                        }
+                    }
+                }
+                if (objTable == null && objField != null && objEntry.Field.Length > 0 && objField.Value != objEntry.Value)
+                {
+                    TxResult objResult = new TxResult();
+                    lock (this.sap.Data)
+                    {
+                        if (!Transactions.Check(this.sap, objEntry.Field, objField.Value, objResult))
+                        {
+                            this.Show(objResult.Last);
+                            return false;
+                        }
+                    }
+                    this.entered[objEntry.Field] = objField.Value;
                 }
             }
             return true;
         }
 
-        private void Collect()
-        {
-            foreach (GuiScreen.Entry objEntry in this.transaction.Screens[this.screenIndex].Entries)
-            {
-                GuiVComponent objField = this.Find(objEntry.Id) as GuiVComponent;
-                if (objField != null && !(objField is GuiTableControl) && !(objField is GuiGridView))
-                {
-                    this.entered[objField.Name] = objField.Value;
-                }
-            }
-        }
-
+        /// <summary>Posts the entries; a success starts the transaction again, showing the posted values.</summary>
         private void Save()
         {
-            this.transaction.Documents.Add(new Dictionary<string, string>(this.entered, StringComparer.OrdinalIgnoreCase));
-            string strNumber = this.transaction.Documents.Count.ToString();
-            string strText = Regex.Replace(this.transaction.SaveMessage, @"\{([^}]+)\}", m =>
+            TxResult objResult;
+            lock (this.sap.Data)
             {
-                string strValue;
-                return m.Groups[1].Value == "#" ? strNumber : this.entered.TryGetValue(m.Groups[1].Value, out strValue) ? strValue : string.Empty;
-            });
-            this.screenIndex = 0;
-            this.entered.Clear();
-            this.Show();
-            this.statusbar.Show("S", MessageClass, "001", strText);
+                objResult = Transactions.Post(this.sap, this.transaction.Code, this.entered);
+            }
+            if (objResult.Last.Type == "S")
+            {
+                this.StartTransaction(this.transaction.Code);
+            }
+            this.Show(objResult.Last);
+        }
+
+        /// <summary>Shows the system's message in the status bar; its text.</summary>
+        private string Show(TxMessage pobjMessage)
+        {
+            string strText = this.sap.Data.MessageText(this.sap.Language, pobjMessage.Id, pobjMessage.Number, pobjMessage.V);
+            this.statusbar.Show(pobjMessage.Type, pobjMessage.Id, pobjMessage.Number, strText);
+            return strText;
         }
 
         private void RunCommand(string pstrCommand)
@@ -355,12 +381,38 @@ namespace SAPFEWSELib
             }
         }
 
+        /// <summary>Logs on to the system of the connection; a refused logon stays on the logon screen with the reason.</summary>
         private void LogOn()
         {
-            this.Info.Client = ((GuiVComponent)this.Find("wnd[0]/usr/txtRSYST-MANDT")).Value.Trim();
-            this.Info.User = ((GuiVComponent)this.Find("wnd[0]/usr/txtRSYST-BNAME")).Value.Trim().ToUpperInvariant();
-            string strLanguage = ((GuiVComponent)this.Find("wnd[0]/usr/txtRSYST-LANGU")).Value.Trim();
-            this.Info.Language = strLanguage.Length > 0 ? strLanguage.ToUpperInvariant() : "EN";
+            Dictionary<string, string> objSettings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+            {
+                { "CLIENT", ((GuiVComponent)this.Find("wnd[0]/usr/txtRSYST-MANDT")).Value }, { "USER", ((GuiVComponent)this.Find("wnd[0]/usr/txtRSYST-BNAME")).Value },
+                { "PASSWD", ((GuiVComponent)this.Find("wnd[0]/usr/pwdRSYST-BCODE")).Value }, { "LANG", ((GuiVComponent)this.Find("wnd[0]/usr/txtRSYST-LANGU")).Value }
+            };
+            if (this.Info.ApplicationServer.Length > 0)
+            {
+                objSettings["ASHOST"] = this.Info.ApplicationServer;
+                objSettings["SYSNR"] = this.Info.SystemNumber.ToString("D2");
+            }
+            else
+            {
+                objSettings["MSHOST"] = this.Info.MessageServer;
+                objSettings["R3NAME"] = this.Info.SystemName;
+                objSettings["GROUP"] = this.Info.Group;
+            }
+            try
+            {
+                this.sap = SapStandIn.Logon(objSettings);
+            }
+            catch (ERPException ex)
+            {
+                this.statusbar.Show("E", MessageClass, "006", ex.Message);
+                return;
+            }
+            this.Info.Client = this.sap.Client;
+            this.Info.User = this.sap.User;
+            this.Info.Language = this.sap.Language;
+            this.Info.SystemName = this.sap.SystemValue("SID");
             if (this.OtherLogons().Count > 0)
             {
                 ((GuiFrameWindow)this.Add("wnd[1]", null)).Value = "Multiple logon";

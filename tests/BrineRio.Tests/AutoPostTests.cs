@@ -28,15 +28,18 @@ namespace BrineRio.Tests
         }
 
         /// <summary>The workbook of DateFormat.TxR: date formats in column A, the log in B.</summary>
-        static byte[] Book(params string[] dateFormats)
+        static byte[] Book(params string[] dateFormats) => Book(new[] { "Date format", "Log" }, dateFormats.Select(d => new[] { d }).ToArray());
+
+        /// <summary>A workbook of a header row and rows of values.</summary>
+        static byte[] Book(string[] header, params string[][] rows)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
             IWorkbook book = Factory.GetWorkbookSet().Workbooks.Add();
             book.Worksheets[0].Name = "Sheet1";
-            book.Worksheets[0].Cells[0, 0].Value = "Date format";
-            book.Worksheets[0].Cells[0, 1].Value = "Log";
-            for (int r = 0; r < dateFormats.Length; r++)
-                book.Worksheets[0].Cells[r + 1, 0].Value = dateFormats[r];
+            string[][] lines = new[] { header }.Concat(rows).ToArray();
+            for (int r = 0; r < lines.Length; r++)
+                for (int c = 0; c < lines[r].Length; c++)
+                    book.Worksheets[0].Cells[r, c].Value = lines[r][c];
             book.SaveAs(path, FileFormat.Excel8);
             byte[] bytes = File.ReadAllBytes(path);
             File.Delete(path);
@@ -44,14 +47,15 @@ namespace BrineRio.Tests
         }
 
         /// <summary>Column B (the log) of the rows of a posted workbook.</summary>
-        static string[] Log(byte[] workbook, int rows)
+        static string[] Log(byte[] workbook, int rows) => Enumerable.Range(1, rows).Select(r => Cell(workbook, r, 1)).ToArray();
+
+        static string Cell(byte[] workbook, int row, int column)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
             File.WriteAllBytes(path, workbook);
-            IWorksheet sheet = Factory.GetWorkbook(path).Worksheets[0];
-            string[] log = Enumerable.Range(1, rows).Select(r => sheet.Cells[r, 1].Text).ToArray();
+            string text = Factory.GetWorkbook(path).Worksheets[0].Cells[row, column].Text;
             File.Delete(path);
-            return log;
+            return text;
         }
 
         static MultiExecutionParameters Request(string callback, params string[] dateFormats) => new MultiExecutionParameters
@@ -140,6 +144,28 @@ namespace BrineRio.Tests
                 ServerRunnerReturn validated = Result(service, service.ValidateWithSAPCreds(Request(null, "4"), Logon("Init1234")));
                 Assert.Equal(StatusCodes.Error, validated.StatusCode);
                 Assert.Equal("ERROR: The Last Screen modify in the Session does not have any transaction with last screen upload fields", validated.ErrorMessage);
+            }
+            finally
+            {
+                factory.Abort();
+            }
+        }
+
+        [Fact]
+        public void ValidatingATwoScreenScriptWhoseLastScreenOnlySavesPasses()
+        {
+            var factory = site.Client<IAutoPostService>("autopostservice.svc", "publisher");
+            try
+            {
+                IAutoPostService service = factory.CreateChannel();
+                MultiExecutionParameters request = Request(null);
+                request.TransactionScripts = new[] { new ScriptInfo { ScriptName = "ChangeName.TxR", ScriptStream = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ChangeName.TxR")),
+                    DataSourceName = "ChangeName.xls", DataSourceStream = Book(new[] { "First name", "Last name", "Log", "Validation" }, new[] { "Dana", "Dev" }), SheetName = "Sheet1" } };
+
+                // The engine ends the last screen with /n instead of its save: SAP checks the entries and posts nothing.
+                ServerRunnerReturn validated = Result(service, service.Validate(request));
+                Assert.Equal(StatusCodes.OK, validated.StatusCode);
+                Assert.Equal("The record has been validated successfully.", Cell(validated.DataSource, 1, 3));
             }
             finally
             {

@@ -18,22 +18,6 @@ namespace DalbeTia.Tests
         private const string DateFormat = "wnd[0]/usr/ctxtUSDEFAULTS-DATFM";
 
         /// <summary>
-        /// Starts the SAP GUI stand-in with a user defaults transaction; its screen may leave out the date format.
-        /// </summary>
-        private static GuiApplication StartSapGui(bool pblnWithDateFormat)
-        {
-            GuiScreen screen = new GuiScreen("Maintain User Profile").Field(Language, "", true);
-            if (pblnWithDateFormat)
-            {
-                screen.Field(DateFormat);
-            }
-
-            GuiApplication app = new GuiApplication();
-            app.AddTransaction(new GuiTransaction("SU3", "SAPLSUU5", "Defaults {#} saved: {USDEFAULTS-LANGU} {USDEFAULTS-DATFM}", screen));
-            return app;
-        }
-
-        /// <summary>
         /// The GUI scripting transaction as the engine creates it after logon; SAP GUI is logged on with the connector's user.
         /// </summary>
         private static Transaction OpenGuiTransaction(bool pblnAttach, string pstrTxnCode = "SU3")
@@ -106,13 +90,13 @@ namespace DalbeTia.Tests
         [Fact]
         public void RecordingTurnsTheUsersStepsIntoRowsWithDescriptions()
         {
-            GuiApplication app = StartSapGui(true);
+            GuiApplication app = new GuiApplication();
             Transaction transaction = OpenGuiTransaction(false);
             transaction.Options.ProcessingMode = TransactionProcessingModes.ProcessingModeAll;
             GuiSession session = Session(app, 0, 0);
             WhenShown<GuiScripting.RecordingInProgress>(dialog =>
             {
-                ((GuiVComponent)session.FindById(Language)).Text = "DE";
+                ((GuiVComponent)session.FindById(Language)).Text = "EN";
                 ((GuiFrameWindow)session.FindById("wnd[0]")).SendVKey(11);
                 ((GuiConnection)session.Parent).CloseSession(session.Id);
             });
@@ -122,17 +106,17 @@ namespace DalbeTia.Tests
             DataRow[] rows = transaction.Data.BdcDataDescTable.Select();
             Assert.Equal(4, rows.Length);
             Assert.Equal(new object[] { "T", "SU3" }, new[] { rows[0]["DYNBEGIN"], rows[0]["FNAM"] });
-            Assert.Equal(new object[] { "X", "Maintain User Profile" }, new[] { rows[1]["DYNBEGIN"], rows[1]["PROGRAM"] });
-            Assert.Equal(new object[] { "(\"" + Language + "\").text = \"_TxFValTx_\"", "txtUSDEFAULTS-LANGU.text", "DE", "Logon language" },
+            Assert.Equal(new object[] { "X", "Maintain Own User Defaults" }, new[] { rows[1]["DYNBEGIN"], rows[1]["PROGRAM"] });
+            Assert.Equal(new object[] { "(\"" + Language + "\").text = \"_TxFValTx_\"", "txtUSDEFAULTS-LANGU.text", "EN", "Logon language" },
                 new[] { rows[2]["PROGRAM"], rows[2]["FNAM"], rows[2]["FVAL"], rows[2]["DESCRIPTION"].ToString().TrimEnd() });
             Assert.Equal(new object[] { "(\"wnd[0]\").sendVKey \"_TxFValTx_\"", "MainWindow.sendVKey()", "11", "GuiMainWindow" },
                 new[] { rows[3]["PROGRAM"], rows[3]["FNAM"], rows[3]["FVAL"], rows[3]["DESCRIPTION"] });
         }
 
         [Fact]
-        public void ReplayWithTwoRowsOfValuesReadsEachStatusMessage()
+        public void ReplayWithRowsOfValuesReadsEachStatusMessageAndSapKeepsTheLastValue()
         {
-            StartSapGui(true);
+            new GuiApplication();
             SapGuiTransaction transaction = (SapGuiTransaction)OpenGuiTransaction(false);
             Dictionary<string, string> sheet = Sheet(transaction);
             transaction.Data.BdcDataTable = Steps(
@@ -143,48 +127,53 @@ namespace DalbeTia.Tests
             transaction.Data.BdcDataTable.Rows[4].DYNBEGIN = "?";
 
             List<string> messages = new List<string>();
-            foreach (string[] values in new[] { new[] { "DE", "4" }, new[] { "FR", "1" } })
+            foreach (string dateFormat in new[] { "4", "9", "1" })
             {
-                sheet["A2"] = values[0];
-                transaction.Data.BdcDataTable.Rows[2].FVAL = values[1];
+                sheet["A2"] = "EN";
+                transaction.Data.BdcDataTable.Rows[2].FVAL = dateFormat;
                 Assert.Equal(ShuttleConnectorResult.Successful, transaction.Start(false));
-                Assert.Equal("S", transaction.Data.LogObject.MSGTY);
-                messages.Add(transaction.Data.LogObject.MSGTX);
+                messages.Add(transaction.Data.LogObject.MSGTY + " " + transaction.Data.LogObject.MSGTX);
                 Assert.Equal(transaction.Data.LogObject.MSGTX, sheet["C2"]);
+                if (dateFormat == "4")
+                {
+                    SapSystem reader = BdcTransactionTests.LoggedOn("SU3");
+                    Assert.Equal("4", BdcTransactionTests.DateFormat(reader));
+                    reader.CloseConnection(false);
+                }
             }
 
             transaction.CloseGuiConnection();
-            Assert.Equal(new[] { "Defaults 1 saved: DE 4", "Defaults 2 saved: FR 1" }, messages);
+            Assert.Equal(new[] { "S Transaction SU3 processed", "E Entry 9 does not exist in USDEFAULTS-DATFM (check entry)", "S Transaction SU3 processed" }, messages);
         }
 
         [Fact]
         public void ReplayOnAScreenWithoutARecordedFieldReportsTheMissingControl()
         {
-            StartSapGui(false);
+            new GuiApplication();
             Transaction transaction = OpenGuiTransaction(false);
             transaction.Data.BdcDataTable = Steps(
-                new[] { "(\"" + Language + "\").text = \"_TxFValTx_\"", "txtUSDEFAULTS-LANGU.text", "Logon language", "DE" },
-                new[] { "(\"" + DateFormat + "\").text = \"_TxFValTx_\"", "ctxtUSDEFAULTS-DATFM.text", "Date format", "4" },
+                new[] { "(\"" + Language + "\").text = \"_TxFValTx_\"", "txtUSDEFAULTS-LANGU.text", "Logon language", "EN" },
+                new[] { "(\"wnd[0]/usr/ctxtUSDEFAULTS-TIMEFM\").text = \"_TxFValTx_\"", "ctxtUSDEFAULTS-TIMEFM.text", "Time format", "0" },
                 new[] { "(\"wnd[0]\").sendVKey \"_TxFValTx_\"", "MainWindow.sendVKey()", "GuiMainWindow", "11" });
 
             Assert.Equal(ShuttleConnectorResult.Successful, transaction.Start(false));
 
             Assert.Equal("E", transaction.Data.LogObject.MSGTY);
-            Assert.Equal("The control could not be found on the SAP screen: Date format - ctxtUSDEFAULTS-DATFM.text", transaction.Data.LogObject.MSGTX);
+            Assert.Equal("The control could not be found on the SAP screen: Time format - ctxtUSDEFAULTS-TIMEFM.text", transaction.Data.LogObject.MSGTX);
             ((SapGuiTransaction)transaction).CloseGuiConnection();
         }
 
         [Fact]
         public void IndexLoopFillsTheFreeTableRowsAndAnIfOnTheIndexFieldFindsTheMatchingRow()
         {
-            const string Items = "wnd[0]/usr/tblSAPMZORDITEMS";
-            StartSapGui(true).AddTransaction(new GuiTransaction("ZORD", "SAPMZORD", "Order {#} saved",
-                new GuiScreen("Create order: items").Table(Items, 3, new[] { "txtPOS-MATNR", "txtPOS-MENGE" }, new[] { "M1", "5" })));
-            SapGuiTransaction transaction = (SapGuiTransaction)OpenGuiTransaction(false, "ZORD");
+            // SU52's table control of the user's parameters shows the one the user has (BUK).
+            const string Items = "wnd[0]/usr/tblSAPLSUU5TC_PARAMS";
+            new GuiApplication();
+            SapGuiTransaction transaction = (SapGuiTransaction)OpenGuiTransaction(false, "SU52");
             Dictionary<string, string> sheet = Sheet(transaction);
             string[] marker = { string.Empty, string.Empty, string.Empty, string.Empty };
-            string[] material = { "(\"" + Items + "/txtPOS-MATNR[0,0]\").text = \"_TxFValTx_\"", "txtPOS-MATNR.text", "Material", string.Empty };
-            string[] quantity = { "(\"" + Items + "/txtPOS-MENGE[1,0]\").text = \"_TxFValTx_\"", "txtPOS-MENGE.text", "Quantity", string.Empty };
+            string[] material = { "(\"" + Items + "/txtUSR05-PARID[0,0]\").text = \"_TxFValTx_\"", "txtUSR05-PARID.text", "Parameter ID", string.Empty };
+            string[] quantity = { "(\"" + Items + "/txtUSR05-PARVA[1,0]\").text = \"_TxFValTx_\"", "txtUSR05-PARVA.text", "Parameter value", string.Empty };
             // As the engine hands over a DO loop over two line items, then an IF on the material column.
             SAPContext.BDCDATATable steps = transaction.Data.BdcDataTable = Steps(marker, material, quantity, marker, material, quantity, marker,
                 marker, new[] { quantity[0], "%GSVAL", "Quantity", string.Empty }, marker,
@@ -192,26 +181,26 @@ namespace DalbeTia.Tests
             foreach (int row in new[] { 1, 4 })
             {
                 steps.Rows[row].IndexLoop = "X";
-                steps.Rows[row].IndexLoopFieldname = Items + "/txtPOS-MATNR[0";
+                steps.Rows[row].IndexLoopFieldname = Items + "/txtUSR05-PARID[0";
             }
 
             steps.Rows[7].IndexLoop = "END";
             steps.Rows[8].IfOnIndexField = "X";
-            steps.Rows[8].LhsOperand = ":" + Items + "|txtPOS-MATNR[0,*]";
+            steps.Rows[8].LhsOperand = ":" + Items + "|txtUSR05-PARID[0,*]";
             steps.Rows[8].IfOperator = "=";
-            steps.Rows[8].IfRhsOperand1 = "M2";
+            steps.Rows[8].IfRhsOperand1 = "VKO";
             steps.Rows[9].DYNBEGIN = "?";
             steps.Rows[10].IfOnIndexField = "END";
-            steps.Rows[2].FVAL = "M2";
-            steps.Rows[3].FVAL = "7";
-            steps.Rows[5].FVAL = "M3";
-            steps.Rows[6].FVAL = "9";
+            steps.Rows[2].FVAL = "VKO";
+            steps.Rows[3].FVAL = "1010";
+            steps.Rows[5].FVAL = "WRK";
+            steps.Rows[6].FVAL = "1100";
 
             Assert.Equal(ShuttleConnectorResult.Successful, transaction.Start(false));
 
             transaction.CloseGuiConnection();
-            Assert.Equal(new[] { "S", "Order 1 saved" }, new[] { transaction.Data.LogObject.MSGTY, transaction.Data.LogObject.MSGTX });
-            Assert.Equal("7", sheet["C2"]);
+            Assert.Equal(new[] { "S", "User parameters saved" }, new[] { transaction.Data.LogObject.MSGTY, transaction.Data.LogObject.MSGTX });
+            Assert.Equal("1010", sheet["C2"]);
         }
 
         [Fact]
@@ -220,9 +209,9 @@ namespace DalbeTia.Tests
             GuiApplication app = new GuiApplication();
             GuiConnection connection = app.OpenConnectionByConnectionString("/H/localhost/S/3200");
             GuiSession first = (GuiSession)connection.Sessions.ElementAt(0);
-            first.Info.SystemName = "NSP";
             ((GuiVComponent)first.FindById("wnd[0]/usr/txtRSYST-MANDT")).Text = "800";
             ((GuiVComponent)first.FindById("wnd[0]/usr/txtRSYST-BNAME")).Text = "DEVELOPER";
+            ((GuiVComponent)first.FindById("wnd[0]/usr/pwdRSYST-BCODE")).Text = "Init1234";
             ((GuiFrameWindow)first.FindById("wnd[0]")).SendVKey(0);
             first.CreateSession();
             List<string> listed = null;

@@ -22,23 +22,30 @@ namespace ShuttleEngine.Tests
             return "+Fn" + name + "\r\n-Fn" + description + "\r\n+FC" + command + "\r\n" + value + "\r\n+FL0\r\n+FT\r\n+UT\r\n";
         }
 
-        /// <summary>The script's steps as recorded: the transaction's start (which the run makes itself), language, date format, Save.</summary>
-        [Fact]
-        public void GuiScriptingRunReplaysEachRowInTheSapGuiSessionTheConnectionOpens()
+        /// <summary>
+        /// A GUI-scripting script on SU3 with its data file (language and date format of each row, log in column C): the steps as
+        /// recorded, the transaction's start (which the run makes itself), language, date format, Save.
+        /// </summary>
+        internal static string Script(string folder, params string[] dateFormats)
         {
-            // SAP GUI runs; the run's connection (USE_SAPGUI=1) opens its session there.
-            GuiApplication sapGui = new GuiApplication();
-            GuiTransaction su3 = new GuiTransaction("SU3", "SAPLSUU5", "Defaults {#} saved: {USDEFAULTS-LANGU} {USDEFAULTS-DATFM}", new GuiScreen("Maintain User Profile").Field(Language, "", true).Field(DateFormat, "", true));
-            sapGui.AddTransaction(su3);
-            string folder = ScriptFileTests.NewFolder();
-            Books.Write(Path.Combine(folder, "Defaults.xls"), "Sheet1", new[] { "Language", "Date format", "Log" }, new[] { "DE", "1" }, new[] { "IT", "" }, new[] { "FR", "2" });
+            Books.Write(Path.Combine(folder, "Defaults.xls"), "Sheet1", new[] { new[] { "Language", "Date format", "Log" } }.Concat(dateFormats.Select(d => new[] { "EN", d })).ToArray());
             string path = Path.Combine(folder, "Defaults.TxR");
-            File.WriteAllText(path, "'File Schema=9\r\n#F1Defaults.xls\r\n#S1Sheet1\r\n#DSMicrosoft Excel\r\n#L1C\r\n#XS1,CLOSE\r\n#AL" + RunTests.Alf(folder) + "\r\n+SR2\r\n+SA0\r\n+BI2\r\n+TXSU3\r\n+SPMaintain User Profile\r\n+SN0000\r\n" +
+            File.WriteAllText(path, "'File Schema=9\r\n#F1" + Path.Combine(folder, "Defaults.xls") + "\r\n#S1Sheet1\r\n#DSMicrosoft Excel\r\n#L1C\r\n#XS1,CLOSE\r\n#AL" + RunTests.Alf(folder) +
+                "\r\n+SR2\r\n+SA0\r\n+BI2\r\n+TXSU3\r\n+SPMaintain Own User Defaults\r\n+SN0000\r\n" +
                 GuiField("okcd.text", "Transaction start", "(\"wnd[0]/tbar[0]/okcd\").text = \"_TxFValTx_\"", "+Fv/nSU3") +
                 GuiField("txtUSDEFAULTS-LANGU.text", "Logon language", "(\"" + Language + "\").text = \"_TxFValTx_\"", "*Fv!A") +
                 GuiField("ctxtUSDEFAULTS-DATFM.text", "Date format", "(\"" + DateFormat + "\").text = \"_TxFValTx_\"", "*Fv!B") +
                 GuiField("MainWindow.sendVKey()", "GuiMainWindow", "(\"wnd[0]\").sendVKey \"_TxFValTx_\"", "+Fv11"));
-            TxScript script = ScriptFileTests.Open(path);
+            return path;
+        }
+
+        [Fact]
+        public void GuiScriptingRunReplaysEachRowInTheSapGuiSessionTheConnectionOpens()
+        {
+            // SAP GUI runs; the run's connection (USE_SAPGUI=1) opens its session there, on SU3 of the SAP stand-in.
+            GuiApplication sapGui = new GuiApplication();
+            string folder = ScriptFileTests.NewFolder();
+            TxScript script = ScriptFileTests.Open(Script(folder, "4", "9", "1"));
             typeof(TxScript).GetField("_enuAssemblyType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(script, AssemblyType._32_Bit);
             script.runOptions = new TxScript.RunOptions { RunType = TxScript.RunType.Run };
 
@@ -64,8 +71,8 @@ namespace ShuttleEngine.Tests
                 confirm.Dispose();
             }
 
-            Assert.Equal(new[] { "Defaults 1 saved: DE 1", "Fill in required field USDEFAULTS-DATFM", "Defaults 2 saved: FR 2" }, RunTests.Column(Path.Combine(folder, "Defaults.xls"), 2, 3));
-            Assert.Equal(2, su3.Documents.Count);
+            Assert.Equal(new[] { "Transaction SU3 processed", "Entry 9 does not exist in USDEFAULTS-DATFM (check entry)", "Transaction SU3 processed" },
+                RunTests.Column(Path.Combine(folder, "Defaults.xls"), 2, 3));
             Assert.True(steps >= 5);
             Assert.Empty(sapGui.Children);
         }

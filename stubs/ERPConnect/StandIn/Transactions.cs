@@ -1,6 +1,8 @@
-// SAP stand-in (host program not rebuilt; used by the ERPConnect replacement): runs and records
-// transactions from batch-input (BDC) data. Each transaction's screens and fields, with the
-// value a user would enter, stand in the DYNPFIELDS table; TSTC names its success message.
+// SAP stand-in (host program not rebuilt; used by the ERPConnect replacement and the SAP GUI
+// stand-in): runs and records transactions from batch-input (BDC) data or a GUI session's entries.
+// Each transaction's screens and fields, with the value a user would enter, stand in the
+// DYNPFIELDS table; TSTC names its success message. A run that succeeds posts its entries to the
+// tables their usual values come from (@TABLE-FIELD), for the logged-on user.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +26,11 @@ namespace ERPConnect.StandIn
     {
         internal readonly List<TxMessage> Messages = new List<TxMessage>();
         internal readonly Dictionary<string, string> Values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// The values the run was given (by BDC data or a user), which it posts when it succeeds.
+        /// </summary>
+        internal readonly Dictionary<string, string> Entered = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         internal bool Invalid;
         internal bool Denied;
 
@@ -56,7 +63,7 @@ namespace ERPConnect.StandIn
 
         /// <summary>
         /// Runs the transaction with the BDC rows (PROGRAM, DYNPRO, DYNBEGIN, FNAM, FVAL; a recording's
-        /// start row is passed over): every
+        /// start row is passed over; an ok-code /n ends it unsaved): every
         /// screen must belong to the transaction, in its order from the first screen, every field
         /// to its screen, and a value of a field with fixed values must be one of them.
         /// </summary>
@@ -91,25 +98,30 @@ namespace ERPConnect.StandIn
                 }
 
                 string name = FunctionModules.Get(row, "FNAM").ToUpperInvariant(), value = FunctionModules.Get(row, "FVAL");
+                if (name == "BDC_OKCODE" && value.Trim().Equals("/n", StringComparison.OrdinalIgnoreCase))
+                {
+                    // The function code /n ends the transaction without saving: nothing is posted.
+                    result.Add("S", "00", "359", tcode.Trim().ToUpperInvariant());
+                    return result;
+                }
+
                 if (name.Length == 0 || ControlFields.Contains(name) || FunctionModules.Get(row, "DYNBEGIN") == "T")
                 {
                     continue;
                 }
 
-                if (fields == null || !fields.Any(f => session.Data.Table("DYNPFIELDS").Value(f, "FNAM").Equals(name, StringComparison.OrdinalIgnoreCase)))
+                if (fields == null || FieldRow(session, fields, name) == null)
                 {
                     result.Add("E", "00", "349", name, program, screen);
                     return result;
                 }
 
-                List<string> allowed = FixedValues(session, name);
-                if (value.Trim().Length > 0 && allowed != null && !allowed.Contains(value.Trim(), StringComparer.OrdinalIgnoreCase))
+                if (!Check(session, name, value, result))
                 {
-                    result.Add("E", "00", "058", value.Trim(), name);
                     return result;
                 }
 
-                result.Values[name] = value;
+                result.Values[name] = result.Entered[name] = value;
             }
 
             if (step == 0)
@@ -118,8 +130,108 @@ namespace ERPConnect.StandIn
                 return result;
             }
 
-            Succeed(session, tcode, result);
+            Post(session, tcode, flow, result);
             return result;
+        }
+
+        /// <summary>
+        /// Posts a GUI session's entries (screen field names, table control cells as TABLE-FIELD(nn)),
+        /// checked as batch input checks them.
+        /// </summary>
+        internal static TxResult Post(SapSession session, string tcode, IDictionary<string, string> entries)
+        {
+            TxResult result = new TxResult();
+            List<KeyValuePair<string, List<string[]>>> flow = Start(session, tcode, result);
+            if (flow == null)
+            {
+                return result;
+            }
+
+            foreach (KeyValuePair<string, string> entry in entries)
+            {
+                if (!Check(session, entry.Key, entry.Value, result))
+                {
+                    return result;
+                }
+
+                result.Values[entry.Key] = result.Entered[entry.Key] = entry.Value;
+            }
+
+            Post(session, tcode, flow, result);
+            return result;
+        }
+
+        /// <summary>
+        /// A value of a field with fixed values must be one of them, else the run ends with 00 058.
+        /// </summary>
+        internal static bool Check(SapSession session, string name, string value, TxResult result)
+        {
+            List<string> allowed = FixedValues(session, name);
+            if (value.Trim().Length > 0 && allowed != null && !allowed.Contains(value.Trim(), StringComparer.OrdinalIgnoreCase))
+            {
+                result.Add("E", "00", "058", value.Trim(), name);
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// The DYNPFIELDS row of a field among a screen's rows: a screen field by its name, a cell
+        /// TABLE-FIELD(nn) by its table control's column CONTROL/TABLE-FIELD.
+        /// </summary>
+        internal static string[] FieldRow(SapSession session, IEnumerable<string[]> fields, string name)
+        {
+            DdicTable dynpfields = session.Data.Table("DYNPFIELDS");
+            string column = name.Split('(')[0];
+            return fields.FirstOrDefault(f => name.Contains("(") ? Column(dynpfields.Value(f, "FNAM")).Equals(column, StringComparison.OrdinalIgnoreCase)
+                : dynpfields.Value(f, "FNAM").Equals(name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The TABLE-FIELD of a table control's column CONTROL/TABLE-FIELD; empty for a screen field.
+        /// </summary>
+        internal static string Column(string fnam)
+        {
+            return fnam.Contains("/") ? fnam.Substring(fnam.IndexOf('/') + 1) : string.Empty;
+        }
+
+        /// <summary>
+        /// The success message, then the entries written to the logged-on user's rows of the tables
+        /// their usual values come from: @TABLE-FIELD takes the value, @TABLE-FIELD=v takes v when
+        /// the entry is X; a table control's row nn is the user's nn-th row of its table (a new one
+        /// beyond the last).
+        /// </summary>
+        private static void Post(SapSession session, string tcode, List<KeyValuePair<string, List<string[]>>> flow, TxResult result)
+        {
+            Succeed(session, tcode, result);
+            DdicTable dynpfields = session.Data.Table("DYNPFIELDS");
+            List<string[]> fields = flow.SelectMany(screen => screen.Value).ToList();
+            foreach (KeyValuePair<string, string> entry in result.Entered)
+            {
+                string[] field = FieldRow(session, fields, entry.Key);
+                string fval = field == null ? string.Empty : dynpfields.Value(field, "FVAL");
+                if (!fval.StartsWith("@", StringComparison.Ordinal))
+                {
+                    continue;
+                }
+
+                string[] source = fval.Substring(1).Split('=');
+                string[] parts = source[0].Split('-');
+                DdicTable table = session.Data.Table(parts[0]);
+                string[] row = session.UserRow(parts[0], session.User);
+                if (entry.Key.Contains("("))
+                {
+                    int index = int.Parse(entry.Key.Split('(', ')')[1]) - 1;
+                    List<string[]> rows = table.Where("MANDT", session.Client, "BNAME", session.User).ToList();
+                    row = index < rows.Count ? rows[index] : entry.Value.Trim().Length > 0 ? table.NewRow("MANDT", session.Client, "BNAME", session.User) : null;
+                }
+
+                if (row != null && (source.Length == 1 || entry.Value == "X"))
+                {
+                    table.Set(row, parts[1], source.Length == 1 ? entry.Value.Trim() : source[1]);
+                }
+            }
         }
 
         /// <summary>
@@ -149,10 +261,14 @@ namespace ERPConnect.StandIn
                 FunctionModules.Put(row, "DYNBEGIN", "X");
                 foreach (string[] field in screen.Value)
                 {
-                    row = bdc.AddRow();
-                    FunctionModules.Put(row, "DYNPRO", "0000");
-                    FunctionModules.Put(row, "FNAM", dynpfields.Value(field, "FNAM"));
-                    FunctionModules.Put(row, "FVAL", result.Values[dynpfields.Value(field, "FNAM")]);
+                    string fnam = dynpfields.Value(field, "FNAM"), column = Column(fnam);
+                    foreach (string name in column.Length == 0 ? new[] { fnam } : result.Values.Keys.Where(k => k.StartsWith(column + "(", StringComparison.OrdinalIgnoreCase)).ToArray())
+                    {
+                        row = bdc.AddRow();
+                        FunctionModules.Put(row, "DYNPRO", "0000");
+                        FunctionModules.Put(row, "FNAM", name);
+                        FunctionModules.Put(row, "FVAL", result.Values[name]);
+                    }
                 }
             }
 
@@ -165,7 +281,7 @@ namespace ERPConnect.StandIn
         /// field's usual value in result.Values; null, with an error message, when the code is
         /// unknown or the user may not start it.
         /// </summary>
-        private static List<KeyValuePair<string, List<string[]>>> Start(SapSession session, string tcode, TxResult result)
+        internal static List<KeyValuePair<string, List<string[]>>> Start(SapSession session, string tcode, TxResult result)
         {
             tcode = tcode.Trim().ToUpperInvariant();
             if (session.Data.Table("TSTC").Find("TCODE", tcode) == null)
@@ -192,10 +308,24 @@ namespace ERPConnect.StandIn
                     flow.Add(new KeyValuePair<string, List<string[]>>(key, new List<string[]>()));
                 }
 
-                if (dynpfields.Value(row, "FNAM").Length > 0)
+                string fnam = dynpfields.Value(row, "FNAM");
+                if (fnam.Length > 0)
                 {
                     flow[flow.Count - 1].Value.Add(row);
-                    result.Values[dynpfields.Value(row, "FNAM")] = Usual(session, dynpfields.Value(row, "FVAL"));
+                    if (Column(fnam).Length == 0)
+                    {
+                        result.Values[fnam] = Usual(session, dynpfields.Value(row, "FVAL"));
+                        continue;
+                    }
+
+                    // A column's usual values: the field of each of the user's rows of its table.
+                    string[] parts = dynpfields.Value(row, "FVAL").TrimStart('@').Split('-');
+                    DdicTable table = session.Data.Table(parts[0]);
+                    List<string[]> rows = table.Where("MANDT", session.Client, "BNAME", session.User).ToList();
+                    for (int i = 0; i < rows.Count; i++)
+                    {
+                        result.Values[Column(fnam) + "(" + (i + 1).ToString("D2") + ")"] = table.Value(rows[i], parts[1]);
+                    }
                 }
             }
 
