@@ -79,7 +79,7 @@ namespace DalbeTia.Tests
             Assert.Equal(new[] { "T", "SU3" }, new[] { start.DYNBEGIN, start.FNAM.Trim() });
             Assert.Equal(new[] { "SAPLSUU5", "0100", "X" }, new[] { first.PROGRAM, first.DYNPRO, first.DYNBEGIN });
             Assert.True(bdc.Data.BdcDataTable.RowCount > 4);
-            Assert.Equal("1", Field(bdc.Data.BdcDataTable, "USDEFAULTS-DATFM").FVAL.Trim());
+            Assert.Equal(BdcTransactionTests.DateFormat(sapSystem), Field(bdc.Data.BdcDataTable, "USDEFAULTS-DATFM").FVAL.Trim());
             Assert.Equal("040", bdc.Data.BdcMsgCollTable.Rows[bdc.Data.BdcMsgCollTable.RowCount - 1].MSGNR);
 
             bdc.Options.ProcessingMode = TransactionProcessingModes.Batchinput;
@@ -152,7 +152,7 @@ namespace DalbeTia.Tests
             SetRecordingOptions(wfm);
             wfm.Options.SapTrace = true;
             Assert.Equal(ShuttleConnectorResult.Successful, wfm.Start(true));
-            Assert.Equal("1", Field(wfm.Data.BdcDataTable, "USDEFAULTS-DATFM").FVAL.Trim());
+            Assert.Equal(BdcTransactionTests.DateFormat(sapSystem), Field(wfm.Data.BdcDataTable, "USDEFAULTS-DATFM").FVAL.Trim());
 
             Assert.True(SAPUtility.SetAvailableFunctionsWFM(sapSystem.Connector.SapConnectionObj, false));
             wfm.Options.ProcessingMode = TransactionProcessingModes.Background;

@@ -67,7 +67,8 @@ namespace ShuttleEngine.Tests
             Assert.Contains("+TTMaintain Own User Data", lines);
             Assert.Equal(new[] { "+SPSAPLSUU5", "+SN0100", "-SPMaintain Own User Defaults" }, lines.SkipWhile(l => !l.StartsWith("+SP")).Take(3));
             Assert.Contains("-FnDate format", lines);
-            Assert.Equal("1", script.CommandList.OfType<FieldCmd>().Single(f => f.FieldName == "USDEFAULTS-DATFM").MappedToValue);
+            // A recording takes the user's entries as SAP shows them.
+            Assert.Equal(RunTests.DateFormat(), script.CommandList.OfType<FieldCmd>().Single(f => f.FieldName == "USDEFAULTS-DATFM").MappedToValue);
         }
 
         [Fact]

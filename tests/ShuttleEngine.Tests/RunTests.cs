@@ -27,6 +27,18 @@ namespace ShuttleEngine.Tests
             return path;
         }
 
+        /// <summary>The user's date format as SAP holds it now (USR01, read through RFC_READ_TABLE): the runs change it.</summary>
+        internal static string DateFormat()
+        {
+            SapConnector connector = new SapConnectorAppServer { AppServerAddress = "localhost", SystemNumber = "00", Client = "800", UserName = "DEVELOPER", Password = "Init1234", Language = "EN", EPAuthScheme = EPAuthScheme.Credentials };
+            connector.OpenConnection();
+            ERPConnect.Utils.ReadTable read = new ERPConnect.Utils.ReadTable(connector.SapConnectionObj) { TableName = "USR01", WhereClause = "BNAME = 'DEVELOPER'" };
+            read.AddField("DATFM");
+            read.Run();
+            connector.CloseConnection(false);
+            return read.Result.Rows[0][0].ToString();
+        }
+
         /// <summary>A script on SU3 logging into column logColumn, its data file holding the rows given (a header row first).</summary>
         internal static string Txr(string folder, string mode, string logColumn, string fields, params string[][] rows)
         {
