@@ -40,6 +40,16 @@ INSERT INTO QueryRoiData (QueryFileName, DateTimeOfRun, NumberOfRecords, Session
             window.Next();
         }
 
+        /// <summary>Chooses migration from the old database into the new one and goes to the next page.</summary>
+        private static void Migrate(ImporterWindow window, string oldPath, string newPath)
+        {
+            window.Messages.Clear();
+            window.Get<RadioButton>("MigrateRadioButton").Checked = true;
+            window.Get<TextBox>("OldDbTextBox").Text = oldPath;
+            window.Get<TextBox>("NewDbTextBox").Text = newPath;
+            window.Next();
+        }
+
         [Fact]
         public void CreatesANewSqliteDatabaseWithTheServerSchema()
         {
@@ -64,12 +74,7 @@ INSERT INTO QueryRoiData (QueryFileName, DateTimeOfRun, NumberOfRecords, Session
             using (var window = new ImporterWindow())
             {
                 CreateSqlite(window, newPath);
-                window.Messages.Clear();
-
-                window.Get<RadioButton>("MigrateRadioButton").Checked = true;
-                window.Get<TextBox>("OldDbTextBox").Text = oldPath;
-                window.Get<TextBox>("NewDbTextBox").Text = newPath;
-                window.Next();
+                Migrate(window, oldPath, newPath);
                 Assert.Empty(window.Messages);
 
                 window.Get<CheckBox>("NewServerUrlCheckBox").Checked = true;
@@ -104,11 +109,7 @@ INSERT INTO QueryRoiData (QueryFileName, DateTimeOfRun, NumberOfRecords, Session
             using (var window = new ImporterWindow())
             {
                 CreateSqlite(window, newPath);
-                window.Messages.Clear();
-                window.Get<RadioButton>("MigrateRadioButton").Checked = true;
-                window.Get<TextBox>("OldDbTextBox").Text = oldPath;
-                window.Get<TextBox>("NewDbTextBox").Text = newPath;
-                window.Next();
+                Migrate(window, oldPath, newPath);
                 window.Next();
 
                 Assert.Equal(new[] { ImporterWindow.Strings.GetString("IDM_MigrationSuccess") }, window.Messages);
@@ -128,12 +129,7 @@ INSERT INTO QueryRoiData (QueryFileName, DateTimeOfRun, NumberOfRecords, Session
             {
                 CreateSqlite(window, newPath);
                 ImporterWindow.Query(newPath, "INSERT INTO QueryRoiData (QueryFileName) VALUES ('x')");
-                window.Messages.Clear();
-
-                window.Get<RadioButton>("MigrateRadioButton").Checked = true;
-                window.Get<TextBox>("OldDbTextBox").Text = oldPath;
-                window.Get<TextBox>("NewDbTextBox").Text = newPath;
-                window.Next();
+                Migrate(window, oldPath, newPath);
 
                 Assert.Equal(new[] { ImporterWindow.Strings.GetString("IDM_DataAlreadyExistsInDB") }, window.Messages);
                 Assert.Equal(0L, ImporterWindow.Query(newPath, "SELECT COUNT(*) FROM ServiceData"));

@@ -47,20 +47,30 @@ namespace BrineRio.Tests
         }
 
         /// <summary>Column B (the log) of the rows of a posted workbook.</summary>
-        static string[] Log(byte[] workbook, int rows) => Enumerable.Range(1, rows).Select(r => Cell(workbook, r, 1)).ToArray();
+        static string[] Log(byte[] workbook, int rows)
+        {
+            IWorksheet sheet = Sheet(workbook);
+            return Enumerable.Range(1, rows).Select(r => sheet.Cells[r, 1].Text).ToArray();
+        }
 
-        static string Cell(byte[] workbook, int row, int column)
+        static IWorksheet Sheet(byte[] workbook)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
             File.WriteAllBytes(path, workbook);
-            string text = Factory.GetWorkbook(path).Worksheets[0].Cells[row, column].Text;
+            IWorksheet sheet = Factory.GetWorkbook(path).Worksheets[0];
             File.Delete(path);
-            return text;
+            return sheet;
         }
+
+        /// <summary>The encrypted logon string of DEVELOPER on NSP 800 with the password.</summary>
+        internal static string Connection(string password) => new LogonDetailsForServer { SAPSystem = "NSP", ApplicatioServerHost = "localhost", SystemNumber = "00", SAPClient = "800", SAPUser = "DEVELOPER", SAPPassword = password }.GetConnectionString();
+
+        /// <summary>The caller's own SAP logon of DEVELOPER on NSP 800.</summary>
+        internal static SAPParameters Logon(string password) => new SAPParameters { UserName = "DEVELOPER", Password = password, SAPSystem = "NSP", SAPClient = "800", ApplicationServerHost = "localhost", SystemNumber = "00" };
 
         static MultiExecutionParameters Request(string callback, params string[] dateFormats) => new MultiExecutionParameters
         {
-            SAPConnectionString = new LogonDetailsForServer { SAPSystem = "NSP", ApplicatioServerHost = "localhost", SystemNumber = "00", SAPClient = "800", SAPUser = "DEVELOPER", SAPPassword = "Init1234" }.GetConnectionString(),
+            SAPConnectionString = Connection("Init1234"),
             CallBackWebServiceUrl = callback,
             TransactionScripts = new[] { new ScriptInfo { ScriptName = "DateFormat.TxR", ScriptStream = TransactionServiceTests.Script(), DataSourceName = "DateFormat.xls", DataSourceStream = Book(dateFormats), SheetName = "Sheet1" } }
         };
@@ -129,7 +139,6 @@ namespace BrineRio.Tests
         public void TheCallersSapLogonReplacesTheRequestsAndValidatingRunsTheEnginesValidation()
         {
             var factory = site.Client<IAutoPostService>("autopostservice.svc", "publisher");
-            SAPParameters Logon(string password) => new SAPParameters { UserName = "DEVELOPER", Password = password, SAPSystem = "NSP", SAPClient = "800", ApplicationServerHost = "localhost", SystemNumber = "00" };
             try
             {
                 IAutoPostService service = factory.CreateChannel();
@@ -165,7 +174,7 @@ namespace BrineRio.Tests
                 // The engine ends the last screen with /n instead of its save: SAP checks the entries and posts nothing.
                 ServerRunnerReturn validated = Result(service, service.Validate(request));
                 Assert.Equal(StatusCodes.OK, validated.StatusCode);
-                Assert.Equal("The record has been validated successfully.", Cell(validated.DataSource, 1, 3));
+                Assert.Equal("The record has been validated successfully.", Sheet(validated.DataSource).Cells[1, 3].Text);
             }
             finally
             {

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using BrineRio.Common;
-using ShuttleEngine;
 using Xunit;
 
 namespace BrineRio.Tests
@@ -50,8 +49,6 @@ namespace BrineRio.Tests
         /// <summary>The users of a run's result (BNAME of each OutputData).</summary>
         static string[] Names(XElement runResult) => runResult.Elements(Tns + "OutputData").Select(row => row.Element(Tns + "BNAME").Value).ToArray();
 
-        static string Logon(string password) => new LogonDetailsForServer { SAPSystem = "NSP", ApplicatioServerHost = "localhost", SystemNumber = "00", SAPClient = "800", SAPUser = "DEVELOPER", SAPPassword = password }.GetConnectionString();
-
         [Fact]
         public async Task RunReturnsTheScriptsRowsAndRunAsyncHandsThemToTheStatusRequest()
         {
@@ -89,7 +86,7 @@ namespace BrineRio.Tests
             try
             {
                 IQueryService service = factory.CreateChannel();
-                QueryRunnerReturn all = Result(service, service.RunQuery(new QueryRunnerParameters { QueryScript = Users, QueryScriptUrl = "Users.qsq", SapConnectionString = Logon("Init1234") }));
+                QueryRunnerReturn all = Result(service, service.RunQuery(new QueryRunnerParameters { QueryScript = Users, QueryScriptUrl = "Users.qsq", SapConnectionString = AutoPostTests.Connection("Init1234") }));
                 Assert.Equal(StatusCodes.OK, all.StatusCode);
                 XElement rows = Assert.Single(XElement.Parse(Encoding.UTF8.GetString(all.DataSource)).Elements("QueryResult"));
                 Assert.Equal(new[] { "DEVELOPER", "CLERK" }, rows.Elements("ResultData").Select(row => row.Element("BNAME").Value));
@@ -98,15 +95,15 @@ namespace BrineRio.Tests
                 // Each script takes its own record limit.
                 QueryRunnerReturn first = Result(service, service.ExecuteQuery(new ExecuteQueryParameters
                 {
-                    SapConnectionString = Logon("Init1234"),
+                    SapConnectionString = AutoPostTests.Connection("Init1234"),
                     QueryScripts = new[] { new QueryScriptInfo { QueryScript = Users, QueryScriptName = "Users.qsq", MaxRecordsToExtract = 1 } }
                 }));
                 Assert.Equal(new[] { "DEVELOPER" }, XElement.Parse(Encoding.UTF8.GetString(first.DataSource)).Descendants("BNAME").Select(name => name.Value));
 
                 // The caller's own SAP logon replaces the request's: a wrong password is SAP's refusal.
                 QueryRunnerReturn refused = Result(service, service.ExecuteQueryWithSAPCreds(
-                    new ExecuteQueryParameters { SapConnectionString = Logon("Init1234"), QueryScripts = new[] { new QueryScriptInfo { QueryScript = Users, QueryScriptName = "Users.qsq" } } },
-                    new SAPParameters { UserName = "DEVELOPER", Password = "wrong", SAPSystem = "NSP", SAPClient = "800", ApplicationServerHost = "localhost", SystemNumber = "00" }));
+                    new ExecuteQueryParameters { SapConnectionString = AutoPostTests.Connection("Init1234"), QueryScripts = new[] { new QueryScriptInfo { QueryScript = Users, QueryScriptName = "Users.qsq" } } },
+                    AutoPostTests.Logon("wrong")));
                 Assert.Equal(StatusCodes.Error, refused.StatusCode);
                 Assert.Equal("Name or password is incorrect (repeat logon)", refused.ErrorMessage);
             }
