@@ -181,6 +181,17 @@ namespace BrineRio.DataAccess.Tests
             Assert.True(dao.DeleteConsumer("worker1"));
             Assert.Null(dao.GetByConsumerName("worker1"));
             Assert.Empty(dao.GetAllCapabilites());
+
+            // A name is matched exactly: "_" is no wildcard that would take "workerX1" along.
+            foreach (string name in new[] { "worker_1", "workerX1" })
+            {
+                var other = new ConsumerInfo { ConsumerName = name, Capabilities = new List<WorkerCapabilities>() };
+                other.Capabilities.Add(new WorkerCapabilities { ConsumerName = name, CapabilityType = "TXSERVICESGUI" });
+                dao.SaveOrUpdate(other);
+            }
+            Assert.True(dao.DeleteConsumer("worker_1"));
+            Assert.NotNull(dao.GetByConsumerName("workerX1"));
+            Assert.Single(dao.GetAllCapabilites());
         }
 
         [Fact]

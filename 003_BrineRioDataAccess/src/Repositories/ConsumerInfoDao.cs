@@ -40,11 +40,11 @@ namespace BrineRio.DataAccess.Repositories
             Check.Require(!(string.IsNullOrEmpty(consumerName)), "Consumer name can't be null or empty");
             using (ISession session = NHibernateFactory.OpenSession())
             {
-                // Capability rows are deleted first, before their consumer; Like with no wildcards
-                // acts as an exact match unless the name contains % or _.
-                int rows = session.CreateQuery("DELETE FROM WorkerCapabilities WHERE ConsumerName LIKE :consumerName")
+                // Capability rows are deleted first, before their consumer; both deletes
+                // match the name exactly.
+                int rows = session.CreateQuery("DELETE FROM WorkerCapabilities WHERE ConsumerName = :consumerName")
                                         .SetString("consumerName", consumerName).ExecuteUpdate();
-                rows = session.CreateQuery("DELETE FROM ConsumerInfo WHERE ConsumerName LIKE :consumerName")
+                rows = session.CreateQuery("DELETE FROM ConsumerInfo WHERE ConsumerName = :consumerName")
                                         .SetString("consumerName", consumerName).ExecuteUpdate();
                 
                 return rows > 0;
