@@ -123,7 +123,7 @@ namespace DalbeTia.Common
                 SAPUtility.RfcFunctionsAvailableObject.RfcABAP4Authorization = false;
                 sngABAP4Authorization = 7;
             }
-            else if (ERPException.ToUpperInvariant() != "CALL_TRANSACTION_DENIED")
+            else if (string.IsNullOrEmpty(ERPException))
             {
                 SAPUtility.RfcFunctionsAvailableObject.RfcABAP4Authorization = true;
                 sngABAP4Authorization = 0;
