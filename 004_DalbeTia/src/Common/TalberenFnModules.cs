@@ -59,10 +59,17 @@ namespace DalbeTia.Common
                 mobjProxy.RFC_GET_FUNCTION_INTERFACE("/SYDEREN/TXA_RFC_READ_ACCESS", mobjProxy.Connection.Language, " ",
                     SAPContext.GetRfcObject<SAPContext.GETINTERFACEPARAMSTable>(mobjProxy.Connection.IsUnicode));
             }
-            catch
+            catch (Exception ex)
             {
                 objLog.Error("Exception found in getting talberen rfc read access");
-                pEnmResult = ShuttleConnectorResult.TAM_UserAccessPassed;
+                // Without the access module on the system there is no access to check.
+                ERPException e1 = ex as ERPException;
+                if (e1 != null && e1.ABAPException == "FU_NOT_FOUND")
+                {
+                    return ShuttleConnectorResult.TAM_UserAccessPassed;
+                }
+                pEnmResult = ShuttleConnectorResult.TAM_UserAccessFailed;
+                mobjSapSystem.ErrDesc.WriteError(Convert.ToInt16(pEnmResult), ex.Message);
                 return pEnmResult;
             }
             
