@@ -127,6 +127,7 @@ namespace DalbeTia.Proxies
             }
             public System.Collections.Generic.IEnumerator<SAPContext.INTERFACEStructure1> GetEnumerator()
             {
+                this.Reset();
                 return this;
             }
             /// <summary>
@@ -139,8 +140,8 @@ namespace DalbeTia.Proxies
                 return (this._position = (this._position + 1)) < this._collection.Count;
             }
             /// <summary>
-            /// Sets the cursor back before the first row. Nothing calls this automatically, so a
-            /// second pass over the same instance needs this call first.
+            /// Sets the cursor back before the first row. GetEnumerator calls this, so each new
+            /// pass over the same instance starts at the first row.
             /// </summary>
             public void Reset()
             {
@@ -170,8 +171,8 @@ namespace DalbeTia.Proxies
                 get { return true; }
             }
             /// <summary>
-            /// Builds a fresh List by running the shared cursor forward from where it currently
-            /// stands. Later changes to the rows show through the wrappers, but rows added later do
+            /// Builds a fresh List by rewinding the shared cursor and running it forward to the
+            /// end. Later changes to the rows show through the wrappers, but rows added later do
             /// not appear in this list.
             /// </summary>
             public System.Collections.IList GetList()
@@ -400,6 +401,7 @@ namespace DalbeTia.Proxies
             }
             public System.Collections.Generic.IEnumerator<SAPContext.RETURN_TABStructure> GetEnumerator()
             {
+                this.Reset();
                 return this;
             }
             /// <summary>
@@ -601,6 +603,7 @@ namespace DalbeTia.Proxies
             }
             public System.Collections.Generic.IEnumerator<SAPContext.DATAStructure> GetEnumerator()
             {
+                this.Reset();
                 return this;
             }
             public bool MoveNext()
@@ -819,6 +822,7 @@ namespace DalbeTia.Proxies
             }
             public System.Collections.Generic.IEnumerator<SAPContext.FIELDSStructure> GetEnumerator()
             {
+                this.Reset();
                 return this;
             }
             public bool MoveNext()
@@ -1002,6 +1006,7 @@ namespace DalbeTia.Proxies
             }
             public System.Collections.Generic.IEnumerator<SAPContext.WHERECLAUSEStructure> GetEnumerator()
             {
+                this.Reset();
                 return this;
             }
             public bool MoveNext()
