@@ -148,9 +148,8 @@ namespace DalbeTia.Proxies
             }
 
             /// <summary>
-            /// Copies the rows into a new list for data binding. Because it walks the shared cursor
-            /// without calling Reset, a second call on the same instance finds the cursor already
-            /// at the end and returns an empty list.
+            /// Copies the rows into a new list for data binding. It resets the shared cursor before
+            /// walking it, so every call on the same instance returns all rows.
             /// </summary>
             public IList GetList()
             {
@@ -158,6 +157,7 @@ namespace DalbeTia.Proxies
                 IEnumerator<HEXDATAStructure> enumerator = this.GetEnumerator();
                 if (enumerator != null)
                 {
+                    enumerator.Reset();
                     while (enumerator.MoveNext())
                         list.Add(enumerator.Current);
                 }
