@@ -563,13 +563,15 @@ namespace DalbeTia.Proxies
 
             // Completion, and the results of the asynchronous call, reach the caller only through
             // pobjCallback and pobjAsyncState.
-            objdlgCallABAP4TCode.BeginInvoke(out SUBRC, MODE_VAL, SKIP_SCREEN, TCODE, UPDATE_VAL, objMESSTABTable, objSPAGPA_TABTable, objBdcDataTable, pobjCallback, pobjAsyncState);
-            // This loop spins until ABAP4_CALL_TRANSACTION sets the flag on its worker thread.
+            IAsyncResult objAsyncResult = objdlgCallABAP4TCode.BeginInvoke(out SUBRC, MODE_VAL, SKIP_SCREEN, TCODE, UPDATE_VAL, objMESSTABTable, objSPAGPA_TABTable, objBdcDataTable, pobjCallback, pobjAsyncState);
+            // This loop waits until ABAP4_CALL_TRANSACTION sets the flag on its worker thread, or
+            // until the worker has ended without setting it.
             // That happens just before the remote Execute, so this method returns once the call
             // has started, not once it has finished.
             do
             {
-            } while (mblnAbap4Executed == false);
+                System.Threading.Thread.Sleep(1);
+            } while (mblnAbap4Executed == false && !objAsyncResult.IsCompleted);
         }
 
         /// <summary>
@@ -604,8 +606,9 @@ namespace DalbeTia.Proxies
             catch
             {
                 //    would normally break an active call on a transactional RFC using synchronous method call, hence the catch-all
+                throw;
             }
-            // SUBRC is read after the try block, whether or not Execute threw.
+            // SUBRC is read after the try block, only when Execute did not throw.
             SUBRC = (int)func.Imports["SUBRC"].ParamValue;
         }
 	}
