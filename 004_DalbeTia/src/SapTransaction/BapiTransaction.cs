@@ -843,7 +843,7 @@ namespace DalbeTia.SapTransaction
             {
                 strFunctionName = lockFlag ? BapiTransaction.BAPIEmployeeENQUEUE : BapiTransaction.BAPIEmployeeDEQUEUE;
                 objRfcFunctionENQUEUE = _connector.SapConnectionObj.CreateFunction(strFunctionName);
-                objRfcFunctionENQUEUE.Imports[0].ToStructure()["NUMBER"] = employeeNumber;
+                objRfcFunctionENQUEUE.Exports["NUMBER"].ParamValue = employeeNumber;
                 objRfcFunctionENQUEUE.Execute();
                 flag = true;
                 // This waits 2 seconds after every successful lock or unlock call.
