@@ -37,6 +37,7 @@ namespace DalbeTia.SapTransaction
 		}
 
 		private WinDlg mobjWinDlg;
+		private readonly object mobjWinDlgLock = new object();
 		
 		private bool _readDisabledFields;
 		private RecordingInProgress mobjRecordingInProgress;
@@ -279,7 +280,8 @@ namespace DalbeTia.SapTransaction
 										mobjBackgroundWorker = new BackgroundWorker();
 										mobjBackgroundWorker.DoWork += new DoWorkEventHandler(FindDialogWindow);
 									}
-									mobjBackgroundWorker.RunWorkerAsync();
+									if (!mobjBackgroundWorker.IsBusy)
+										mobjBackgroundWorker.RunWorkerAsync();
 									continue;
 								}
 
@@ -711,7 +713,10 @@ namespace DalbeTia.SapTransaction
 			try
 			{
 				mobjLog.Debug("Gui SessionChange()");
-				this.AddRowFieldToBdcTable(true);
+				lock (mobjWinDlgLock)
+				{
+					this.AddRowFieldToBdcTable(true);
+				}
 				mobjLog.Debug("Gui SessionChange(): Success");
 			}
 			catch (Exception ex)
@@ -817,6 +822,8 @@ namespace DalbeTia.SapTransaction
 			try
 			{
 				mobjLog.Debug("Gui SessionChange()");
+				lock (mobjWinDlgLock)
+				{
 				this.AddRowScreenToBdcTable();
 				//add items later
 				if ( rowarraylist != null )
@@ -829,6 +836,7 @@ namespace DalbeTia.SapTransaction
 				} //items added
 
 				this.AddRowFieldToBdcTable(false);
+				}
 				mobjLog.Debug("Gui SessionChange(): Success");
 			}
 			catch (Exception ex)
@@ -957,13 +965,13 @@ namespace DalbeTia.SapTransaction
 				{
 
 					bool match = false;
-					// The first held-back row only creates the list and is not stored. Later rows
-					// are stored once for each FNAM (column 3).
+					// The list is created on the first held-back row. Rows are stored once for
+					// each FNAM (column 3).
 					if ( rowarraylist == null )
 					{
 						rowarraylist = new ArrayList();
 					}
-					else if ( rowarraylist != null )
+					if ( rowarraylist != null )
 					{
 						foreach (DataRow r in rowarraylist)
 						{
@@ -1135,6 +1143,8 @@ namespace DalbeTia.SapTransaction
 		/// </summary>
 		private void AddScreenOfWinDlg()
 		{
+			lock (mobjWinDlgLock)
+			{
 			try
 			{
 				mobjLog.Debug("Add windows dialog screen");
@@ -1156,6 +1166,7 @@ namespace DalbeTia.SapTransaction
                 mobjWinDlg.BdcRowWinDlg = null;
                 mobjWinDlg.ScreenWinDlg = null;
             }
+			}
 		}
 
 		/// <summary>
@@ -1208,6 +1219,8 @@ namespace DalbeTia.SapTransaction
 							{
 								if (this.mobjWinDlg.Record)
 								{
+									lock (mobjWinDlgLock)
+									{
 									this.mobjWinDlg.ScreenWinDlg = Data.BdcDataDescTable.NewRow();
 									this.mobjWinDlg.ScreenWinDlg["DYNBEGIN"] = "X";
 									this.mobjWinDlg.ScreenWinDlg["DYNPRO"] = ".";
@@ -1225,6 +1238,7 @@ namespace DalbeTia.SapTransaction
 									this.mobjWinDlg.BdcRowWinDlg["FNAM"] = "Windows_Dialog_File";
 									this.mobjWinDlg.BdcRowWinDlg["FVAL"] = "untitled";
 									this.mobjWinDlg.BdcRowWinDlg["READONLY"] = false;
+									}
 								}
 								else
 								{
