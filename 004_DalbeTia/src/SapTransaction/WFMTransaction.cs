@@ -34,6 +34,7 @@ namespace DalbeTia.SapTransaction
             // recording.
             Data.ObjGuid = Guid.NewGuid().ToString();
             Data.BdcMsgCollTable.Table.Clear();
+            Data.WinOptionsTable.Table.Clear();
 
             // Sent only when set; an empty value would produce a bare "TRULE=" row.
             if ((Options.WFMmode != string.Empty) && (Options.WFMmode != null))
@@ -58,9 +59,9 @@ namespace DalbeTia.SapTransaction
             {
                 if (Data.WinOptionsTable.Rows[i].TEXT1.StartsWith("RECMODE") == true)
                 {
-                    // Skips 10 characters, so the value must be at least that long; a row like
-                    // "RECMODE=X" of 9 characters throws.
-                    Options.WFMmode = Data.WinOptionsTable.Rows[i].TEXT1.Substring(10);
+                    // Keeps the value after the "=", without the blanks around it.
+                    string strOption = Data.WinOptionsTable.Rows[i].TEXT1;
+                    Options.WFMmode = strOption.Substring(strOption.IndexOf('=') + 1).Trim();
                 }
             }
             objLog.Debug("Recording completed in WFM mode");
