@@ -29,9 +29,9 @@ namespace BrineRio.QueueManagement
                 objCryptoStream.FlushFinalBlock();
                 strReturnText = Convert.ToBase64String(objStream.ToArray());
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                strReturnText = ex.Message;
+                throw;
             }
             finally
             {
@@ -67,9 +67,9 @@ namespace BrineRio.QueueManagement
                 Encoding enc = UTF8Encoding.UTF8;
                 strReturnText = enc.GetString(objStream.ToArray());
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                strReturnText = ex.Message;
+                throw;
             }
             finally
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Security.Cryptography;
 using System.Threading;
 using BrineRio.QueueManagement;
 using Xunit;
@@ -37,7 +38,7 @@ namespace BrineRio.QueueManagement.Tests
             string encrypted = Encryption.Encrypt("guest;guest", "server@talberen");
             Assert.NotEqual("guest;guest", encrypted);
             Assert.Equal("guest;guest", Encryption.Decrypt(encrypted, "server@talberen"));
-            Assert.NotEqual("guest;guest", Encryption.Decrypt(encrypted, "worker@talberen"));
+            Assert.ThrowsAny<CryptographicException>(() => Encryption.Decrypt(encrypted, "worker@talberen"));
         }
 
         [Fact]
