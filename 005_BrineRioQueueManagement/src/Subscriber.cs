@@ -86,8 +86,12 @@ namespace BrineRio.QueueManagement
         QueueInfo queueInfo;
         public void SendAck(string correlationId)
         {
-            channel.BasicAck(dictDeliveryTags[correlationId], false);
-            dictDeliveryTags.Remove(correlationId);
+            ulong deliveryTag;
+            if (dictDeliveryTags.TryGetValue(correlationId, out deliveryTag))
+            {
+                channel.BasicAck(deliveryTag, false);
+                dictDeliveryTags.Remove(correlationId);
+            }
         }
 
         public void CheckSubscription()
@@ -96,6 +100,7 @@ namespace BrineRio.QueueManagement
             {
                 //Connection might be closed.
                 UnSubscribe();
+                dictDeliveryTags.Clear();
                 Initialize();
             }
         }
