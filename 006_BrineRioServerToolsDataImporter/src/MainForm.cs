@@ -118,6 +118,7 @@ namespace BrineRio.ServerTools.DataImporter
                         }
                         else
                         {
+                            newDbPath = this.mucSelectionControl.NewDbPath;
                             newDBType = DataBaseType.SQL;
                         }
                     }
