@@ -319,9 +319,10 @@ namespace ShuttleEngine.CommandManager
                 string[] arrParts = pstrCmd.Split(new char[] { ',' });
                 #endregion
 
-                // The index flag is reset here so that a line without an index does not keep a
-                // value from an earlier parse.
+                // The index and multi-sheet flags are reset here so that a line without them does
+                // not keep a value from an earlier parse.
                 _indexBasedLoop = false;
+                _isMultipleSheet = false;
                 // cell ID based. 
                 if (arrParts.Length == 1)
                 {
@@ -387,13 +388,14 @@ namespace ShuttleEngine.CommandManager
                 {
                     // In the column form the keyword sits in the first part, so trimming from
                     // intStartPos leaves only the ID column, as in "A" from "+DoWhile A".
+                    _cellBased = false;
                     _iDCol = arrParts[0].Substring(intStartPos).Trim();
                     _headerRowId = arrParts[1].Trim();
                     _lineItemId = arrParts[2].Trim();
                     if (arrParts.Length == 4)
                     {
                         _indexBasedLoop = true;
-                        _indexField = arrParts[3].Substring(1).Trim();
+                        _indexField = arrParts[3].Trim().Substring(1);
                     }
 
                     // Rows cannot be told apart when the header and line item IDs are equal. In
@@ -471,19 +473,19 @@ namespace ShuttleEngine.CommandManager
                 strBuild.Append(string.Empty);
                 strBuild.Append("<dw>");
                 strBuild.Append("<hsn>");
-                strBuild.Append(_headerSheetName);
+                strBuild.Append(System.Security.SecurityElement.Escape(_headerSheetName));
                 strBuild.Append("</hsn>");
                 strBuild.Append("<psn>");
-                strBuild.Append(_parentSheetName);
+                strBuild.Append(System.Security.SecurityElement.Escape(_parentSheetName));
                 strBuild.Append("</psn>");
                 strBuild.Append("<pcn>");
-                strBuild.Append(_parentColumName);
+                strBuild.Append(System.Security.SecurityElement.Escape(_parentColumName));
                 strBuild.Append("</pcn>");
                 strBuild.Append("<csn>");
-                strBuild.Append(_currentSheetName);
+                strBuild.Append(System.Security.SecurityElement.Escape(_currentSheetName));
                 strBuild.Append("</csn>");
                 strBuild.Append("<ccn>");
-                strBuild.Append(_currentColumnName);
+                strBuild.Append(System.Security.SecurityElement.Escape(_currentColumnName));
                 strBuild.Append("</ccn>");
                 strBuild.Append("</dw>");
             }
