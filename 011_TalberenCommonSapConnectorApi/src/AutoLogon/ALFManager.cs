@@ -637,13 +637,13 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
         {
             mobjLog.Debug("Entering, PopulateObject()");
 
-            // decrypt the contents of the ALF data.
-            pstrFileBuffer = EncryptionHandler.DecryptString(pstrFileBuffer, ALFManager.EncryptKey);
-
-            string[] mstrDataArray = pstrFileBuffer.Split(new string[] { "<>" }, StringSplitOptions.None);
-
             try
             {
+                // decrypt the contents of the ALF data.
+                pstrFileBuffer = EncryptionHandler.DecryptString(pstrFileBuffer, ALFManager.EncryptKey);
+
+                string[] mstrDataArray = pstrFileBuffer.Split(new string[] { "<>" }, StringSplitOptions.None);
+
                 if (mstrDataArray[8].Length > 0)
                 {
                     sapConnector = new SapConnectorMsgServer();
@@ -764,12 +764,12 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
         /// <param name="pdtblConnParams"></param>
         private void PopulateObject(string pstrFileBuffer, System.Data.DataTable pdtblConnParams)
         {
-            pstrFileBuffer = EncryptionHandler.DecryptString(pstrFileBuffer, ALFManager.EncryptKey);
-
-            string[] mstrDataArray = pstrFileBuffer.Split(new string[] { "<>" }, StringSplitOptions.None);
-
             try
             {
+                pstrFileBuffer = EncryptionHandler.DecryptString(pstrFileBuffer, ALFManager.EncryptKey);
+
+                string[] mstrDataArray = pstrFileBuffer.Split(new string[] { "<>" }, StringSplitOptions.None);
+
                 DataRow dtrow = pdtblConnParams.NewRow();
 
                 // Message server logon

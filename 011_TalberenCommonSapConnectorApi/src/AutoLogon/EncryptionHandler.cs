@@ -37,7 +37,7 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
             catch (Exception ex)
             {
                 mobjLog.Warn("Error in Cipher for AesCryptoServiceProvider, Encrypt()", ex);
-                result = ex.Message;
+                throw;
             }
             finally
             {
@@ -135,7 +135,7 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
             catch (Exception ex)
             {
                 mobjLog.Warn("Error in Cipher for AesCryptoServiceProvider, Decrypt()", ex);
-                result = ex.Message;
+                throw;
             }
             finally
             {
@@ -221,7 +221,7 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
             catch (Exception ex)
             {
                 mobjLog.Warn("Error in Cipher for v8, Decrypt DES()", ex);
-                result = ex.Message;
+                throw;
             }
             finally
             {
