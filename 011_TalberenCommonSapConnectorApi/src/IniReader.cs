@@ -150,7 +150,7 @@ namespace Talberen.Common.SapConnectorApi
             if (strValue.Length > 0)
             {
                 dr = dtblSystemList.NewRow();
-                dr[SapSystemTableFields.SystemDescription.ToString()] = GetIniFileString(mstrSapLogonIniFileName, "MSSysName", strItemNumber, string.Empty);
+                dr[SapSystemTableFields.SystemDescription.ToString()] = strValue;
                 dr[SapSystemTableFields.SAPSystemName.ToString()] = GetIniFileString(mstrSapLogonIniFileName, "MSSysName", strItemNumber, string.Empty);
 
                 // Test for message server.
