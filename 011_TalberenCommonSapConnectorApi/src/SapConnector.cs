@@ -887,6 +887,8 @@ namespace Talberen.Common.SapConnectorApi
                         {
                             return iniPath;
                         }
+
+                        iniPath = string.Empty;
                     }
                 }
                 catch (Exception ex)
@@ -897,7 +899,7 @@ namespace Talberen.Common.SapConnectorApi
             finally
             {
                 // The WINDIR path is used only when iniPath is still empty here, that is when UAC
-                // is off or the lookup threw before a path was built.
+                // is off, no VirtualStore copy exists, or the lookup threw before a path was built.
                 if (string.IsNullOrEmpty(iniPath))
                 {
                     iniPath = Path.Combine(Environment.GetEnvironmentVariable(McstrEnvVarWindows) ?? string.Empty, McstrIniFileName);
