@@ -110,9 +110,10 @@ namespace ShuttleEngine
             }
             catch(Exception ex)
             {
-                // On any failure the error is only logged; the method still returns whatever
-                // string was built so far, which is unencrypted if encryption was not reached.
+                // On any failure the error is only logged; the method returns an empty string
+                // so that no unencrypted value is handed out.
                 objLog.Error(ex);
+                ConnectionString = string.Empty;
             }
             objLog.Debug("Encrypted connection string formed : Success");
             return ConnectionString ;
