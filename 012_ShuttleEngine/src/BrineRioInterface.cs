@@ -64,6 +64,11 @@ namespace ShuttleEngine
         /// nested loop's end. It is set only by that method.
         /// </summary>
         private int _mintCommandCount;
+        /// <summary>
+        /// How many recursive calls of GetFieldListForTransaction are open. At zero a call starts
+        /// reading from the first command.
+        /// </summary>
+        private int _mintNestingLevel;
         private DataTable _mobjROIDataTable;
         private LogonDetailsForServer _mobjLogonDetails = null;
         private int _currScriptIndex = 0;
@@ -141,6 +146,11 @@ namespace ShuttleEngine
 
             Int16 iLongTextCount = 0;
 
+            if (_mintNestingLevel == 0)
+            {
+                _mintCommandCount = 0;
+            }
+
             // The loop counter is the shared field, not a local, so the recursive call and this
             // frame move through the same commands.
             for (; _mintCommandCount < _mobjCommandList.Count; _mintCommandCount++)
@@ -174,7 +184,9 @@ namespace ShuttleEngine
 
                         // The nested call returns at the matching LOOP command with the counter on
                         // that LOOP. This frame's own increment then moves past it.
+                        _mintNestingLevel++;
                         ArrayList objOutputArray = GetFieldListForTransaction();
+                        _mintNestingLevel--;
                         
                         // An empty nested list is dropped. A loop with no inputs adds nothing to
                         // the input side, and likewise for outputs.
@@ -1579,6 +1591,12 @@ namespace ShuttleEngine
 
                 foreach (DocField objDocField in objPostCmd.DocUploadObject.ObjectFields)
                 {
+                    // A fixed value's MappedColName holds the value itself, as for field commands.
+                    if (objDocField.MappingType == EnuMappingType.FIXEDVALUEUPLOAD)
+                    {
+                        continue;
+                    }
+
                     strNewDescription = CreateValidWsdlString(objDocField.Name, objDocField.Description);
 
                     if (changedTextsCounter.ContainsKey(strNewDescription))
