@@ -63,8 +63,8 @@ namespace ShuttleEngine.CommandManager
             }
             else
             {
-                _connectionString = pFilename.Trim();
                 Filename = String.Empty;
+                _connectionString = pFilename.Trim();
             }
             // The script is marked as changed unconditionally, even when the value matches the
             // current one.
