@@ -125,6 +125,10 @@ namespace ShuttleEngine.CommandManager
                                 intISize = Convert.ToInt32(strBlockSize, 2);
                                 strBlockSize = Convert.ToString(intISize);
                             }
+                            else
+                            {
+                                strBlockSize = Convert.ToString(intISize);
+                            }
                         }
                         strSinleRowData = strSinleRowData + strBlockSize + ",";
                     }
@@ -835,6 +839,7 @@ namespace ShuttleEngine.CommandManager
                         strHexaValue = busByteArray[intCounter].ToString("X");
                         strSinleRowData = strSinleRowData + (((strHexaValue.Length == 1) ? "0" : string.Empty) + strHexaValue);
                     }
+                    strSinleRowData = strSinleRowData + ",";
                     strSinleRowData = strSinleRowData.Substring(0, strSinleRowData.Length - 1);
                     strSingleRow = strSingleRow + strSinleRowData + ";";
                     strSinleRowData = string.Empty;
@@ -1022,7 +1027,7 @@ namespace ShuttleEngine.CommandManager
                             byte[] bHexaValue = new byte[Convert.ToInt32(strAryRow[5])];
                             int intNoOfBytes = (strByteValue.Length) / 2;
                             int intCounter = 0;
-                            for (int j = 0; j < intNoOfBytes - 1; j = j + 2)
+                            for (int j = 0; j < intNoOfBytes * 2 && intCounter < bHexaValue.Length; j = j + 2)
                             {
                                 // Two hex digits are parsed per byte, for example "4A" becomes 74.
                                 bHexaValue[intCounter++] = (byte)int.Parse(strByteValue.Substring(j, 2), System.Globalization.NumberStyles.HexNumber);
