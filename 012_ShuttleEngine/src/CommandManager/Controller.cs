@@ -93,13 +93,19 @@ namespace ShuttleEngine.CommandManager
                 // to convert string to compressed string
                 xmlBuffer = new MemoryStream();
                 s = new XmlSerializer(node);
-                s.Serialize(xmlBuffer, value);
+                XmlWriterSettings objSettings = new XmlWriterSettings();
+                objSettings.Indent = false;
+                objSettings.NewLineHandling = NewLineHandling.Entitize;
+                objSettings.Encoding = new UTF8Encoding(false);
+                using (XmlWriter objWriter = XmlWriter.Create(xmlBuffer, objSettings))
+                {
+                    s.Serialize(objWriter, value);
+                }
                 byte[] arrBuffer = xmlBuffer.ToArray();
                 strSerializedXmldata = System.Text.Encoding.UTF8.GetString(arrBuffer);
-                // Every Environment.NewLine is removed before compressing, including any inside
-                // text values. A CR LF inside a stored note or value does not survive the round
-                // trip.
-                strSerializedXmldata = strSerializedXmldata.Replace(Environment.NewLine, string.Empty);
+                // The XML is written on one line, without indentation, and carriage returns inside
+                // text values are written as character references, so line breaks in stored values
+                // survive the round trip.
 
                 // Buffer compressed
                 strSerializedXmldata = Compress(strSerializedXmldata);
