@@ -85,8 +85,8 @@ namespace ShuttleEngine.CommandManager
         {
             // Output shape: &<DOCUPLOAD><OBJECTNAME Name="..."><FIELD
             // .../>...</OBJECTNAME></DOCUPLOAD>. Parse strips the leading '&' and reads the same
-            // attribute names, so both sides must change together. Values are not XML-escaped, so
-            // a quote or '<' in a value breaks the round trip.
+            // attribute names, so both sides must change together. Field values are XML-escaped,
+            // so a quote or '<' in a field value survives the round trip.
             StringBuilder strbldr = new StringBuilder();
 
             try
@@ -100,12 +100,12 @@ namespace ShuttleEngine.CommandManager
                 // write fields
                 foreach (DocField docfld in _docUploadObject.ObjectFields)
                 {
-                    strbldr.Append("<FIELD Name=\"" + docfld.Name + "\"");
+                    strbldr.Append("<FIELD Name=\"" + System.Security.SecurityElement.Escape(docfld.Name) + "\"");
                     // Null strings are written as empty, so on reading back they come in as "" and
                     // never as null.
-                    strbldr.Append(" Description =\"" + (docfld.Description ?? string.Empty) + "\"");
-                    strbldr.Append(" FreeText =\"" + (docfld.FreeText ?? string.Empty) + "\"");
-                    strbldr.Append(" Column =\"" + (docfld.MappedColName ?? string.Empty) + "\"");
+                    strbldr.Append(" Description =\"" + System.Security.SecurityElement.Escape(docfld.Description ?? string.Empty) + "\"");
+                    strbldr.Append(" FreeText =\"" + System.Security.SecurityElement.Escape(docfld.FreeText ?? string.Empty) + "\"");
+                    strbldr.Append(" Column =\"" + System.Security.SecurityElement.Escape(docfld.MappedColName ?? string.Empty) + "\"");
                     // Mapping is written as the enum's integer value, which Parse reads back with
                     // Convert.ToInt16; the enum values must therefore fit in a short.
                     strbldr.Append(" Mapping =\"" + ((int)docfld.MappingType).ToString("d") + "\"");
