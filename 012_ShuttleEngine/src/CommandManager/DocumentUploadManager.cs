@@ -65,9 +65,11 @@ namespace ShuttleEngine.CommandManager
         public bool AddDocumentUploadCommands(ArrayList pobjCommandList, string pstrTxCode)
         {
             // Clone keeps the inserted header and location fields out of the shared rule object. A
-            // null result from GetDocumentUploadObjectForTCode throws on Clone, before the null
-            // check below is reached.
-            DocumentUploadObject docObject = ApplicationOptions.Instance.ShuttleRule.GetDocumentUploadObjectForTCode(pstrTxCode).Clone();
+            // null result from GetDocumentUploadObjectForTCode returns false before Clone is called.
+            DocumentUploadObject docRule = ApplicationOptions.Instance.ShuttleRule.GetDocumentUploadObjectForTCode(pstrTxCode);
+            if (docRule == null)
+                return false;
+            DocumentUploadObject docObject = docRule.Clone();
 
             // add header
             DocField docFldHeader = new DocField { Name = DocumentUploadCmd.DocHeaderName, Description = DocumentUploadCmd.DocHeaderDesc };
