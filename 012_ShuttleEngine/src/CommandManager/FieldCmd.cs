@@ -164,9 +164,9 @@ namespace ShuttleEngine.CommandManager
                 }
 
                 _mappingType = value;
-                // With FIXEDVALUEUPLOAD at least one of these two comparisons holds for any name,
-                // so the row becomes a fixed-value row.
-                if ((_mappingType == EnuMappingType.FIXEDVALUEUPLOAD && _fieldName.ToUpperInvariant() != "BDC_CURSOR") ||
+                // With FIXEDVALUEUPLOAD the row becomes a fixed-value row unless the name is
+                // BDC_CURSOR or BDC_OKCODE.
+                if ((_mappingType == EnuMappingType.FIXEDVALUEUPLOAD && _fieldName.ToUpperInvariant() != "BDC_CURSOR") &&
                     (_mappingType == EnuMappingType.FIXEDVALUEUPLOAD && _fieldName.ToUpperInvariant() != "BDC_OKCODE"))
                 {
                     this.RowType = EnuRowType.FIXEDVALUE_ROW;
@@ -430,11 +430,12 @@ namespace ShuttleEngine.CommandManager
                 strSubCmd = strSplitedLines[cnt];
                 if (strSubCmd.Length > 0)
                 {
-                    // ToString writes +UT and +FT without the "%" marker even when the command is
-                    // disabled. These parts are therefore read at offset 3, and shtFlag stays 3
+                    // ToString writes +UT, +FT and +FL without the "%" marker even when the command
+                    // is disabled. These parts are therefore read at offset 3, and shtFlag stays 3
                     // for the parts after them.
                     if (strSubCmd.StartsWith("+UT", StringComparison.InvariantCultureIgnoreCase) ||
-                        strSubCmd.StartsWith("+FT", StringComparison.InvariantCultureIgnoreCase))
+                        strSubCmd.StartsWith("+FT", StringComparison.InvariantCultureIgnoreCase) ||
+                        strSubCmd.StartsWith("+FL", StringComparison.InvariantCultureIgnoreCase))
                     {
                         strCmdPreFix = strSubCmd.Substring(0, 3).ToUpperInvariant();
                         shtFlag = 3;
@@ -451,12 +452,12 @@ namespace ShuttleEngine.CommandManager
                     {
                         if (shtCnt == 0)
                         {
-                            _comment1 = strCmdPreFix;
+                            _comment1 = strSubCmd;
                             shtCnt = 1;
                         }
                         else
                         {
-                            _comment2 = strCmdPreFix;
+                            _comment2 = strSubCmd;
                         }
                     }
                     else
@@ -1079,7 +1080,7 @@ namespace ShuttleEngine.CommandManager
         {
             objLog.Debug("Updating Gui script command +FC as per field name command +FN");
             // The new name must have text before and after its first dot.
-            if (pstrNewValue.Split('.')[0].Length == 0 || pstrNewValue.Split('.')[1].Length == 0)
+            if (pstrNewValue.IndexOf('.') < 0 || pstrNewValue.Split('.')[0].Length == 0 || pstrNewValue.Split('.')[1].Length == 0)
             {
                 throw new ShuttleCommandException(ShuttleResource.IDM_InvalidGuiField);
             }
