@@ -649,7 +649,7 @@ namespace ShuttleEngine.CommandManager
         /// </summary>
         private bool mblnEnable = true;
 
-        private bool mblReadData;
+        private bool mblReadData = true;
         #endregion
         private bool mblnSelected = true;
 
