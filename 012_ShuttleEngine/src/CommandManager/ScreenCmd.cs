@@ -219,11 +219,11 @@ namespace ShuttleEngine.CommandManager
                 {
                     if (shtCommentRow == 0)
                     {
-                        _comment2 = strXXCM;
+                        _comment1 = strKeyword;
                         shtCommentRow = 1;
                     }
                     else
-                        _comment2 = strXXCM;
+                        _comment2 = strKeyword;
                 }
                 else
                 {
