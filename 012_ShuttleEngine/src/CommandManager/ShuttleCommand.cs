@@ -245,11 +245,10 @@ namespace ShuttleEngine.CommandManager
                 //Identify Operator
                 strCmdOper = pstrCommand.Substring(0, 1).ToUpperInvariant();
 
-                // This needs at least three characters. An unknown command of one or two
-                // characters (for example "X") throws ArgumentOutOfRangeException here. An empty
-                // or quoted line never reaches this point, because it maps to "TEXTROW", which is
-                // in the table.
-                strCmdName = pstrCommand.Substring(1, 2).ToUpperInvariant();
+                // An unknown command shorter than three characters (for example "X") gives a
+                // shorter code. An empty or quoted line never reaches this point, because it maps
+                // to "TEXTROW", which is in the table.
+                strCmdName = pstrCommand.Substring(1, Math.Min(2, pstrCommand.Length - 1)).ToUpperInvariant();
 
 
                 // Descriptive commands must use "&". The matching is case-insensitive and checks
@@ -936,12 +935,12 @@ namespace ShuttleEngine.CommandManager
                 if (pstrCmd[0] == '%')
                 {
                     // A leading "%" is skipped. Lines shorter than 3 characters (or 4 with "%")
-                    // throw ArgumentOutOfRangeException.
-                    l_strCmdName = pstrCmd.Substring(1, 3);
+                    // give a shorter name.
+                    l_strCmdName = pstrCmd.Substring(1, Math.Min(3, pstrCmd.Length - 1));
                 }
                 else
                 {
-                    l_strCmdName = pstrCmd.Substring(0, 3);
+                    l_strCmdName = pstrCmd.Substring(0, Math.Min(3, pstrCmd.Length));
                 }
 
                 // A +CB, +CP, +CV, +DF, +DP 0r +DT command
