@@ -180,9 +180,10 @@ namespace ShuttleEngine.CommandManager
             objLog.Debug("Update the changes made as per formatted value");
             switch (pColName)
             {
-                // Unlike the #L3 row, editing the name here leaves Active as it is.
+                // As in the #L3 row, editing the name sets Active from whether a name is given.
                 case 8:
                     this.ColName = pFormattedValue.ToString().Trim();
+                    this.Active = this.ColName.Length > 0;
                     break;
                 case 9:
                     this.FreeText = pFormattedValue.ToString().Trim();
