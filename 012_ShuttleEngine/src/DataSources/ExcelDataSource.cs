@@ -155,11 +155,11 @@ namespace ShuttleEngine.DataSources
                 }
                 else if (strLoopIngRows.Length > 0)
                 {
-                    short i = -1;
+                    long i = -1;
                     // A non-zero number after ":" is a row limit: continue while currentrow is
                     // below it. Otherwise the part before ":" without its first 9 characters names
                     // a column whose cell is compared with the text after ":".
-                    Int16.TryParse(strLoopIngRows.Split(':')[1].ToString(), out i);
+                    Int64.TryParse(strLoopIngRows.Split(':')[1].ToString(), out i);
                     if (i != 0)
                     {
                         if (currentrow > mrows.EndRow)
@@ -822,10 +822,8 @@ namespace ShuttleEngine.DataSources
             const string invalidchars = "?*[]/\\:";
             for (int index = 0; index < rowSource.SheetName.Length; index++)
             {
-                // The check passes the remaining substring to IndexOf, not a single character, so
-                // a name is rejected only when its tail is itself contained in the
-                // invalid-character list.
-                if (invalidchars.IndexOf(rowSource.SheetName.Substring(index)) != -1)
+                // Each character of the name is looked up in the invalid-character list.
+                if (invalidchars.IndexOf(rowSource.SheetName[index]) != -1)
                     blnValidName = false;
             }
             objLog.Debug("Sheet name validated for invalid characters");
@@ -905,10 +903,10 @@ namespace ShuttleEngine.DataSources
             if (_isMultipleSheet)
             {
                 SetCurrentXLSheet(parentSheet);
-                strCurrentJoinKey = Read(strCurrentColumnName + excelRowNo);
+                strCurrentJoinKey = Read(parentCol + excelRowNo);
                 SetCurrentXLSheet(strCurrentSheetName);
-                // Convert.ToInt16 throws OverflowException for rows above 32767.
-                excelRowNo = Convert.ToInt16(FindRowNumber(strCurrentColumnName, strCurrentJoinKey));
+                // The row found in the current sheet is converted to an int.
+                excelRowNo = Convert.ToInt32(FindRowNumber(strCurrentColumnName, strCurrentJoinKey));
                 return strCurrentJoinKey;
             }
             return string.Empty;
@@ -950,12 +948,12 @@ namespace ShuttleEngine.DataSources
             long rowLocated = 1;
             if (_sheetTracker.PreviousSheetsStack.Count > 0)
             {
-                // Entries are matched by substring anywhere in the XML, not by SheetName, so a
-                // join key or a sheet name containing pSheetName also matches. The most recently
-                // pushed match wins.
+                // Entries are matched by their whole SheetName element, ignoring case. The most
+                // recently pushed match wins.
                 var collectionOfSheets =
                     _sheetTracker.PreviousSheetsStack.Where(
-                        c => c.IndexOf(pSheetName, StringComparison.InvariantCultureIgnoreCase) >= 0);
+                        c => c.IndexOf("<SheetName>" + pSheetName + "</SheetName>",
+                            StringComparison.InvariantCultureIgnoreCase) >= 0);
 
                 if (collectionOfSheets.Count() > 0)
                 {
@@ -1224,6 +1222,7 @@ namespace ShuttleEngine.DataSources
             int emptyfound = 0;
             DataRow objDataRow = pobjDataTable.NewRow();
             mintLineItemCount = 0;
+            mintReadFromSAPCount = 0;
             try
             {
                 // Cell-based reads stop at the sheet maximum or at the end row set by the
@@ -1318,8 +1317,8 @@ namespace ShuttleEngine.DataSources
                         objDataRow[index] = strSSGData;
                 }
                 // The row is empty only when every line-item column was blank, counting
-                // read-from-SAP columns as blank. mintReadFromSAPCount is never reset in this
-                // method.
+                // read-from-SAP columns as blank. mintReadFromSAPCount is reset at the start of
+                // each call.
                 if (mintLineItemCount > 0 && emptyfound > 0 && string.IsNullOrEmpty(pstrDoWhileIdCheck) &&
                     mintLineItemCount == (emptyfound + mintReadFromSAPCount))
                 {
