@@ -779,8 +779,8 @@ namespace ShuttleEngine.DataSources
                 }
             }
 
-            // Saves the last table touched. strSheetname is the table of the final entry.
-            UpdateDataSource(strSheetname);
+            // Saves the last dataset table touched. strTable is the last table switched to.
+            UpdateDataSource(strTable);
             objLog.Debug("Data souce updated");
             // Outside validation, the first line-item table and its adapter are dropped together,
             // which keeps dataset and adapter indexes aligned.
@@ -1133,11 +1133,23 @@ namespace ShuttleEngine.DataSources
             {
                 CreateDatabase(pstrFileName);
 
-                // The grid is expected to hold a DataSet. Only tables flagged as new through
+                // The grid may hold a DataSet or a single DataTable. Only tables flagged as new through
                 // CaseSensitive are created, and tables already in the file are left as they are.
-                DataSet tmpDataSet = (DataSet)pDGV.DataSource;
+                DataSet tmpDataSet = pDGV.DataSource as DataSet;
+                List<DataTable> tmpTables = new List<DataTable>();
+                if (tmpDataSet != null)
+                {
+                    foreach (DataTable dtSet in tmpDataSet.Tables)
+                    {
+                        tmpTables.Add(dtSet);
+                    }
+                }
+                else if (pDGV.DataSource is DataTable)
+                {
+                    tmpTables.Add((DataTable)pDGV.DataSource);
+                }
                 objLog.Debug("Processing through each data table, if new then save it");
-                foreach (DataTable dt in tmpDataSet.Tables)
+                foreach (DataTable dt in tmpTables)
                 {
                     if (dt.CaseSensitive)
                     {
@@ -1625,12 +1637,15 @@ namespace ShuttleEngine.DataSources
             DataTable objSchemaTable = objOleDBReader.GetSchemaTable();
 
             string strColumnDataType = "System.String";
-            // The lookup is on the schema table's own columns, not on its rows. When that lookup
-            // misses, the type stays String and the value is bound as text.
-            int intColIndex = objSchemaTable.Columns.IndexOf(pstrColumnName);
-            if (intColIndex > -1)
+            // Each schema row describes one column of the table. When no row matches, the type
+            // stays String and the value is bound as text.
+            foreach (DataRow objSchemaRow in objSchemaTable.Rows)
             {
-                strColumnDataType = objSchemaTable.Columns[intColIndex].DataType.ToString();
+                if (objSchemaRow["ColumnName"].ToString().Equals(pstrColumnName, StringComparison.OrdinalIgnoreCase))
+                {
+                    strColumnDataType = objSchemaRow["DataType"].ToString();
+                    break;
+                }
             }
             if (strColumnDataType.Equals("System.String"))
             {
