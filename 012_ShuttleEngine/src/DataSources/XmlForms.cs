@@ -732,9 +732,8 @@ namespace ShuttleEngine.DataSources
                     temploopNode.InnerText = string.Empty;
                 }
                 // Inserting right after the previous element keeps the loop rows in count order.
-                // InsertAfter requires prevLoopElement to be a direct child of the document
-                // element.
-                mobjXmlDocument.DocumentElement.InsertAfter(loopNode, prevLoopElement);
+                // The clone is inserted under the same parent as prevLoopElement.
+                prevLoopElement.ParentNode.InsertAfter(loopNode, prevLoopElement);
 
                 ///  to insert new element after previous element.
                 ///  Thus ensuring that the loop is coming in the right order in the downloaded shuttle file.
