@@ -111,6 +111,11 @@ using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 	        /// </summary>
 	        private static bool mblnCorrectLog = false;
 
+	        /// <summary>
+	        /// Set when the last enterprise save could not hand the entry to the host.
+	        /// </summary>
+	        private bool mblnRalnedorSaveFailed = false;
+
 	        private static readonly ILog objLog = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 	        private DateTime _activityDateTime = new DateTime();
@@ -572,6 +577,7 @@ using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 
                 System.Data.DataRow objRow = null;
                 System.Data.DataTable dtAddRowValues=null;
+                mblnRalnedorSaveFailed = false;
                 try
                 {
                     // With pblnAddNewRow false, nothing is written in this mode.
@@ -645,6 +651,7 @@ using static ShuttleEngine.UtilityFiles.RalnedorEvents;
                 catch (Exception ex)
                 {
                     objLog.Warn(ex.Message,ex);
+                    mblnRalnedorSaveFailed = true;
 
                     // If handing the entry to the host fails, the entry is appended to the local
                     // cache file so a later sync can replay it. The totals are recomputed on the
@@ -739,6 +746,10 @@ using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 	                            if (orow["SAPUser"] != DBNull.Value)
 	                            {
 	                                _sapUser = (string) orow["SAPUser"];
+	                            }
+	                            if (orow["SAPClient"] != DBNull.Value)
+	                            {
+	                                _sapClient = orow["SAPClient"].ToString();
 	                            }
 	                            //	Datatype Mismatch handling.
 	                            if (orow["RecordsUploaded"] != DBNull.Value)
@@ -981,6 +992,11 @@ using static ShuttleEngine.UtilityFiles.RalnedorEvents;
 
 	                        //Save log
 	                        Save(true);
+	                        if (mblnRalnedorSaveFailed)
+	                        {
+	                            // The row stays in the cache for the next sync.
+	                            break;
+	                        }
 
 	                        //	Set TRUE to the array index of a row
 	                        //	has in the log viewer
