@@ -914,6 +914,11 @@ namespace ShuttleEngine.ShuttleFile
                 if (palstRunCmdSet[intPos] is ArrayList)
                 {
                     blnSuccess = RemoveSkipScreen(palstRunCmdSet[intPos] as ArrayList, pstrScreen, ref pblnSkipScreenFound);
+                    // Done when the nested list's back-trace reached the skip screen.
+                    if (blnSuccess && !pblnSkipScreenFound)
+                    {
+                        return blnSuccess;
+                    }
                 }
                 else
                 {
@@ -961,6 +966,7 @@ namespace ShuttleEngine.ShuttleFile
                         && (palstRunCmdSet[intStart] as ScreenCmd).SkipScreen)
                     {
                         blnFound = true;
+                        pblnSkipScreenFound = false;
                     }
                     //remove the commands from stack once its traversed and found not to match with the skip screen.
                     palstRunCmdSet.RemoveAt(intStart--);
@@ -984,7 +990,7 @@ namespace ShuttleEngine.ShuttleFile
             {
                 // If the load fails, the executing assembly is returned whatever name was asked
                 // for.
-                Assembly tempshuttle = Assembly.Load(args.Name);
+                Assembly tempshuttle = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.FullName == args.Name);
                 if(tempshuttle!=null)
                     return tempshuttle;
             }
