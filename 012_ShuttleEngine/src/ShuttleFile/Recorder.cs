@@ -392,7 +392,7 @@ namespace ShuttleEngine.ShuttleFile
             finally
             {
                 //To display WFM trace if available 
-                if (ApplicationOptions.Instance.TraceDefaults.SapTraceOn && mobjRecordingOption.TxnMode == (int)TransactionMode.WAMGuiScripting)
+                if (ApplicationOptions.Instance.TraceDefaults.SapTraceOn && mobjRecordingOption.TxnMode == (int)TransactionMode.WAMGuiScripting && mobjSapSystem.Transaction != null)
                 {
                     // The trace is read after an error as well, but this needs Transaction to
                     // still be set. It is cleared only at the end of this block.
