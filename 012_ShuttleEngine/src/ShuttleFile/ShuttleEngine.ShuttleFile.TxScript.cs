@@ -203,8 +203,8 @@ namespace ShuttleEngine.ShuttleFile
             {
                 objLog.Debug("'Delay before logon' property is set, so logon is paused for the defined seconds");
                 OnRunStatus(this, new StatusMessageEventArgs(string.Format(ShuttleResource.IDS_PausingBefLogonforNSecs, pintDelayBeforeLogon.ToString())));
-                // The property value is passed to Sleep unchanged.
-                System.Threading.Thread.Sleep(pintDelayBeforeLogon);
+                // The property value is in seconds, so it is converted to milliseconds for Sleep.
+                System.Threading.Thread.Sleep(pintDelayBeforeLogon * 1000);
             }
             if (!pblnKeepConnAlive)
             {
@@ -296,7 +296,7 @@ namespace ShuttleEngine.ShuttleFile
                                     dtExportTable.Columns.Add("FIELDLENGTH");
                                     dtExportTable.Columns.Add("FIELDOFFSET");
                                     dtExportTable.Columns.Add("FIELDDECIMAL");
-                                    foreach (ERPConnect.RFCTableColumn objTableCols in objRfcExport.ToStructure().Columns)
+                                    foreach (ERPConnect.RFCTableColumn objTableCols in objRfcExport.ToTable().Columns)
                                     {
                                         dtExportTable.Rows.Add(new object[] { false, objTableCols.Name, "None", objTableCols.Type, objTableCols.Length, objTableCols.Offset, objTableCols.Decimals });
                                     }
