@@ -116,7 +116,7 @@ namespace ShuttleEngine.ShuttleFile
                         {
                             int.TryParse(dr["TXNDEFMODE"].ToString(), out _txnRecordMode);
                         }
-                        if (dr["LAUNCHGUI"] != null)
+                        if (dr["LAUNCHGUI"] != DBNull.Value)
                         {
                             _launchGUI = Convert.ToBoolean(dr["LAUNCHGUI"]);
                         }
@@ -145,7 +145,7 @@ namespace ShuttleEngine.ShuttleFile
                                 int.TryParse(dr["TXNDEFMODE"].ToString(), out _txnRecordMode);
                             }
 
-                            if (dr["LAUNCHGUI"] != null)
+                            if (dr["LAUNCHGUI"] != DBNull.Value)
                             {
                                 _launchGUI = Convert.ToBoolean(dr["LAUNCHGUI"]);
                             }
@@ -262,6 +262,8 @@ namespace ShuttleEngine.ShuttleFile
 
         public DocumentUploadObject GetDocumentUploadObjectForTCode(string pstrTxCode)
         {
+            if (lstDocObjects == null)
+                return null;
             IEnumerable<DocumentUploadObject> objResult = lstDocObjects.Where(x => x.TxCodes.Contains((pstrTxCode).ToUpperInvariant()));
 
             if (objResult.Count() > 0)
@@ -272,7 +274,7 @@ namespace ShuttleEngine.ShuttleFile
         internal DataRow[] GetListOfAlternativeControlIds(string pstrTransactionCode)
         {
             DataRow[] controlidRow = null;
-            if (mdsetShuttleRule.Tables.Contains("CONTROLIDNOTFOUNDRULE"))
+            if (mdsetShuttleRule != null && mdsetShuttleRule.Tables.Contains("CONTROLIDNOTFOUNDRULE"))
             {
                 string transactionCode = (pstrTransactionCode ?? string.Empty).Replace("'", "''");
                 controlidRow = mdsetShuttleRule.Tables["CONTROLIDNOTFOUNDRULE"].Select("TXNNAME = '" + transactionCode + "'");
@@ -300,7 +302,14 @@ namespace ShuttleEngine.ShuttleFile
                     mdsetShuttleRule.ReadXml(mstrShuttleRulePath);
                     mdtblErrors = mdsetShuttleRule.Tables["ERRORS"];
 
-                    PopulateDocUploadInfo();
+                    try
+                    {
+                        PopulateDocUploadInfo();
+                    }
+                    catch (Exception ex)
+                    {
+                        objLog.Error("Exception thrown in reading document upload information", ex);
+                    }
                     objLog.Debug("Shuttle Rule Xml Read and Data set populated");
                 }
                 catch
