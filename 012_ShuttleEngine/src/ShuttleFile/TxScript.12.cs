@@ -421,10 +421,9 @@ namespace ShuttleEngine.ShuttleFile
             //Check for WFM mode and set it back actual mode
             iLoc = CommandList.IndexOf(new RunMode());
 
-            // IndexOf returns -1 when the command list has no RunMode, and -1 passes this test, so
-            // only a RunMode at position 0 is skipped. With -1 the indexer below is reached with a
-            // negative index.
-            if (iLoc != 0)
+            // IndexOf returns -1 when the command list has no RunMode, and WFM mode setup is then
+            // skipped.
+            if (iLoc != -1)
                 if ((CommandList[iLoc] as RunMode).Value == 4)//WFM mode
                 {
                     objLog.Debug("Active script is a WFM mode script.");
