@@ -466,11 +466,11 @@ namespace ShuttleEngine.ShuttleFile
 
                 if (pblnXlsx)
                 {
-                    iMappedCol = Convert.ToInt16(ExcelUtils.GetColumnNumberForSSG(strFieldValue[1]));
+                    iMappedCol = Convert.ToInt16(ExcelUtils.GetColumnNumberForSSG(ExcelUtils.GetColumnNameFromCell(strFieldValue[1])));
                 }
                 else
                 {
-                    iMappedCol = Convert.ToInt16(ExcelUtils.GetColumnNumber(strFieldValue[1]));
+                    iMappedCol = Convert.ToInt16(ExcelUtils.GetColumnNumber(ExcelUtils.GetColumnNameFromCell(strFieldValue[1])));
                 }
 
                 // Sheet names are compared as dictionary keys with the default comparer, so
