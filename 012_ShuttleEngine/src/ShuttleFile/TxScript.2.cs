@@ -416,7 +416,7 @@ namespace ShuttleEngine.ShuttleFile
                 {
                     strLastLine = objReader.ReadLine();
 
-                    if (string.IsNullOrEmpty(strLastLine))
+                    if (strLastLine == null)
                     {
                         continue;
                     }
