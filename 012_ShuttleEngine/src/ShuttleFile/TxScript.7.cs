@@ -531,10 +531,10 @@ namespace ShuttleEngine.ShuttleFile
                             if (SAPUtility.SetAvailableDateFM(mobjSapSystem.Connector.SapConnectionObj))
                             {
                                 DataTable objDT= mobjSapSystem.Transaction.GetSAPUserSetting();
-                                // The date is read only when more than one row comes back; with
-                                // exactly one row strDateFormat stays empty, and the result is
-                                // then neither cached nor returned.
-                                if (objDT.Rows.Count > 1)
+                                // The date is read only when at least one row comes back; with
+                                // no rows strDateFormat stays empty, and the result is then
+                                // neither cached nor returned.
+                                if (objDT.Rows.Count > 0)
                                 {
                                     objLog.Debug("Row 0" + objDT.Rows[0].ItemArray[0]);
                                     // The first seven characters of the setting are skipped and
