@@ -696,6 +696,22 @@ namespace ShuttleEngine.ShuttleFile
                                 break;
                             }
                         }
+                        else
+                        {
+                            foreach (DataTable objTable in this.mobjCmdSet.DataSetForStructure.Tables)
+                            {
+                                objTable.Rows.Clear();
+                            }
+
+                            foreach (DataTable objTable in this.mobjCmdSet.DSCommandSet.Tables)
+                            {
+                                objTable.Rows.Clear();
+                            }
+
+                            this.mobjCmdSet.DataSetForUpload.Tables.Clear();
+                            this.mobjCmdSet.DataSetForDownload.Tables.Clear();
+                            this.mobjCmdSet.IfConditionDictionary.Clear();
+                        }
                     } // end of While Loop
                     if (_runExecutionStatus == RunExecution.None)
                         _runExecutionStatus = RunExecution.Finished;
