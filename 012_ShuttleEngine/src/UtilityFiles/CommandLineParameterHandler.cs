@@ -108,13 +108,13 @@ namespace ShuttleEngine.UtilityFiles
 
       string[] arrstrCommand = null;
 
-      if (strCommandline.Substring(0, 1).Equals('\u0022'))
+      if (strCommandline.StartsWith("\u0022", StringComparison.Ordinal))
       {
         strCommandline = strCommandline.Remove(0, 1);
       }
-      if (strCommandline.Substring(strCommandline.Length - 1, 1).Equals('\u0022'))
+      if (strCommandline.EndsWith("\u0022", StringComparison.Ordinal))
       {
-        strCommandline = strCommandline.Remove(0, 1);
+        strCommandline = strCommandline.Remove(strCommandline.Length - 1, 1);
       }
 
       // For Scheduler handling commands for Saving the shuttle file
@@ -134,7 +134,11 @@ namespace ShuttleEngine.UtilityFiles
         _pCommandCall_Action = ActionOnFile.Open;
 
         //Strip the excess ending comma
-        arrstrCommand[0] = arrstrCommand[0].Substring(0, strCommandline.LastIndexOf(",") - 2).Trim();
+        int intCommaIndex = arrstrCommand[0].LastIndexOf(",");
+        if (intCommaIndex >= 0)
+        {
+          arrstrCommand[0] = arrstrCommand[0].Substring(0, intCommaIndex).Trim();
+        }
       }
 
       // For Regular parameters
