@@ -38,7 +38,7 @@ namespace ShuttleEngine.UtilityFiles
             catch (Exception e)
             {
                 objLog.Error("Exception found", e);
-                return e.Message;
+                throw;
             }
         }
 
@@ -68,7 +68,7 @@ namespace ShuttleEngine.UtilityFiles
             catch (Exception e)
             {
                 objLog.Error("Exception found", e);
-                return e.Message;
+                throw;
             }
         }
     }
