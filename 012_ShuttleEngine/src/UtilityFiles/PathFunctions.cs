@@ -20,7 +20,7 @@ namespace ShuttleEngine.UtilityFiles
         const int ERROR_NOT_CONNECTED = 2250;
         const int UNIVERSAL_NAME_INFO_LEVEL = 1;
 
-        [DllImport("mpr.dll")]
+        [DllImport("mpr.dll", CharSet = CharSet.Auto)]
         static extern int WNetGetUniversalName(string lpLocalPath, int dwInfoLevel, ref UNIVERSAL_NAME_INFO lpBuffer, ref int lpBufferSize);
         [DllImport("mpr", CharSet = CharSet.Auto)]
         static extern int WNetGetUniversalName(string lpLocalPath, int dwInfoLevel, IntPtr lpBuffer, ref int lpBufferSize);
