@@ -86,15 +86,18 @@ namespace ShuttleEngine.UtilityFiles
 
                 if (SystemInfo.GetOSName() == (SystemInfo.OsName.Windows2000) | IntPtr.Size == 8)
                 {
-                    RegCreateKeyEx_DllImport(lngKeyValue, pstrSubKey, 0, null, lngOptions, KEY_SET_VALUE, null, out objNewSubKeyValue, out pPointer);
+                    lngValueSetResult = RegCreateKeyEx_DllImport(lngKeyValue, pstrSubKey, 0, null, lngOptions, KEY_SET_VALUE, null, out objNewSubKeyValue, out pPointer);
                 }
 
                 else
                 {
-                    RegCreateKeyEx_DllImport(lngKeyValue, pstrSubKey, 0, null, lngOptions, KEY_SET_VALUE | KEY_WOW64_32KEY, null, out objNewSubKeyValue, out pPointer);
+                    lngValueSetResult = RegCreateKeyEx_DllImport(lngKeyValue, pstrSubKey, 0, null, lngOptions, KEY_SET_VALUE | KEY_WOW64_32KEY, null, out objNewSubKeyValue, out pPointer);
                 }
 
-                RegSetValueEx_DllImport(objNewSubKeyValue, pstrKey, 0, lngOpenKeyResult, ref intNewKeyValue, 4);
+                if (lngValueSetResult == 0)
+                {
+                    lngValueSetResult = RegSetValueEx_DllImport(objNewSubKeyValue, pstrKey, 0, lngOpenKeyResult, ref intNewKeyValue, 4);
+                }
 
                 RegCloseKey_DllImport(lngKeyValue);
 
