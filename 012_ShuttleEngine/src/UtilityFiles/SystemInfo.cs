@@ -206,6 +206,9 @@ namespace ShuttleEngine.UtilityFiles
                                 }
 
                                 break;
+                            case 10:
+                                osName = OsName.Windows7;
+                                break;
                             case 6:
                                 {
                                     if (osVersion.Version.Minor == 0)
@@ -242,8 +245,7 @@ namespace ShuttleEngine.UtilityFiles
             {
                 var regHandle = new RegistryHandler();
                 var regValue = regHandle.GetKeyValue(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\System", "EnableLUA", Registry.LocalMachine);
-                // UAC counts as on only when EnableLUA is exactly 1. On Windows 10, which
-                // GetOSName maps to WindowsXP, this check is skipped and false is returned.
+                // UAC counts as on only when EnableLUA is exactly 1.
                 if (regValue == 1)
                 {
                     objLog.Debug("User account control Enabled");
