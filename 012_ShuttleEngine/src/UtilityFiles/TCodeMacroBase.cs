@@ -204,7 +204,7 @@ namespace ShuttleEngine.UtilityFiles
                         }
                         // RunMainForm is removed together with a macro it refers to, so it never
                         // calls a procedure that no longer exists.
-                        if (runMainDeleted)
+                        if (runMainDeleted && !methodName.Equals("RunMainForm"))
                         {
                             methodStartLine = codeMod.get_ProcStartLine("RunMainForm", VBIDE.vbext_ProcKind.vbext_pk_Proc);
                             if (methodStartLine > -1)
