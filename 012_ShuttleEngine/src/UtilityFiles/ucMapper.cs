@@ -724,12 +724,12 @@ namespace ShuttleEngine.UtilityFiles
                 foreach (System.Security.AccessControl.FileSystemAccessRule currAccessRule in arCollection)
                 {
                     // Denies access only when a Deny rule names the current user's exact account
-                    // and all of that rule's rights lie within the requested rights. Deny rules
+                    // and that rule denies any of the requested rights. Deny rules
                     // that reach the user through a group are not matched, and Allow rules are
                     // never checked. So the result is true unless a matching Deny rule exists.
                     if ((currAccessRule.IdentityReference.Value.ToUpperInvariant() == current.Name.ToUpperInvariant()) &&
                         (currAccessRule.AccessControlType == System.Security.AccessControl.AccessControlType.Deny) &&
-                        ((currAccessRule.FileSystemRights | fileSystemRight) == fileSystemRight))
+                        ((currAccessRule.FileSystemRights & fileSystemRight) != 0))
                     {
                         objLog.Debug("Access to File Denied");
                         hasAccess = false;
