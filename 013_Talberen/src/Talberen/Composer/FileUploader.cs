@@ -50,6 +50,7 @@ namespace Talberen.Composer
                             {
                                 saveFileName = HttpUtility.ParseQueryString(imageData).Get("name");
                                 imageKey = HttpUtility.ParseQueryString(imageData).Get("imageKey");
+                                destDir = Utils.getImagesDirectory(imageKey);
 
                                 if (!File.Exists(combineInDirectory(destDir, saveFileName)))
                                 {
