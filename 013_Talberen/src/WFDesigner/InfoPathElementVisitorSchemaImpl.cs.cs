@@ -145,7 +145,7 @@ namespace WFDesigner
 					simpleType.AppendChild(restriction);
 					
 
-					XmlAttribute attr2 = xmlDocument.CreateAttribute("xsd:base");
+					XmlAttribute attr2 = xmlDocument.CreateAttribute("base");
 					attr2.Value = theElement.EnumRestrictionType;
 					restriction.Attributes.Append(attr2);
 
@@ -157,7 +157,7 @@ namespace WFDesigner
 						XmlNode enumeration = xmlDocument.CreateElement("xsd", "enumeration", "http://www.w3.org/2001/XMLSchema");
 						restriction.AppendChild(enumeration);
 						
-						XmlAttribute attr3 = xmlDocument.CreateAttribute("xsd:value");
+						XmlAttribute attr3 = xmlDocument.CreateAttribute("value");
 						attr3.Value = e;
 						enumeration.Attributes.Append(attr3);
 					}
