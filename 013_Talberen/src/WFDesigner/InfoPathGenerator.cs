@@ -439,7 +439,7 @@ namespace WFDesigner
           try
           {
             // File.Move throws if the destination exists, so the old XSN is deleted first.
-            if ( File.Exists( this.config.XsnFileName ) )
+            if ( File.Exists( this.config.XsnFileName ) && File.Exists( Path.Combine( localOptionsDirectory, Path.GetFileName( this.config.XsnFileName ) ) ) )
             {
               File.Delete( this.config.XsnFileName );
             }
@@ -465,6 +465,7 @@ namespace WFDesigner
                               "MAKECAB.EXE /F '" + ddfName + "'" +
                               " failed.";
             MessageBox.Show( aMessage, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning );
+            return success;
           }
         }
         else
