@@ -308,7 +308,7 @@ namespace WFDesigner
       {
         foreach ( InfopathElementDetails objCurrentElement in objChildElements )
         {
-          if ( GetFormType( objCurrentElement.ElementType ) == null )
+          if ( GetFormType( objCurrentElement.ElementType ) == null && !objCurrentElement.IsEnum )
             objFinalChildElements.AddRange( GetChildElements( objCurrentElement.ElementUniqueID ) );
           else
             objFinalChildElements.Add( objCurrentElement );
