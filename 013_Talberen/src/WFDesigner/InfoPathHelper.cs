@@ -58,8 +58,9 @@ namespace WFDesigner
         }
 
         /// <summary>
-        /// Every error is swallowed here. Callers find out about a failed extraction only when
-        /// manifest.xsf is missing and Views or checkUnsupportedFeatures throws.
+        /// Errors up to and including starting the extractor are passed on to the caller. A failed
+        /// extraction after that shows only when manifest.xsf is missing and Views or
+        /// checkUnsupportedFeatures throws.
         /// </summary>
         public void extract()
         {
@@ -97,7 +98,7 @@ namespace WFDesigner
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
