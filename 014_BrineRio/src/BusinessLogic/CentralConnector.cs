@@ -244,6 +244,7 @@ namespace BrineRio.BusinessLogic
                     sapLogonProperties.MsgLogonGroup = sapQueryInfo.LogonGroup;
                     sapLogonProperties.UseSSO1 = !string.IsNullOrEmpty(sapQueryInfo.SNCPartnerName);
                     sapLogonProperties.SNCPartnerName = sapQueryInfo.SNCPartnerName;
+                    sapLogonProperties.SNCQop = sapQueryInfo.SNCQop;
                     sapLogonProperties.EPLogonUrl = sapQueryInfo.EPLogonUrl;
                     sapLogonProperties.SNC_MyName = this.GetSncMyName(sapQueryInfo.SNCMyName, userToSignSnc);
                     sapLogonProperties.EPAuthScheme = sapQueryInfo.EPAuthScheme;
