@@ -73,7 +73,7 @@ namespace BrineRio.BusinessLogic
                                 parameters.RoiData[i].OutputFields = roiData.Rows[i][queryRoiColumns.OutputFields].ToString();
                                 parameters.RoiData[i].SelectionFields = roiData.Rows[i][queryRoiColumns.SelectionFields].ToString();
                                 parameters.RoiData[i].UnattendedLogMessage = roiData.Rows[i][queryRoiColumns.UnattendedLogMessage].ToString();
-                                parameters.RoiData[i].TimeOfOccurence = roiData.Rows[i][queryRoiColumns.TimeOfOccurence] == null ? DateTime.MinValue : DateTime.Parse(roiData.Rows[i][queryRoiColumns.DateTimeOfRun].ToString());
+                                parameters.RoiData[i].TimeOfOccurence = roiData.Rows[i][queryRoiColumns.TimeOfOccurence] == null ? DateTime.MinValue : DateTime.Parse(roiData.Rows[i][queryRoiColumns.TimeOfOccurence].ToString());
                             }
 
                             // Reached only if every row parsed. Otherwise RoiDetails stays the
