@@ -69,7 +69,7 @@ namespace BrineRio.BusinessLogic
                         new XElement("serviceMethod", this.soapRequestToBL.ServiceMethod),
                         new XElement("namespace", this.tns),
                         new XElement("queryScriptName", this.serviceEntity.ScriptUrl),
-                        new XElement("userName", this.soapRequestToBL.UserName));
+                        new XElement("userName", ServerInterface.ServerConfiguration.IntegratedLogon.Value ? this.ExecutionParameters.WindowsCreds.UserNameWithDomain : this.soapRequestToBL.UserName));
 
                 ServerInterface.Logger.Debug(this.soapRequestToBL.RequestId + ": Created response for asynchronous request.");
                 AsyncRequestDataDao asyncReqDao = new AsyncRequestDataDao();
