@@ -456,8 +456,10 @@ namespace BrineRio
             bool isDeleted = false;
             try
             {
+                string caller = ServerInterface.ValidateAllowedIdentity();
+
                 ServiceDataDao serviceDao = new ServiceDataDao();
-                isDeleted = serviceDao.DeleteService(serviceName, (int)productID, userName);
+                isDeleted = serviceDao.DeleteService(serviceName, (int)productID, caller);
                 if (isDeleted
                     && ServerInterface.ServerConfiguration.ServerCacheConfiguration.CacheEnabled)
                 {
