@@ -643,6 +643,7 @@ namespace ShuttleEngine.CommandManager
                 // line-item and optional index form.
                 String[] strArrStrings = pstrCmd.Split(',');
                 _indexBasedLoop = false;
+                _isMultipleSheet = false;
                 // This form needs a colon. A start value that parses to a positive integer means a
                 // row range, e.g. "+DoWhile 5:20" gives start 5 and end 20. Anything else, such as
                 // "+DoWhile ZHEADR1:ZLINE1", is read as an ID column and line item ID.
@@ -710,15 +711,16 @@ namespace ShuttleEngine.CommandManager
                 }
                 else if (strArrStrings.Length >= 3 && strArrStrings.Length <= 4)
                 {
+                    _cellBased = false;
                     _iDCol = strArrStrings[0].Substring(lngPlusDoWhile).Trim();
                     _headerRowId = strArrStrings[1].Trim();
                     _lineItemId = strArrStrings[2].Trim();
                     if (strArrStrings.Length == 4)
                     {
                         _indexBasedLoop = true;
-                        // The first character, the "#" written by ToString, is dropped before
-                        // trimming, so a space before the "#" would be kept in the field name.
-                        _indexField = strArrStrings[3].Substring(1).Trim();
+                        // The first character, the "#" written by ToString, is dropped after
+                        // trimming.
+                        _indexField = strArrStrings[3].Trim().Substring(1);
                     }
 
                     // The same header and line item ID would make header and item rows
@@ -784,8 +786,8 @@ namespace ShuttleEngine.CommandManager
         }
 
         /// <summary>
-        /// Sheet and column names are appended without XML escaping, so a name containing "&lt;" or
-        /// "&amp;" writes a command that ParseMultipleSheetCommand cannot read back.
+        /// Sheet and column names are XML-escaped, so ParseMultipleSheetCommand reads back a name
+        /// containing "&lt;" or "&amp;".
         /// </summary>
         private string CreateMultipleSheetXML()
         {
@@ -795,19 +797,19 @@ namespace ShuttleEngine.CommandManager
                 xmlString.Append(string.Empty);
                 xmlString.Append("<dw>");
                 xmlString.Append("<hsn>");
-                xmlString.Append(_headerSheetName);
+                xmlString.Append(System.Security.SecurityElement.Escape(_headerSheetName));
                 xmlString.Append("</hsn>");
                 xmlString.Append("<psn>");
-                xmlString.Append(_parentSheetName);
+                xmlString.Append(System.Security.SecurityElement.Escape(_parentSheetName));
                 xmlString.Append("</psn>");
                 xmlString.Append("<pcn>");
-                xmlString.Append(_parentColumName);
+                xmlString.Append(System.Security.SecurityElement.Escape(_parentColumName));
                 xmlString.Append("</pcn>");
                 xmlString.Append("<csn>");
-                xmlString.Append(_currentSheetName);
+                xmlString.Append(System.Security.SecurityElement.Escape(_currentSheetName));
                 xmlString.Append("</csn>");
                 xmlString.Append("<ccn>");
-                xmlString.Append(_currentColumnName);
+                xmlString.Append(System.Security.SecurityElement.Escape(_currentColumnName));
                 xmlString.Append("</ccn>");
                 xmlString.Append("</dw>");
             }
