@@ -31,8 +31,8 @@ namespace ShuttleEngine.CommandManager
             }
             else
             {
-                _connectionString = pFilename.Trim();
                 Filename = string.Empty;
+                _connectionString = pFilename.Trim();
             }
         }
 
