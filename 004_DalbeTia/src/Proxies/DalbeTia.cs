@@ -203,6 +203,7 @@ public class CNTRLPARStructureCollection : System.Collections.Generic.IEnumerato
 
 	public System.Collections.Generic.IEnumerator<CNTRLPARStructure> GetEnumerator()
 	{
+	    this.Reset();
 	    return this;
 	}
 	
@@ -643,6 +644,7 @@ public class CNTRLVARStructureCollection : System.Collections.Generic.IEnumerato
 
 	public System.Collections.Generic.IEnumerator<CNTRLVARStructure> GetEnumerator()
 	{
+	    this.Reset();
 	    return this;
 	}
 	
@@ -1020,6 +1022,7 @@ public class CNTRLVERStructureCollection : System.Collections.Generic.IEnumerato
 
 	public System.Collections.Generic.IEnumerator<CNTRLVERStructure> GetEnumerator()
 	{
+	    this.Reset();
 	    return this;
 	}
 	
@@ -1290,6 +1293,7 @@ public class FBPARStructureCollection : System.Collections.Generic.IEnumerator<F
 
 	public System.Collections.Generic.IEnumerator<FBPARStructure> GetEnumerator()
 	{
+	    this.Reset();
 	    return this;
 	}
 	

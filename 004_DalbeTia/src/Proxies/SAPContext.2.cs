@@ -411,6 +411,7 @@ namespace DalbeTia.Proxies {
             }
 			
 			public IEnumerator<ET_FIELDSStructure> GetEnumerator() {
+                this.Reset();
                 return this;
             }        
 

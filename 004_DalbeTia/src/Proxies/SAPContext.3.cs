@@ -190,8 +190,8 @@ namespace DalbeTia.Proxies
             System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
             {
                 // No new enumerator is made here. After one full pass the position stays past the
-                // end, and a second foreach over the same instance yields nothing unless Reset is
-                // called.
+                // end, and a second pass through this non-generic path yields nothing unless Reset
+                // is called.
                 return this;
             }
 
@@ -201,6 +201,7 @@ namespace DalbeTia.Proxies
 
             public System.Collections.Generic.IEnumerator<ET_MESSAGE_LINESStructure> GetEnumerator()
             {
+                this.Reset();
                 return this;
             }
 
@@ -225,7 +226,7 @@ namespace DalbeTia.Proxies
 
             /// <summary>
             /// Nothing is released here, and the position is not reset either. That leaves an
-            /// exhausted instance exhausted.
+            /// exhausted instance exhausted until the next GetEnumerator call rewinds it.
             /// </summary>
             public void Dispose()
             {
@@ -259,8 +260,8 @@ namespace DalbeTia.Proxies
             {
                 System.Collections.Generic.List<ET_MESSAGE_LINESStructure> list = new System.Collections.Generic.List<ET_MESSAGE_LINESStructure>();
 
-                // GetEnumerator returns this instance without rewinding it. If it has already been
-                // enumerated, the list comes back empty.
+                // GetEnumerator rewinds this instance before returning it, so the list holds every
+                // row even if it has already been enumerated.
                 System.Collections.Generic.IEnumerator<ET_MESSAGE_LINESStructure> enumerator = this.GetEnumerator();
                 if (enumerator != null)
                 {
@@ -528,8 +529,9 @@ namespace DalbeTia.Proxies
 
             public System.Collections.Generic.IEnumerator<ET_MESSAGE_STRUCTStructure> GetEnumerator()
             {
-                // Returns this without a reset. A second pass over the same instance yields no
-                // rows until Reset.
+                // Rewinds before returning this, so a second pass over the same instance starts at
+                // the first row again.
+                this.Reset();
                 return this;
             }
 
@@ -583,7 +585,7 @@ namespace DalbeTia.Proxies
             {
                 System.Collections.Generic.List<ET_MESSAGE_STRUCTStructure> list = new System.Collections.Generic.List<ET_MESSAGE_STRUCTStructure>();
 
-                // This is not rewound, so an already enumerated instance gives an empty list.
+                // GetEnumerator rewinds this, so an already enumerated instance gives every row.
                 System.Collections.Generic.IEnumerator<ET_MESSAGE_STRUCTStructure> enumerator = this.GetEnumerator();
                 if (enumerator != null)
                 {
@@ -802,8 +804,7 @@ namespace DalbeTia.Proxies
 
             public System.Collections.Generic.IEnumerator<ET_VALUES_TEXTSStructure> GetEnumerator()
             {
-                // No reset happens here. Call Reset, or take a fresh collection from the table's
-                // Rows, before enumerating again.
+                this.Reset();
                 return this;
             }
 
@@ -856,7 +857,7 @@ namespace DalbeTia.Proxies
             {
                 System.Collections.Generic.List<ET_VALUES_TEXTSStructure> list = new System.Collections.Generic.List<ET_VALUES_TEXTSStructure>();
 
-                // An exhausted instance yields an empty list here.
+                // GetEnumerator rewinds first, so an exhausted instance yields every row here.
                 System.Collections.Generic.IEnumerator<ET_VALUES_TEXTSStructure> enumerator = this.GetEnumerator();
                 if (enumerator != null)
                 {
@@ -1214,8 +1215,8 @@ namespace DalbeTia.Proxies
 
             System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
             {
-                // Returns this with its current position, and a used instance must be Reset before
-                // it is walked again.
+                // Returns this with its current position (only the generic GetEnumerator rewinds),
+                // so a used instance must be Reset before it is walked again through this path.
                 return this;
             }
 
@@ -1225,6 +1226,7 @@ namespace DalbeTia.Proxies
 
             public System.Collections.Generic.IEnumerator<MESSTABStructure> GetEnumerator()
             {
+                this.Reset();
                 return this;
             }
 

@@ -15,8 +15,8 @@ namespace DalbeTia.Proxies
 			public bool ContainsListCollection => true;
 
 			/// <summary>
-			/// Enumerates this instance from its current position, so rows already passed are left
-			/// out.
+			/// Enumerates this instance through GetEnumerator, which rewinds it first, so no rows
+			/// are left out.
 			/// </summary>
 			public IList GetList()
 			{
@@ -368,10 +368,10 @@ namespace DalbeTia.Proxies
 		}
 
 		/// <summary>
-		/// Wraps an RFC structure collection and is also its own enumerator. GetEnumerator returns
-		/// this instance, so every loop over it shares one position. Once a loop has run to the
-		/// end, another loop sees no rows until Reset is called. BDCDATATable.Rows builds a new
-		/// collection on each access, so looping over the table always starts fresh.
+		/// Wraps an RFC structure collection and is also its own enumerator. GetEnumerator rewinds
+		/// and returns this instance, so every loop over it shares one position and each new loop
+		/// starts at the first row. BDCDATATable.Rows builds a new collection on each access, so
+		/// looping over the table always starts fresh.
 		/// </summary>
 		public class BDCDATAStructureCollection : IEnumerator<BDCDATAStructure>, IEnumerable<BDCDATAStructure>, IListSource
 		{
@@ -400,6 +400,7 @@ namespace DalbeTia.Proxies
 
 			public System.Collections.Generic.IEnumerator<BDCDATAStructure> GetEnumerator()
 			{
+				this.Reset();
 				return (IEnumerator<BDCDATAStructure>)this;
 			}
 
@@ -433,8 +434,8 @@ namespace DalbeTia.Proxies
 			public bool ContainsListCollection => true;
 
 			/// <summary>
-			/// Uses this instance as the enumerator and does not reset it first. Call it on a fresh
-			/// collection, or after Reset, or the list will miss the rows already passed.
+			/// Uses this instance as the enumerator, which GetEnumerator rewinds first, so the list
+			/// holds every row.
 			/// </summary>
 			public IList GetList()
 			{
@@ -551,8 +552,7 @@ namespace DalbeTia.Proxies
 		}
 
 		/// <summary>
-		/// Same shared-position enumerator as BDCDATAStructureCollection. Looping twice over one
-		/// instance needs Reset between the loops.
+		/// Same shared-position enumerator as BDCDATAStructureCollection.
 		/// </summary>
 		public class SPAGPA_TABStructureCollection : IEnumerator<SPAGPA_TABStructure>, IEnumerable<SPAGPA_TABStructure>, IListSource
 		{
@@ -577,6 +577,7 @@ namespace DalbeTia.Proxies
 
 			public System.Collections.Generic.IEnumerator<SPAGPA_TABStructure> GetEnumerator()
 			{
+				this.Reset();
 				return (IEnumerator<SPAGPA_TABStructure>)this;
 			}
 
@@ -605,8 +606,7 @@ namespace DalbeTia.Proxies
 			public bool ContainsListCollection => true;
 
 			/// <summary>
-			/// Runs from the current position without resetting. Take the list from a fresh
-			/// collection, such as the table's Rows, or call Reset first.
+			/// Rewinds through GetEnumerator and runs to the end, so the list holds every row.
 			/// </summary>
 			public IList GetList()
 			{
@@ -755,8 +755,7 @@ namespace DalbeTia.Proxies
 		}
 
 		/// <summary>
-		/// Same shared-position enumerator as BDCDATAStructureCollection. Reset before reusing an
-		/// instance.
+		/// Same shared-position enumerator as BDCDATAStructureCollection.
 		/// </summary>
 		public class CNTSVARSStructureCollection : IEnumerator<CNTSVARSStructure>, IEnumerable<CNTSVARSStructure>, IListSource
 		{
@@ -781,6 +780,7 @@ namespace DalbeTia.Proxies
 
 			public System.Collections.Generic.IEnumerator<CNTSVARSStructure> GetEnumerator()
 			{
+				this.Reset();
 				return (IEnumerator<CNTSVARSStructure>)this;
 			}
 
@@ -809,8 +809,7 @@ namespace DalbeTia.Proxies
 			public bool ContainsListCollection => true;
 
 			/// <summary>
-			/// Continues from the current position. A fresh collection or a Reset is needed to get
-			/// every row.
+			/// Gets every row, since GetEnumerator rewinds this instance first.
 			/// </summary>
 			public IList GetList()
 			{

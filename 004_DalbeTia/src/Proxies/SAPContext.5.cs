@@ -107,7 +107,8 @@ public partial class SAPContext
 			//Implementation of IEnumerable
 			IEnumerator IEnumerable.GetEnumerator()
 			{
-				// Returns this instance rather than a fresh enumerator, so a second pass starts
+				// Returns this instance rather than a fresh enumerator and, unlike the generic
+				// GetEnumerator, does not rewind it, so a second pass through this path starts
 				// where the first stopped unless Reset is called first.
 				return this;
 			}
@@ -115,6 +116,7 @@ public partial class SAPContext
 			//Implementation of IEnumerable<>
 			public IEnumerator<CNTDPFLDStructure> GetEnumerator()
 			{
+				this.Reset();
 				return this;
 			}
 
@@ -155,8 +157,8 @@ public partial class SAPContext
 
 			public IList GetList()
 			{
-				// Walks this instance's shared enumerator, so it lists only the rows after the
-				// current position. On a fresh collection, that means every row.
+				// Walks this instance's shared enumerator, which GetEnumerator rewinds first, so it
+				// lists every row.
 				List<CNTDPFLDStructure> mobjList = new List<CNTDPFLDStructure>();
 				IEnumerator<CNTDPFLDStructure> mobjEnumerator = this.GetEnumerator();
 				if (mobjEnumerator != null)
@@ -413,7 +415,7 @@ public partial class SAPContext
 
 		/// <summary>
 		/// Row collection for CNTDPFORStructure items. It is its own enumerator and shares one
-		/// position across passes, so call Reset before iterating it again.
+		/// position across passes; GetEnumerator rewinds it, so each pass starts at the first row.
 		/// </summary>
 		public class CNTDPFORStructureCollection : IEnumerator<CNTDPFORStructure>, IEnumerable<CNTDPFORStructure>, IListSource
 		{
@@ -453,6 +455,7 @@ public partial class SAPContext
 			//Implementation of IEnumerable<>
 			public IEnumerator<CNTDPFORStructure> GetEnumerator()
 			{
+				this.Reset();
 				return this;
 			}
 
@@ -490,7 +493,7 @@ public partial class SAPContext
 
 			public IList GetList()
 			{
-				// Lists only the rows after the shared position.
+				// Lists every row, because GetEnumerator rewinds the shared position first.
 				List<CNTDPFORStructure> mobjList = new List<CNTDPFORStructure>();
 				IEnumerator<CNTDPFORStructure> mobjEnumerator = this.GetEnumerator();
 				if (mobjEnumerator != null)
@@ -683,7 +686,7 @@ public partial class SAPContext
 
 
 		/// <summary>
-		/// Self-enumerating row collection with one shared position; Reset it before another pass.
+		/// Self-enumerating row collection with one shared position, rewound by GetEnumerator.
 		/// </summary>
 		public class CNTDPPROStructureCollection : IEnumerator<CNTDPPROStructure>, IEnumerable<CNTDPPROStructure>, IListSource
 		{
@@ -723,6 +726,7 @@ public partial class SAPContext
 			//Implementation of IEnumerable<>
 			public IEnumerator<CNTDPPROStructure> GetEnumerator()
 			{
+				this.Reset();
 				return this;
 			}
 
@@ -955,7 +959,7 @@ public partial class SAPContext
 
 
 		/// <summary>
-		/// Self-enumerating row collection with one shared position; Reset it before another pass.
+		/// Self-enumerating row collection with one shared position, rewound by GetEnumerator.
 		/// </summary>
 		public class CNTDPTABStructureCollection : IEnumerator<CNTDPTABStructure>, IEnumerable<CNTDPTABStructure>, IListSource
 		{
@@ -995,6 +999,7 @@ public partial class SAPContext
 			//Implementation of IEnumerable<>
 			public IEnumerator<CNTDPTABStructure> GetEnumerator()
 			{
+				this.Reset();
 				return this;
 			}
 

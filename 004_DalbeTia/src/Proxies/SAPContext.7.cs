@@ -101,7 +101,7 @@ namespace DalbeTia.Proxies
             /// The collection is its own enumerator, so every GetEnumerator call returns this same
             /// object with one shared cursor. Two loops over one instance at once would move each
             /// other's position, and a finished loop leaves the cursor at Count until Reset is
-            /// called.
+            /// called. The generic GetEnumerator calls Reset; this non-generic one does not.
             /// </summary>
             System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
             {
@@ -110,6 +110,7 @@ namespace DalbeTia.Proxies
 
             public System.Collections.Generic.IEnumerator<HEXDATAStructure> GetEnumerator()
             {
+                this.Reset();
                 return (IEnumerator<HEXDATAStructure>)this;
             }
 
@@ -440,6 +441,7 @@ namespace DalbeTia.Proxies
 
             public System.Collections.Generic.IEnumerator<TXTDATAStructure> GetEnumerator()
             {
+                this.Reset();
                 return (IEnumerator<TXTDATAStructure>)this;
             }
 
@@ -702,6 +704,7 @@ namespace DalbeTia.Proxies
 
             public System.Collections.Generic.IEnumerator<WINOPTIONSStructure> GetEnumerator()
             {
+                this.Reset();
                 return (IEnumerator<WINOPTIONSStructure>)this;
             }
 
@@ -1053,12 +1056,13 @@ namespace DalbeTia.Proxies
 
             public System.Collections.Generic.IEnumerator<DATA4010Structure> GetEnumerator()
             {
+                this.Reset();
                 return (IEnumerator<DATA4010Structure>)this;
             }
 
             /// <summary>
             /// Advance-then-test, as in the other collections: an empty set returns false at once,
-            /// and iteration is not restartable without Reset.
+            /// and iteration restarts only through Reset, which GetEnumerator calls.
             /// </summary>
             public bool MoveNext()
             {

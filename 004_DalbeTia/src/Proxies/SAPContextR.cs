@@ -191,6 +191,7 @@ namespace DalbeTia.Proxies {
       }
 
       public System.Collections.Generic.IEnumerator<GETINTERFACEPARAMSStructure> GetEnumerator() {
+        this.Reset();
         return this;
       }
 
@@ -233,8 +234,8 @@ namespace DalbeTia.Proxies {
       }
 
       /// <summary>
-      /// Snapshots the rows into a List for data binding. It drives this instance's own cursor from
-      /// its current position, so it copies only the rows not yet passed.
+      /// Snapshots the rows into a List for data binding. It drives this instance's own cursor,
+      /// which GetEnumerator rewinds first, so it copies every row.
       /// </summary>
       public IList GetList() {
         List<GETINTERFACEPARAMSStructure> lobjList = new List<GETINTERFACEPARAMSStructure>();
@@ -498,6 +499,7 @@ namespace DalbeTia.Proxies {
       }
 
       public System.Collections.Generic.IEnumerator<FIELDSStructure1> GetEnumerator() {
+        this.Reset();
         return this;
       }
 
@@ -529,8 +531,7 @@ namespace DalbeTia.Proxies {
       }
 
       /// <summary>
-      /// Copies only the rows after this instance's current position, because it reuses its own
-      /// enumerator state.
+      /// Copies every row. It reuses its own enumerator state, which GetEnumerator rewinds first.
       /// </summary>
       public IList GetList() {
         List<FIELDSStructure1> lobjList = new List<FIELDSStructure1>();
@@ -848,6 +849,7 @@ namespace DalbeTia.Proxies {
       }
 
       public System.Collections.Generic.IEnumerator<L_ERRORSStructure> GetEnumerator() {
+        this.Reset();
         return this;
       }
 
@@ -879,7 +881,7 @@ namespace DalbeTia.Proxies {
       }
 
       /// <summary>
-      /// Lists from this instance's current position onward.
+      /// Lists every row; GetEnumerator rewinds this instance first.
       /// </summary>
       public IList GetList() {
         List<L_ERRORSStructure> lobjList = new List<L_ERRORSStructure>();
@@ -1090,6 +1092,7 @@ namespace DalbeTia.Proxies {
       }
 
       public System.Collections.Generic.IEnumerator<USER_FORMATStructure> GetEnumerator() {
+        this.Reset();
         return this;
       }
 
@@ -1121,7 +1124,7 @@ namespace DalbeTia.Proxies {
       }
 
       /// <summary>
-      /// Copies the rows after the current cursor of this instance.
+      /// Copies every row; GetEnumerator rewinds this instance's cursor first.
       /// </summary>
       public IList GetList() {
         List<USER_FORMATStructure> lobjList = new List<USER_FORMATStructure>();
