@@ -493,12 +493,12 @@ namespace ShuttleEngine.ShuttleFile
 
                         if (strLastLine[0] == '%')
                         {
-                            strCommand = strLastLine.Substring(1, 3).ToUpperInvariant();
+                            strCommand = strLastLine.Substring(1, Math.Min(3, strLastLine.Length - 1)).ToUpperInvariant();
                             loopEndTagCgm = strCommand;
                         }
                         else
                         {
-                            strCommand = strLastLine.Substring(0, 3).ToUpperInvariant();
+                            strCommand = strLastLine.Substring(0, Math.Min(3, strLastLine.Length)).ToUpperInvariant();
                             loopEndTagCgm = strCommand;
                         }
                     }
@@ -711,11 +711,11 @@ namespace ShuttleEngine.ShuttleFile
                         {
                             if (strLastLine[0] == '%')
                             {
-                                strCommand = strLastLine.Substring(1, 3).ToUpperInvariant();
+                                strCommand = strLastLine.Substring(1, Math.Min(3, strLastLine.Length - 1)).ToUpperInvariant();
                             }
                             else
                             {
-                                strCommand = strLastLine.Substring(0, 3).ToUpperInvariant();
+                                strCommand = strLastLine.Substring(0, Math.Min(3, strLastLine.Length)).ToUpperInvariant();
                             }
                             strConditionNote = string.Empty;
                         }
