@@ -83,7 +83,7 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
             catch (Exception ex)
             {
                 mobjLog.Warn("Error in Cipher for v8, Encrypt()", ex);
-                result = ex.Message;
+                throw;
             }
             finally
             {
@@ -182,7 +182,7 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
             catch (Exception ex)
             {
                 mobjLog.Warn("Error in Cipher for v8, Decrypt()", ex);
-                result = ex.Message;
+                throw;
             }
             finally
             {
