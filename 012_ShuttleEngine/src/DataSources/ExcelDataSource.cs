@@ -2093,7 +2093,7 @@ namespace ShuttleEngine.DataSources
             }
 
 
-            //Google Issue0000520 - Issue with setup of warning log
+            //Setup of the warning log for Google
             if (this is GoogleSpreadSheet)
             {
                 posLogCol = alstCommandList.IndexOf(new WarningLogCol());

@@ -202,7 +202,7 @@ namespace ShuttleEngine.ShuttleFile
                             objRunCmds.ReadFromSap_Ignore == true||
                             objRunCmds.RunMode == 1)
                         {
-                            //This message should be of the following types (Bug 19972, 20106)
+                            //This message should be of the following types
                             //    (D) – This warning should only show in circumstances where user do not set  the Read from  Sap feature to [ON] and not the Debug mode.
                             //    [ICON_WARNING] Debug or Run set the option 'Read from SAP' to [OFF]. Please read the manual for more information of this warning
 
@@ -446,8 +446,6 @@ namespace ShuttleEngine.ShuttleFile
                                 }
                             }
 
-                            //DEFECT 18881 Issue in Run on Errors Flag functionality
-
                             if (runOptions.RunType == RunType.RunOnErrors && _validateRunData == true && isXmlFormsDS == false)
                             {
                                 runOptions.RunType = RunType.Run;
@@ -674,7 +672,6 @@ namespace ShuttleEngine.ShuttleFile
 
                                     blnAttributePresent = true;
                                     //Reinitialize the uploadtable,etc...
-                                    //Refer defect 22966
                                     mobjCmdSet.InitializeTables(objRunCmds.GuiScriptingMode,
                                                                 mobjSapSystem.Connector.SapConnectionObj.IsUnicode);
 

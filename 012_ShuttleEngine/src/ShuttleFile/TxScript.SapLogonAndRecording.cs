@@ -124,7 +124,7 @@ namespace ShuttleEngine.ShuttleFile
                 }
                 else if (objCmd is ArrayList)
                 {
-                    //bug #6368: Adding Read from sap headers for fields in tables in AT commands
+                    //Adding Read from sap headers for fields in tables in AT commands
                     pobjTempRunCmdset = (ArrayList)objCmd;
                     // The parameter is reassigned to the nested list before recursing. The foreach
                     // keeps its own enumerator over the outer list, so the rest of the outer list
@@ -140,7 +140,7 @@ namespace ShuttleEngine.ShuttleFile
         /// </summary>
         /// <returns>void</returns>
         /// <remarks>
-        /// SAP logoff, with option of changing the logon status icon (camouflage mode - ref:bug #7963)
+        /// SAP logoff, with option of changing the logon status icon (camouflage mode)
         /// </remarks>
         ///
         public void Sap_Logoff(bool pblnChangeStatusIcon)
@@ -171,9 +171,6 @@ namespace ShuttleEngine.ShuttleFile
         /// Changes the connection status icon, by calling the connection object's method
         /// </summary>
         /// <returns>void</returns>
-        /// <remarks>
-        /// ref. bug#7963
-        /// </remarks>
         /// 
         public void ChangeStatusIcon()
         {

@@ -154,7 +154,7 @@ namespace ShuttleEngine.ShuttleFile
 
         #endregion
 
-        #region ALF For Automation-6
+        #region ALF For Automation
 
         /// <summary>
         /// Checks whether an upload field exists
@@ -172,7 +172,7 @@ namespace ShuttleEngine.ShuttleFile
 
         #endregion
 
-        #region WP 512
+        #region Property value by reflection
 
         /// <summary>
         /// Method to get pass the class name and property name to get the property value of the class.

@@ -51,7 +51,7 @@ namespace WFDesigner
 				else
 				{
 					
-					// Modified for Bug #9289, first check to ensure whether existing element is
+					// First check to ensure whether existing element is
 					// defined in the InfoPath view or not. If no, create new record.
 					
 					// Check withing previous record, check specific value exists or not.
