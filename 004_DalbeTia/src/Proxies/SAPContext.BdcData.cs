@@ -401,7 +401,7 @@ namespace DalbeTia.Proxies
 			public System.Collections.Generic.IEnumerator<BDCDATAStructure> GetEnumerator()
 			{
 				this.Reset();
-				return (IEnumerator<BDCDATAStructure>)this;
+				return this;
 			}
 
 			/// <summary>
@@ -578,7 +578,7 @@ namespace DalbeTia.Proxies
 			public System.Collections.Generic.IEnumerator<SPAGPA_TABStructure> GetEnumerator()
 			{
 				this.Reset();
-				return (IEnumerator<SPAGPA_TABStructure>)this;
+				return this;
 			}
 
 			public bool MoveNext()
@@ -781,7 +781,7 @@ namespace DalbeTia.Proxies
 			public System.Collections.Generic.IEnumerator<CNTSVARSStructure> GetEnumerator()
 			{
 				this.Reset();
-				return (IEnumerator<CNTSVARSStructure>)this;
+				return this;
 			}
 
 			public bool MoveNext()

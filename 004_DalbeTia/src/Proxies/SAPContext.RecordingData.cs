@@ -105,13 +105,13 @@ namespace DalbeTia.Proxies
             /// </summary>
             System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
             {
-                return (IEnumerator)this;
+                return this;
             }
 
             public System.Collections.Generic.IEnumerator<HEXDATAStructure> GetEnumerator()
             {
                 this.Reset();
-                return (IEnumerator<HEXDATAStructure>)this;
+                return this;
             }
 
             /// <summary>
@@ -436,13 +436,13 @@ namespace DalbeTia.Proxies
 
             System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
             {
-                return (IEnumerator)this;
+                return this;
             }
 
             public System.Collections.Generic.IEnumerator<TXTDATAStructure> GetEnumerator()
             {
                 this.Reset();
-                return (IEnumerator<TXTDATAStructure>)this;
+                return this;
             }
 
             /// <summary>
@@ -699,13 +699,13 @@ namespace DalbeTia.Proxies
 
             System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
             {
-                return (IEnumerator)this;
+                return this;
             }
 
             public System.Collections.Generic.IEnumerator<WINOPTIONSStructure> GetEnumerator()
             {
                 this.Reset();
-                return (IEnumerator<WINOPTIONSStructure>)this;
+                return this;
             }
 
             public bool MoveNext()
@@ -1051,13 +1051,13 @@ namespace DalbeTia.Proxies
 
             System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
             {
-                return (IEnumerator)this;
+                return this;
             }
 
             public System.Collections.Generic.IEnumerator<DATA4010Structure> GetEnumerator()
             {
                 this.Reset();
-                return (IEnumerator<DATA4010Structure>)this;
+                return this;
             }
 
             /// <summary>

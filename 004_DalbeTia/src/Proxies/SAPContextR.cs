@@ -187,7 +187,7 @@ namespace DalbeTia.Proxies {
       }
 
       System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
-        return (System.Collections.IEnumerator)this;
+        return this;
       }
 
       public System.Collections.Generic.IEnumerator<GETINTERFACEPARAMSStructure> GetEnumerator() {
@@ -495,7 +495,7 @@ namespace DalbeTia.Proxies {
       }
 
       System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
-        return (System.Collections.IEnumerator)this;
+        return this;
       }
 
       public System.Collections.Generic.IEnumerator<FIELDSStructure1> GetEnumerator() {
@@ -845,7 +845,7 @@ namespace DalbeTia.Proxies {
       }
 
       System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
-        return (System.Collections.IEnumerator)this;
+        return this;
       }
 
       public System.Collections.Generic.IEnumerator<L_ERRORSStructure> GetEnumerator() {
@@ -1088,7 +1088,7 @@ namespace DalbeTia.Proxies {
       }
 
       System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
-        return (System.Collections.IEnumerator)this;
+        return this;
       }
 
       public System.Collections.Generic.IEnumerator<USER_FORMATStructure> GetEnumerator() {
