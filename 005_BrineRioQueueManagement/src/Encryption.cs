@@ -29,10 +29,6 @@ namespace BrineRio.QueueManagement
                 objCryptoStream.FlushFinalBlock();
                 strReturnText = Convert.ToBase64String(objStream.ToArray());
             }
-            catch(Exception)
-            {
-                throw;
-            }
             finally
             {
                 rijndaelCrypto = null;
@@ -66,10 +62,6 @@ namespace BrineRio.QueueManagement
                 objCryptoStream.FlushFinalBlock();
                 Encoding enc = UTF8Encoding.UTF8;
                 strReturnText = enc.GetString(objStream.ToArray());
-            }
-            catch(Exception)
-            {
-                throw;
             }
             finally
             {

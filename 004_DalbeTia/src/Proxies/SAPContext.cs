@@ -599,16 +599,8 @@ namespace DalbeTia.Proxies
             // soon as the remote call is about to run. Moving it after Execute would keep the
             // caller waiting for the whole transaction.
             mblnAbap4Executed = true;
-            try
-            {
-                func.Execute();
-            }
-            catch
-            {
-                //    would normally break an active call on a transactional RFC using synchronous method call, hence the catch-all
-                throw;
-            }
-            // SUBRC is read after the try block, only when Execute did not throw.
+            func.Execute();
+            // SUBRC is read only when Execute did not throw.
             SUBRC = (int)func.Imports["SUBRC"].ParamValue;
         }
 	}
