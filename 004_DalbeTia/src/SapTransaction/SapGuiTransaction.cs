@@ -971,20 +971,17 @@ namespace DalbeTia.SapTransaction
 					{
 						rowarraylist = new ArrayList();
 					}
-					if ( rowarraylist != null )
+					foreach (DataRow r in rowarraylist)
 					{
-						foreach (DataRow r in rowarraylist)
+						if (row.ItemArray[3].Equals(r.ItemArray[3]))
 						{
-							if (row.ItemArray[3].Equals(r.ItemArray[3]))
-							{
-								match = true;
-								break;
-							}
+							match = true;
+							break;
 						}
-						if (!match)
-						{
-							rowarraylist.Add( (DataRow)row );
-						}
+					}
+					if (!match)
+					{
+						rowarraylist.Add( (DataRow)row );
 					}
 				}
 

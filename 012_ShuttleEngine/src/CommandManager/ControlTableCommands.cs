@@ -123,12 +123,8 @@ namespace ShuttleEngine.CommandManager
                             {
                                 strBlockSize = strBlockSize.Substring(0, (strBlockSize.Length - 16));
                                 intISize = Convert.ToInt32(strBlockSize, 2);
-                                strBlockSize = Convert.ToString(intISize);
                             }
-                            else
-                            {
-                                strBlockSize = Convert.ToString(intISize);
-                            }
+                            strBlockSize = Convert.ToString(intISize);
                         }
                         strSinleRowData = strSinleRowData + strBlockSize + ",";
                     }
@@ -839,8 +835,6 @@ namespace ShuttleEngine.CommandManager
                         strHexaValue = busByteArray[intCounter].ToString("X");
                         strSinleRowData = strSinleRowData + (((strHexaValue.Length == 1) ? "0" : string.Empty) + strHexaValue);
                     }
-                    strSinleRowData = strSinleRowData + ",";
-                    strSinleRowData = strSinleRowData.Substring(0, strSinleRowData.Length - 1);
                     strSingleRow = strSingleRow + strSinleRowData + ";";
                     strSinleRowData = string.Empty;
                 }

@@ -166,8 +166,8 @@ namespace ShuttleEngine.CommandManager
                 _mappingType = value;
                 // With FIXEDVALUEUPLOAD the row becomes a fixed-value row unless the name is
                 // BDC_CURSOR or BDC_OKCODE.
-                if ((_mappingType == EnuMappingType.FIXEDVALUEUPLOAD && _fieldName.ToUpperInvariant() != "BDC_CURSOR") &&
-                    (_mappingType == EnuMappingType.FIXEDVALUEUPLOAD && _fieldName.ToUpperInvariant() != "BDC_OKCODE"))
+                if (_mappingType == EnuMappingType.FIXEDVALUEUPLOAD && _fieldName.ToUpperInvariant() != "BDC_CURSOR" &&
+                    _fieldName.ToUpperInvariant() != "BDC_OKCODE")
                 {
                     this.RowType = EnuRowType.FIXEDVALUE_ROW;
                 }
