@@ -192,7 +192,7 @@ namespace BrineRio.QueueManagement
 
             if (message != null && message.Length > 0)
             {
-                BinaryFormatter formatter = new BinaryFormatter();
+                BinaryFormatter formatter = new BinaryFormatter { Binder = new MessageBinder() };
                 MemoryStream stream = new MemoryStream(message);
                 data = formatter.Deserialize(stream);
                 stream.Close();

@@ -66,6 +66,30 @@ namespace BrineRio.QueueManagement.Tests
             finally { subscriber.UnSubscribe(); }
         }
 
+        [Serializable]
+        public class Parcel
+        {
+            public string Content = "order 42";
+        }
+
+        [Fact]
+        public void ABodyOfATypeThatNoMessageIsMadeOfArrivesAsItsRefusal()
+        {
+            var queueInfo = new QueueInfo { QueueName = "test.pubsub.refused" };
+            ISubscriber subscriber = QueueManager.Instance.GetSubscriber(queueInfo);
+            object received = null;
+            var done = new ManualResetEventSlim();
+            subscriber.RequestReceived += p => { subscriber.SendAck((string)p[1]); received = p[0]; done.Set(); };
+            subscriber.Initialize();
+            try
+            {
+                QueueManager.Instance.GetPublisher(queueInfo).PublishRequest("refused-1", new Parcel());
+                Assert.True(done.Wait(TimeSpan.FromSeconds(15)), "no message within 15 s");
+                Assert.Equal("Type " + typeof(Parcel).FullName + " is not allowed in a queue message.", received);
+            }
+            finally { subscriber.UnSubscribe(); }
+        }
+
         [Fact]
         public void RpcCallReturnsTheWorkersAnswer()
         {
