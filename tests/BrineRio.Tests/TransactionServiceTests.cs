@@ -83,6 +83,12 @@ namespace BrineRio.Tests
                 Assert.Equal(Tns + "RunResponse", response.Name);
                 Assert.Equal("Transaction SU3 processed", response.Element(Tns + "RunResult").Element(Tns + "LogField").Value);
 
+                // The root may declare other prefixes before the service namespace.
+                XElement prefixed = Run("Run", "4");
+                prefixed.Add(new XAttribute(XNamespace.Xmlns + "x", "urn:other"), new XAttribute("xmlns", Tns.NamespaceName));
+                response = await Soap(url, "Run", prefixed);
+                Assert.Equal("Transaction SU3 processed", response.Element(Tns + "RunResult").Element(Tns + "LogField").Value);
+
                 // A value SAP refuses is the run's error, in the log.
                 response = await Soap(url, "Run", Run("Run", "9"));
                 Assert.Equal("Err: Entry 9 does not exist in USDEFAULTS-DATFM (check entry)", response.Element(Tns + "RunResult").Element(Tns + "LogField").Value);
@@ -104,6 +110,9 @@ namespace BrineRio.Tests
             try
             {
                 string url = Publish(site, "Date Format Later");
+
+                // The asynchronous method with the caller's own SAP logon needs that logon.
+                Assert.Equal("Fault", (await Soap(url, "RunWithSAPCredsAsync", Run("RunWithSAPCredsAsync", "4"))).Name.LocalName);
 
                 string session = (await Soap(url, "RunAsync", Run("RunAsync", "4"))).Element(Tns + "SessionId").Value;
                 XElement status = null;

@@ -222,10 +222,11 @@ namespace BrineRio.BusinessLogic
             }
 
             //// Validate the namespace of the request document
-            XAttribute xmlns = pSoapRequestToBL.RequestDocument.Root.Attributes().FirstOrDefault(x => x.IsNamespaceDeclaration);
-            // Only the first namespace declaration on the root is checked. The alternative
-            // namespace is accepted, then used for all child lookups and returned as
-            // TargetNamespace. Any other namespace, or none, is an error.
+            XAttribute xmlns = pSoapRequestToBL.RequestDocument.Root.Attributes().FirstOrDefault(x => x.IsNamespaceDeclaration
+                && (x.Value.Equals(tns.NamespaceName, StringComparison.InvariantCultureIgnoreCase) || x.Value.Equals("http://tempuri.org/", StringComparison.InvariantCultureIgnoreCase)));
+            // The first namespace declaration on the root that names the service namespace or the
+            // alternative one is taken. The alternative namespace is accepted, then used for all
+            // child lookups and returned as TargetNamespace. Without either, it is an error.
             if (xmlns == null || !xmlns.Value.Equals(tns.NamespaceName, StringComparison.InvariantCultureIgnoreCase))
             {
                 if (xmlns != null && xmlns.Value.Equals("http://tempuri.org/", StringComparison.InvariantCultureIgnoreCase))
@@ -339,7 +340,7 @@ namespace BrineRio.BusinessLogic
                     }
                 }
 
-                if (pSoapRequestToBL.ServiceMethod == ServiceMethod.RunWithSAPCreds && executionParams.SapLogonProperties == null)
+                if ((pSoapRequestToBL.ServiceMethod == ServiceMethod.RunWithSAPCreds || pSoapRequestToBL.ServiceMethod == ServiceMethod.RunWithSAPCredsAsync) && executionParams.SapLogonProperties == null)
                 {
                     errSoapErrorMessages.AppendLine(BrineRio.ServerResources.ServerResources.IDS_MissingSapCreds);
                 }
