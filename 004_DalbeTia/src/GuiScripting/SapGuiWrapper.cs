@@ -377,7 +377,7 @@ namespace DalbeTia.GuiScripting
                         }
                         else
                         {
-                            if (objVal.GetType() == System.Type.GetType("object"))
+                            if (objVal is System.Array)
                             {
                                 intCollectionIndex++;
                                 //Avoid concurrency when params are arrays.
@@ -2149,9 +2149,10 @@ namespace DalbeTia.GuiScripting
                             objTableControl.VerticalScrollbar.Position = objTableControl.VerticalScrollbar.Position
                                 + (intNoOfRows - (objTableControl.VerticalScrollbar.Position + intVisibleRowCount));
                         }
-                        // After paging from a non-zero position, counting restarts at 0, so the
-                        // page-turn check below is relative to the new page.
+                        // After paging from a non-zero position, counting and reading restart at
+                        // screen row 0, so the page-turn check below is relative to the new page.
                         pintStartRow = 0;
+                        intFirstVisibleRow = 0;
                     }
                 }
                 // Without find-all, every search starts from the top, which discards the paging

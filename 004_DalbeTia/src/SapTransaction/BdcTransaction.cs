@@ -86,12 +86,12 @@ namespace DalbeTia.SapTransaction
             if (Options.ProcessingMode == TransactionProcessingModes.Batchplusairlock || Options.ProcessingMode == TransactionProcessingModes.Batchinput)
             {
                 // ABAP4_CALL_TRANSACTION is only called when the kernel release number is 45 or
-                // higher. On an older kernel the message table is not cleared here, so the check
-                // below sees whatever rows it already holds.
+                // higher. The message table is cleared first either way, so an older kernel reports
+                // no message rather than an earlier run's.
+                Data.BdcMsgCollTable.Table.Clear();
                 if (Convert.ToInt32(SAPUtility.GetKernelReleaseNumber(ObjR3Connection.KernelRelease)) >= 45)
                 {
                     int intCount = 0;
-                    Data.BdcMsgCollTable.Table.Clear();
                     Proxy.ABAP4_CALL_TRANSACTION(
                         out intCount,
                         StrTransactionProcessingModes[Convert.ToInt32(Options.ProcessingMode)],
