@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -63,6 +64,31 @@ namespace Talberen.Common.SapConnectorApi.Tests
 
             SapConnectorMsgServer loaded = Assert.IsType<SapConnectorMsgServer>(alf.SapConnector);
             Assert.Equal(new[] { "localhost", "S72", "PUBLIC" }, new[] { loaded.MsgServerAddress, loaded.MsgServerSystemName, loaded.MsgServerGroup });
+        }
+
+        [Fact]
+        public void SiteminderLogonIsReadBackWithItsOwnUserIntoAConnectorAndIntoATable()
+        {
+            SapConnectorAppServer saved = SapConnectorTests.AppServer("DEVELOPER", "Init1234");
+            saved.EPAuthScheme = EPAuthScheme.Siteminder;
+            saved.SMUrl = "http://127.0.0.1/siteminder";
+            saved.SMUser = "jdoe";
+            saved.SMPwd = "jdoe-pass";
+            string alf = new ALFManager { SapConnector = saved }.GetConnectionString();
+
+            ALFManager loaded = new ALFManager();
+            loaded.GetLogonFieldsFromALFString(alf);
+            Assert.Equal(new[] { "DEVELOPER", "jdoe", "jdoe-pass" }, new[] { loaded.SapConnector.UserName, loaded.SapConnector.SMUser, loaded.SapConnector.SMPwd });
+
+            // A manager without a connector fills the row of a logon table.
+            DataTable table = new DataTable();
+            foreach (string column in new[] { "LogonType", "SystemId", "SystemName", "AppServerAddress", "SystemNumber", "MsgServerGroup", "MsgServerAddress", "Language", "Client",
+                "UserName", "Password", "EPLogonUsing", "EPUrl", "SNCMode", "SNCPartnerName", "SNCLib", "SNCMyName", "SNCQop", "EPAuthScheme", "SMURL", "SMUser", "SMPWD" })
+            {
+                table.Columns.Add(column);
+            }
+            new ALFManager().GetLogonFieldsFromALFString(alf, table);
+            Assert.Equal(new object[] { "DEVELOPER", "jdoe", "jdoe-pass" }, new[] { table.Rows[0]["UserName"], table.Rows[0]["SMUser"], table.Rows[0]["SMPWD"] });
         }
 
         [Fact]

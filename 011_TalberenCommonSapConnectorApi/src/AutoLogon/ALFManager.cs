@@ -172,7 +172,7 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
 
             if (sapConnector.EPAuthScheme == EPAuthScheme.Siteminder)
             {
-                mstrData += CreateSiteMinderString(sapConnector.SMUrl, sapConnector.UserName, sapConnector.Password);
+                mstrData += CreateSiteMinderString(sapConnector.SMUrl, sapConnector.SMUser, sapConnector.SMPwd);
             }
             mstrData = EncryptionHandler.EncryptString(mstrData, ALFManager.EncryptKey);
             mobjLog.Debug("Exiting, GetEncryptedSaveStringV8()");
@@ -839,9 +839,8 @@ namespace Talberen.Common.SapConnectorApi.AutoLogon
                     int x = 0;
                     int.TryParse(mstrDataArray[18], out x);
                     dtrow["EPAuthScheme"] = x;
-                    sapConnector.EPAuthScheme = (EPAuthScheme)x;
 
-                    if (sapConnector.EPAuthScheme == EPAuthScheme.Siteminder)
+                    if ((EPAuthScheme)x == EPAuthScheme.Siteminder)
                     {
                         string data = mstrDataArray[19];
                         int sidx = -1;
