@@ -607,7 +607,14 @@ namespace Talberen.WSDLParsingEngine
                 //if element node is not found, try loading element as complex type
                 if (objElement == null || lstElementNodes == null || lstElementNodes.Count == 0)
                 {
-                    objElement = pobjWSDL.SelectSingleNode(@"//" + this.strElementPrefix + @"complexType[@name='" + strTypeName + @"']", pobjManager);
+                    // An element with a type attribute takes the complexType that it names.
+                    string strComplexTypeName = strTypeName;
+                    if (objElement != null && objElement.Attributes[@"type"] != null)
+                    {
+                        strComplexTypeName = objElement.Attributes[@"type"].Value;
+                        strComplexTypeName = strComplexTypeName.Substring(strComplexTypeName.IndexOf(@":") + 1);
+                    }
+                    objElement = pobjWSDL.SelectSingleNode(@"//" + this.strElementPrefix + @"complexType[@name='" + strComplexTypeName + @"']", pobjManager);
                     lstElementNodes = objElement.SelectNodes(@".//" + this.strElementPrefix + @"element", pobjManager);
                 }
                 foreach (XmlNode objElementNode in lstElementNodes)
@@ -928,10 +935,16 @@ namespace Talberen.WSDLParsingEngine
                         }
                     }
 
-                    // A part is found by name anywhere in the document, not within the header's
-                    // message. With duplicate part names across messages, the first in document
-                    // order is returned.
-                    XmlNode objPart = objWSDL.SelectSingleNode(@"//" + this.strWSDLPrefix + @"part[@name='" + strPartName + @"']", pobjManager);
+                    // A part is found by name within the message the header names, so part names
+                    // used again in other messages don't match. A header without a message
+                    // attribute searches the whole document.
+                    string strMessagePath = string.Empty;
+                    if (objItem.Attributes[@"message"] != null)
+                    {
+                        string strMessageName = objItem.Attributes[@"message"].Value;
+                        strMessagePath = this.strWSDLPrefix + @"message[@name='" + strMessageName.Substring(strMessageName.IndexOf(@":") + 1) + @"']/";
+                    }
+                    XmlNode objPart = objWSDL.SelectSingleNode(@"//" + strMessagePath + this.strWSDLPrefix + @"part[@name='" + strPartName + @"']", pobjManager);
                     if (objPart != null)
                     {
                         objReturn.Add(objPart);
@@ -1198,9 +1211,12 @@ namespace Talberen.WSDLParsingEngine
                             break;
                         }
                     }
-                    // Only the first binding whose type name matches the port type is inspected.
-                    // Any later binding for the same port type is never looked at.
-                    break;
+                    // The search ends at the first binding of the port type that is SOAP 1.1;
+                    // other bindings of it, such as a SOAP 1.2 one, are passed over.
+                    if (blnReturn)
+                    {
+                        break;
+                    }
                 }
             }
 

@@ -58,6 +58,37 @@ namespace Talberen.WSDLParsingEngine.Tests
         }
 
         [Fact]
+        public void HeaderPartsAreTakenFromTheirOwnMessageWithTheirNamedTypeAndASoap12BindingFirstHidesNoOperation()
+        {
+            XmlDocument objWSDL = new XmlDocument();
+            objWSDL.Load(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Orders.wsdl"));
+            XmlNamespaceManager objManager = new XmlNamespaceManager(objWSDL.NameTable);
+            objManager.AddNamespace("wsdl", "http://schemas.xmlsoap.org/wsdl/");
+            objManager.AddNamespace("s", "http://www.w3.org/2001/XMLSchema");
+            // The Auth header's part is named like the body's part, and its element takes a named type.
+            ((XmlElement)objWSDL.SelectSingleNode("//wsdl:message[@name='PlaceOrderAuth']/wsdl:part", objManager)).SetAttribute("name", "parameters");
+            ((XmlElement)objWSDL.SelectSingleNode("//*[@part='Auth']", objManager)).SetAttribute("part", "parameters");
+            XmlElement objAuthHeader = (XmlElement)objWSDL.SelectSingleNode("//s:element[@name='AuthHeader']", objManager);
+            XmlElement objAuthType = (XmlElement)objAuthHeader.FirstChild;
+            objAuthType.SetAttribute("name", "AuthType");
+            objAuthHeader.ParentNode.AppendChild(objAuthType);
+            objAuthHeader.SetAttribute("type", "tns:AuthType");
+            // A SOAP 1.2 binding of the port type comes before its SOAP 1.1 binding.
+            XmlElement objBinding = objWSDL.CreateElement("wsdl", "binding", "http://schemas.xmlsoap.org/wsdl/");
+            objBinding.SetAttribute("name", "OrdersSoap12");
+            objBinding.SetAttribute("type", "tns:OrdersSoap");
+            objBinding.AppendChild(objWSDL.CreateElement("soap12", "binding", "http://schemas.xmlsoap.org/wsdl/soap12/"));
+            objWSDL.DocumentElement.InsertBefore(objBinding, objWSDL.SelectSingleNode("//wsdl:binding", objManager));
+            WSDLParser objParser = new WSDLParser(objWSDL, true);
+
+            Assert.Equal(new List<string> { "PlaceOrder", "GetOrder" }, objParser.GetWSDLOperations());
+            List<InfopathElementDetails> lstElements = objParser.ParseWSDL("PlaceOrder");
+            Assert.Equal(new[] { "Order", "Customer", "Status", "Line", "Material", "Quantity", "AuthHeader", "UserName", "Ticket", "TraceHeader", "CorrelationId", "OrderNumber" },
+                         lstElements.Select(e => e.ElementName).ToArray());
+            Assert.Equal(lstElements[6].ElementUniqueID, lstElements[7].ParentID);
+        }
+
+        [Fact]
         public void UnknownOperationFindsNoMessagesAndGivesNoElements()
         {
             Assert.Empty(LoadParser().ParseWSDL("CancelOrder"));
