@@ -343,9 +343,7 @@ namespace ShuttleEngine.ShuttleFile
                             }
                             else if (objRfcImport.IsTable())
                             {
-                                // Import tables are matched against the structure name list, not
-                                // the table name list.
-                                if (lstStructureNames.Contains(objRfcImport.Name))
+                                if (lstTableNames.Contains(objRfcImport.Name))
                                 {
                                     DataTable dtImportTable = new DataTable(objRfcImport.Name);
                                     dtImportTable.Columns.Add("SELECT", Type.GetType("System.Boolean"));

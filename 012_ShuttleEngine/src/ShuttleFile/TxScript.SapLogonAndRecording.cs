@@ -704,8 +704,8 @@ namespace ShuttleEngine.ShuttleFile
                         if (cmd is FieldCmd)
                         {
                             fieldCmd = cmd as FieldCmd;
-                            // This relies on the enum order: values from MANUAL upward are the
-                            // mapping types that occupy a datasource column.
+                            // This relies on the enum order: values from UPLOADFROMDS upward are
+                            // the mapping types that occupy a datasource column.
                             if (fieldCmd.MappingType >= EnuMappingType.UPLOADFROMDS)
                             {
                                 columnName = fieldCmd.MappedToValue;

@@ -62,8 +62,8 @@ namespace ShuttleEngine.ShuttleFile
                         if (shuttlecommand is FieldCmd)
                         {
                             fldCmd = shuttlecommand as FieldCmd;
-                            // Only mapping types ranked at or above CONST in the enum order refer
-                            // to a source column, so reordering EnuMappingType changes which
+                            // Only mapping types ranked at or above UPLOADFROMDS in the enum order
+                            // refer to a source column, so reordering EnuMappingType changes which
                             // fields are collected.
                             if (fldCmd.MappingType >= EnuMappingType.UPLOADFROMDS)
                             {
