@@ -180,7 +180,7 @@ namespace WFDesigner
 			}
 			
 			
-			parent = xmlDocument.SelectSingleNode("/xsd:schema/xsd:element[@name='" + parentPath + "']/xsd:complexType/xsd:sequence/xsd:element[@ref='my:" + theElement.InfoPathFieldName + "']", nbm);
+			parent = xmlDocument.SelectSingleNode("/xsd:schema/xsd:element[@name='" + parentPath + "']/xsd:complexType/xsd:sequence/xsd:element[@ref='my:" + (theElement.IsUnendingSection ? theElement.ParentUnedndingSection : theElement.InfoPathFieldName) + "']", nbm);
 			if (parent == null)
 			{
 				// create the element and append to the document

@@ -50,7 +50,6 @@ namespace Talberen.Composer
 
                     context.Response.Write(solutionContent);
                     context.Response.Flush();
-                    context.Response.End();
                     context.ApplicationInstance.CompleteRequest();
                 }                else if (action_param.Equals("openSolutionFromDesktop"))
                 {                    if (file == null)                    {                        throw new Exception("No file uploaded");                    }                    FileInfo fi = new FileInfo(file.FileName);
@@ -88,7 +87,7 @@ namespace Talberen.Composer
                     response.ContentType = "application/octet-stream";
                     response.BinaryWrite(scriptData);
                     response.Flush();
-                    response.End();
+                    context.ApplicationInstance.CompleteRequest();
                 }
             }
             catch (Exception e)
