@@ -404,12 +404,11 @@ namespace ShuttleEngine.DataSources
                     maintRowPos[mintTblCounter] = 0;
                     mobjDataAdapterSet.Insert(mintTblCounter, mobjDataAdapter);
                 }
-                catch
+                catch (Exception e)
                 {
-                    objLog.Error("Exception found");
-                    // When the fill fails, the method reports no row instead of throwing, and the
-                    // loop ends quietly.
-                    return false;
+                    objLog.Error("Exception found", e);
+                    // A failed fill is raised, so the run does not end as if the table had no rows.
+                    throw new DataSourceException(ShuttleResource.IDM_ErrReadingDatafromDB + "\n\n" + string.Format(ShuttleResource.IDM_ErrMsg, e.Message), e);
                 }
             }
             // Rows skipped by the run-type filter are passed over in this loop until a matching
@@ -583,10 +582,10 @@ namespace ShuttleEngine.DataSources
                         mshtCreatedDataTable++;
                     }
                 }
-                catch
+                catch (Exception e)
                 {
-                    objLog.Error("Exception found while reading Do-While command row");
-                    return false;
+                    objLog.Error("Exception found while reading Do-While command row", e);
+                    throw new DataSourceException(ShuttleResource.IDM_ErrReadingDatafromDB + "\n\n" + string.Format(ShuttleResource.IDM_ErrMsg, e.Message), e);
                 }
                 finally
                 {
